@@ -1,0 +1,18 @@
+using System.Threading.Tasks;
+using EUSignStandardCommon.Model;
+
+namespace Common.CoreStandard.Repository
+{
+    public class KCCRepository
+    {
+        /// <summary>
+        /// A null args value goes to the service as the request body. The result is returned
+        /// unchanged.
+        /// </summary>
+        public static async Task<CertificationFileModel> GetKCCs(object args = null)
+        {
+            var info = await WebServiceHelper.Execute<CertificationFileModel>("GETCASANDCERTIFICATEFILES", args);
+            return info;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Reflection;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Common.CoreStandard.Tools
+{
+    [ContentProperty("Source")]
+    public class ImageResourceExtension : IMarkupExtension
+    {
+        public string Source { get; set; }
+
+        public object ProvideValue(IServiceProvider serviceProvider)
+        {
+            if (Source == null)
+                return null;
+
+            var imageSource = ImageSource.FromResource(Source, default(Assembly));
+
+            return imageSource;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace Common.CoreStandard.ViewModel
+{
+	public class BaseTabbedPageDI<T> : BaseTabbedPage<T> where T : BaseViewModel, new()
+	{
+		/// <summary>
+		/// NewInstance gives each page its own view model instead of a shared one.
+		/// </summary>
+		protected override T CreateViewModel()
+		{
+			return DependencyService.Get<T>(DependencyFetchTarget.NewInstance);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using Xamarin.Forms;
+using Common;
+using Common.CoreStandard;
+using Common.CoreStandard.CompositeServices.DataSource;
+
+namespace DM.View.Cell
+{
+	public partial class DocumentViewCell : ViewCell
+    {
+        public DocumentViewCell()
+        {
+            // Builds the XAML layout, whose column widths and row heights come from the bound
+            // item.
+            InitializeComponent();
+        }
+    }
+}
