@@ -1,0 +1,9 @@
+namespace Common.CoreStandard.Interfaces
+{
+	public enum DeviceOrientation
+	{
+		Undefined,
+		Portrait,
+		Landscape
+	}
+}
