@@ -113,7 +113,7 @@ namespace DM
 			// signing-library strings share one language.
 			var ukCultureInfo = new CultureInfo(Common.CoreStandard.Helpers.Settings.Culture);
 
-			Properties.Resources.Culture = ukCultureInfo;
+			DM.Properties.Resources.Culture = ukCultureInfo;
 			EUSignStandardCommon.Properties.Resources.Culture = ukCultureInfo;
 
 			MessagingCenter.Subscribe<ApplicationBase, NotificationPayload>(this, "IncomingPayloadReceived", (sender, payload) =>
@@ -124,7 +124,7 @@ namespace DM
 
         public override void StartRegistrationFlow()
         {
-            MainPage = new AuthenticationPage().WithinNavigationPage(false);
+            MainPage = new View.Customizations.AuthenticationPage().WithinNavigationPage(false);
         }
 
         public override void GotoMainPage()
@@ -157,8 +157,8 @@ namespace DM
                 UserDialogs.Instance.Confirm(new ConfirmConfig()
                     {
                         Message = payload.Message,
-                        OkText = Properties.Resources.Show,
-                        CancelText = Properties.Resources.Cancel,
+                        OkText = DM.Properties.Resources.Show,
+                        CancelText = DM.Properties.Resources.Cancel,
                         OnAction = (confirmed) =>
                         {
                             if (confirmed)

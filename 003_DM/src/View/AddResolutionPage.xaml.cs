@@ -254,7 +254,7 @@ namespace DM.View
             var newPerformer = new ResolutionPerformerViewModel(choseItem as User);
             if (ViewModel.GetPerformerById(ViewModel.Performers, newPerformer.Id) != null)
             {
-                Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.UserIsAlreadyInList);
+                Acr.UserDialogs.UserDialogs.Instance.Toast(Properties.Resources.UserIsAlreadyInList);
                 return;
             }
 
@@ -266,17 +266,17 @@ namespace DM.View
         {
             if(ViewModel.Performers.Count == 0)
             {
-                Acr.UserDialogs.UserDialogs.Instance.Toast(Resources.SpecifyPerformers);
+                Acr.UserDialogs.UserDialogs.Instance.Toast(Properties.Resources.SpecifyPerformers);
                 return;
             }
 
             if(string.IsNullOrEmpty(resolutionEditor.Text))
             {
-                UserDialogs.Instance.Toast(Resources.SpecifyTaskText);
+                UserDialogs.Instance.Toast(Properties.Resources.SpecifyTaskText);
                 return;
             }
 
-            UserDialogs.Instance.ShowLoading(ViewModel.EditMode ? Resources.SavingTask : Resources.AddingTask);
+            UserDialogs.Instance.ShowLoading(ViewModel.EditMode ? Properties.Resources.SavingTask : Properties.Resources.AddingTask);
 
             var res = ViewModel.EditMode ?
                 await ViewModel.SaveResolution() :
@@ -308,7 +308,7 @@ namespace DM.View
                 await Navigation.PopPopupAsync();
             }
             else
-                UserDialogs.Instance.Toast(ViewModel.EditMode ? Resources.ErrorWhileSavingTask : Resources.ErrorWhileAddingTask);
+                UserDialogs.Instance.Toast(ViewModel.EditMode ? Properties.Resources.ErrorWhileSavingTask : Properties.Resources.ErrorWhileAddingTask);
         }
     }
 }

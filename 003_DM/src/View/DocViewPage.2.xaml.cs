@@ -27,7 +27,7 @@ namespace DM.View
 			var selectedItem = e.SelectedItem;
 			if (selectedItem is AddResolutionViewModel addResVM)
 			{
-				if (Settings.UseTasksActions)
+				if (Helpers.Settings.UseTasksActions)
 				{
 					// Phones get a full-screen modal inside a NavigationPage; other idioms get a
 					// popup.
@@ -51,7 +51,7 @@ namespace DM.View
 				// An existing resolution is wrapped in a new AddResolutionViewModel so the same
 				// editors used for adding can edit it.
 				var newResVM = new AddResolutionViewModel(ViewModel, resVM);
-				if (Settings.UseTasksActions)
+				if (Helpers.Settings.UseTasksActions)
 				{
 					if (Xamarin.Forms.Device.Idiom == TargetIdiom.Phone)
 					{
@@ -171,7 +171,7 @@ namespace DM.View
 			}
 			else
 			{
-				loadDetails(reloadIfNotEmpty: false, uiLock: false);
+				loadDetails();
 			}
 		}
 

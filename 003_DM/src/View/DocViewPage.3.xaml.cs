@@ -26,7 +26,6 @@ using RelativeLayout = Xamarin.Forms.RelativeLayout;
 using StackLayout = Xamarin.Forms.StackLayout;
 
 namespace DM.View {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DocViewPage : DocViewPageXaml {
 
         /// <summary>

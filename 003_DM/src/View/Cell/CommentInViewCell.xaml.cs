@@ -2,7 +2,7 @@ using FFImageLoading.Work;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-namespace RENRITIA.View.Cell
+namespace DM.View.Cell
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CommentInViewCell : ViewCell
