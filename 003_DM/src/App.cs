@@ -15,7 +15,6 @@ using Xamarin.Forms.Internals;
 using Common.CoreStandard.Interfaces;
 using Common.CoreStandard.View;
 using EUSignStandardCommon;
-using Common.CoreStandard.DependencyInterfaces;
 
 namespace DM
 {

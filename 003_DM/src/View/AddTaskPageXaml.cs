@@ -1,17 +1,12 @@
-using Common.CoreStandard.Interface;
-using Common.CoreStandard.Unity;
-using Common.CoreStandard.Utils;
 using Common.CoreStandard.ViewModel;
 using DM.Model;
 using DM.ViewModel;
 using Xamarin.Forms;
-using DM.TestClasses;
 using Acr.UserDialogs;
 using Common.EUSignStandard;
 using Plugin.FilePicker;
 using Plugin.FilePicker.Abstractions;
 using Rg.Plugins.Popup.Services;
-using DM.PopUpPage;
 
 namespace DM.View
 {

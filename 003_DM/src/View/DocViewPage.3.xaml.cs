@@ -8,13 +8,10 @@ using Xamarin.Essentials;
 
 using Common.EUSignStandard;
 
-using DM.ViewModel.Documents;
-using DM.Localization;
 using MR.Gestures;
 using DM.Tools;
 using DM.View.Cell;
 using Plugin.FilePicker.Abstractions;
-using DM.Models;
 
 using ActivityIndicator = Xamarin.Forms.ActivityIndicator;
 using BoxView = Xamarin.Forms.BoxView;

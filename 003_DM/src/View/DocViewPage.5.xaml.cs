@@ -11,7 +11,6 @@ using UTTypes = Plugin.FilePicker.Abstractions.UTType;
 using Rg.Plugins.Popup.Extensions;
 
 using Common.CoreStandard.Controls;
-using Common.CoreStandard.Models;
 using Common.CoreStandard.Helpers;
 
 using DM.Tools;

@@ -1,18 +1,13 @@
 using System.Collections.Generic;
 using Common.CoreStandard.Controls;
-using Common.CoreStandard.Helper;
-using Common.CoreStandard.Tools.Services;
 using Common.CoreStandard.ViewModel;
 using DM.Properties;
 using DM.Tools;
 using DM.View.Cell;
-using DM.View.Cell.Reglaments;
 using DM.ViewModel;
 using MR.Gestures;
-using SUEDContracts.UserObject;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DocumentStatus = SUEDContracts.Document.DocumentStatus;
 namespace DM.View
 {
  [XamlCompilation (XamlCompilationOptions.Compile)]

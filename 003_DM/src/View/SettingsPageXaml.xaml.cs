@@ -1,26 +1,15 @@
 using Xamarin.Forms;
-using Common.CoreStandard.Extensions;
 using Common.CoreStandard.ViewModel;
 using Xamarin.Essentials;
 using Plugin.NetStandardStorage;
 
-using Common.SharedSource.Extensions;
-using Common.CoreStandard.ViewModel.Blank.TableView;
 using DM.ViewModel;
-using Common.CoreStandard.Manager;
 using Plugin.NetStandardStorage.Abstractions.Types;
-using Common.CoreStandard.Abstractions.Database;
-using Common.CoreStandard.Common;
-using Common.CoreStandard.Dependency;
-using Common.CoreStandard.Application;
-using Common.CoreStandard.ViewModel.Blank.Other.Device;
 using Newtonsoft.Json;
-using Common.CoreStandard.ViewModel.Blank;
 using FFImageLoading.Forms;
 using MR.Gestures;
 using FFImageLoading;
 using DM.View.Customizations;
-using DM.Extensions;
 namespace DM.View
 {
     /// <summary>

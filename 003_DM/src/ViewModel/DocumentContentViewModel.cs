@@ -1,4 +1,3 @@
-using Common.CoreStandard.Commands;
 using Common.CoreStandard.Repository;
 using DM.Model;
 using DM.Repository;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Common.CoreStandard;
-using Common.CoreStandard.ApplicationSettings;
-using Common.CoreStandard.ApplicationSettings.Models;
 using Common.CoreStandard.Helpers;
 using Common.CoreStandard.Model;
 using Common.CoreStandard.Repository;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using Common.CoreStandard;
-using Common.CoreStandard.ApplicationSettings;
 using Common.CoreStandard.ViewModel;
 using Xamarin.Forms;
 

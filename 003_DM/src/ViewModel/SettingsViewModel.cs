@@ -1,4 +1,3 @@
-using Common.CoreStandard.ApplicationSettings;
 using Common.CoreStandard.Helpers;
 using Common.CoreStandard.Tools;
 using Common.CoreStandard.ViewModel;

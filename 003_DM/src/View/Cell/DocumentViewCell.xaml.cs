@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Common;
 using Common.CoreStandard;
-using Common.CoreStandard.CompositeServices.DataSource;
 
 namespace DM.View.Cell
 {

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Common.CoreStandard.Models;
 using DM.ViewModel;
 
 namespace DM.View.Cell

@@ -1,5 +1,4 @@
 using Common.CoreStandard.View;
-using DM.Extensions;
 using Plugin.NetStandardStorage.Abstractions.Interfaces;
 using Xamarin.Forms;
 
