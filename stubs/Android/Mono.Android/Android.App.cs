@@ -1,0 +1,312 @@
+// Stand-in for the Android.App part of Mono.Android (Xamarin.Android, not available here): Application and
+// Activity as plain Contexts, the manifest attributes (read by the launcher), ActivityManager and PendingIntent.
+// Host hooks (no Android counterpart; the launcher calls them, as Android's framework does):
+// Activity.PerformCreate(bundle) runs OnCreate, Activity.PerformNewIntent(intent) runs OnNewIntent.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Runtime;
+
+namespace Android.App
+{
+    public class Application : Context
+    {
+        private static Context _context;
+
+        public Application()
+        {
+            _context = this;
+        }
+
+        protected Application(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+            _context = this;
+        }
+
+        /// <summary>
+        /// The application's context: the Application the launcher created (a plain one if none was).
+        /// </summary>
+        public static Context Context => _context ?? new Application();
+
+        public virtual void OnCreate()
+        {
+        }
+    }
+
+    public class Activity : Context
+    {
+        public Activity()
+        {
+        }
+
+        protected Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+
+        public Intent Intent { get; set; }
+
+        public Android.Views.Window Window { get; } = new Android.Views.Window();
+
+        public bool IsFinishing { get; private set; }
+
+        public virtual void SetTheme(int resid)
+        {
+        }
+
+        public virtual void Finish()
+        {
+            IsFinishing = true;
+        }
+
+        /// <summary>
+        /// Host hook: runs OnCreate, as Android does when it starts the activity.
+        /// </summary>
+        public void PerformCreate(Bundle savedInstanceState)
+        {
+            OnCreate(savedInstanceState);
+        }
+
+        /// <summary>
+        /// Host hook: hands a new intent to the running activity (single-top), as Android does.
+        /// </summary>
+        public void PerformNewIntent(Intent intent)
+        {
+            OnNewIntent(intent);
+        }
+
+        protected virtual void OnCreate(Bundle savedInstanceState)
+        {
+        }
+
+        protected virtual void OnNewIntent(Intent intent)
+        {
+        }
+    }
+
+    public enum Importance
+    {
+        Foreground = 100
+    }
+
+    public class ActivityManager : Java.Lang.Object
+    {
+        /// <summary>
+        /// This process, in the foreground (it is the app the user is running).
+        /// </summary>
+        public IList<RunningAppProcessInfo> RunningAppProcesses => new List<RunningAppProcessInfo>
+        {
+            new RunningAppProcessInfo
+            {
+                ProcessName = Application.Context.PackageName,
+                Importance = Importance.Foreground
+            }
+        };
+
+        public class RunningAppProcessInfo : Java.Lang.Object
+        {
+            public string ProcessName { get; set; }
+
+            public Importance Importance { get; set; }
+        }
+    }
+
+    [Flags]
+    public enum PendingIntentFlags
+    {
+    }
+
+    public sealed class PendingIntent : Java.Lang.Object
+    {
+        private PendingIntent(Context context, Intent intent)
+        {
+            Context = context;
+            Intent = intent;
+        }
+
+        internal Context Context { get; }
+
+        internal Intent Intent { get; }
+
+        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            return new PendingIntent(context, new Intent(intent));
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ApplicationAttribute : Attribute
+    {
+        public string Icon { get; set; }
+
+        public bool UsesCleartextTraffic { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Label { get; set; }
+
+        public string Name { get; set; }
+
+        public string Icon { get; set; }
+
+        public string Theme { get; set; }
+
+        public bool MainLauncher { get; set; }
+
+        public LaunchMode LaunchMode { get; set; }
+
+        public ConfigChanges ConfigurationChanges { get; set; }
+
+        public bool AlwaysRetainTaskState { get; set; }
+
+        public bool StateNotNeeded { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions)
+        {
+            Actions = actions;
+        }
+
+        public string[] Actions { get; }
+
+        public string[] Categories { get; set; }
+
+        public string DataScheme { get; set; }
+
+        public string DataHost { get; set; }
+    }
+}
+
+namespace Android.OS
+{
+    public class Bundle : Java.Lang.Object
+    {
+    }
+
+    public enum BuildVersionCodes
+    {
+        Lollipop = 21
+    }
+
+    public static class Build
+    {
+        public static class VERSION
+        {
+            /// <summary>
+            /// The host reports Lollipop, the first level with the calls the app makes on newer devices.
+            /// </summary>
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.Lollipop;
+        }
+    }
+}
+
+namespace Android.Views
+{
+    public class Window : Java.Lang.Object
+    {
+        public Android.Graphics.Color StatusBarColor { get; private set; }
+
+        public int BackgroundDrawableResource { get; private set; }
+
+        public void SetStatusBarColor(Android.Graphics.Color color)
+        {
+            StatusBarColor = color;
+        }
+
+        public void SetBackgroundDrawableResource(int resId)
+        {
+            BackgroundDrawableResource = resId;
+        }
+    }
+}
+
+namespace Android.Graphics
+{
+    public struct Color
+    {
+        private readonly int _argb;
+
+        public Color(int argb)
+        {
+            _argb = argb;
+        }
+
+        public byte A => (byte)(_argb >> 24);
+
+        public byte R => (byte)(_argb >> 16);
+
+        public byte G => (byte)(_argb >> 8);
+
+        public byte B => (byte)_argb;
+
+        public int ToArgb()
+        {
+            return _argb;
+        }
+
+        /// <summary>
+        /// Parses #RRGGBB or #AARRGGBB.
+        /// </summary>
+        public static Color ParseColor(string colorString)
+        {
+            if (colorString != null && colorString.StartsWith("#") && (colorString.Length == 7 || colorString.Length == 9))
+            {
+                var value = Convert.ToUInt32(colorString.Substring(1), 16);
+                if (colorString.Length == 7)
+                {
+                    value |= 0xFF000000;
+                }
+                return new Color(unchecked((int)value));
+            }
+            throw new ArgumentException("Unknown color");
+        }
+    }
+}
+
+namespace Android.Net
+{
+    public abstract class Uri : Java.Lang.Object
+    {
+        public abstract string Scheme { get; }
+
+        public abstract string Host { get; }
+
+        public static Uri Parse(string uriString)
+        {
+            return new StringUri(uriString);
+        }
+
+        private sealed class StringUri : Uri
+        {
+            private readonly string _value;
+
+            public StringUri(string value)
+            {
+                _value = value;
+            }
+
+            public override string Scheme
+            {
+                get
+                {
+                    var colon = _value.IndexOf(':');
+                    return colon > 0 ? _value.Substring(0, colon) : null;
+                }
+            }
+
+            public override string Host =>
+                System.Uri.TryCreate(_value, UriKind.Absolute, out var uri) ? uri.Host : null;
+
+            public override string ToString()
+            {
+                return _value;
+            }
+        }
+    }
+}
