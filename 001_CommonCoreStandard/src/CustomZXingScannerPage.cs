@@ -9,7 +9,7 @@ namespace Common.CoreStandard
     {
         public HashSet<string> ScannedQr { get; set; }
 
-        public CustomZXingScannerPage(MobileBarcodeScanningOptions options = null, View customOverlay = null) : base(options, customOverlay)
+        public CustomZXingScannerPage(MobileBarcodeScanningOptions options = null, Xamarin.Forms.View customOverlay = null) : base(options, customOverlay)
         {
             // Starts empty so callers can add without a null check; the set drops repeat scans of
             // the same code.

@@ -4,7 +4,7 @@ using Common.CoreStandard.Interfaces;
 
 namespace Common.CoreStandard.Controls
 {
-    public class HtmlView:View
+    public class HtmlView:Xamarin.Forms.View
     {
         /// <summary>
         /// Two-way by default, so text rewritten by textValueChanged flows back to the bound

@@ -5,7 +5,7 @@ namespace Common.CoreStandard.Controls
 	/// <summary>
 	/// Holds two bindable values only; nothing in this class draws them.
 	/// </summary>
-	public class IconView : View
+	public class IconView : Xamarin.Forms.View
 	{
 
 		#region properties

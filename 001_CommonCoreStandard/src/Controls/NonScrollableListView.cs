@@ -68,7 +68,7 @@ namespace Common.CoreStandard.Controls
 		/// Keyed by item so Remove can find its view; items must be distinct by Equals, since
 		/// Dictionary.Add throws on a duplicate.
 		/// </summary>
-		readonly Dictionary<object, View> _views = new Dictionary<object, View>();
+		readonly Dictionary<object, Xamarin.Forms.View> _views = new Dictionary<object, Xamarin.Forms.View>();
 
 		#endregion
 
@@ -180,11 +180,11 @@ namespace Common.CoreStandard.Controls
 		/// The template may produce a ViewCell, whose View is used, or a View; anything else
 		/// throws.
 		/// </summary>
-		private View createView(object item)
+		private Xamarin.Forms.View createView(object item)
 		{
 			var content = ItemTemplate?.CreateContent();
 			var awesomeCell = content as ViewCell;
-			var view = awesomeCell != null ? awesomeCell.View : content as View;
+			var view = awesomeCell != null ? awesomeCell.View : content as Xamarin.Forms.View;
 		    if (view != null)
 		    {
 		        view.BindingContext = item;

@@ -3,7 +3,6 @@ using Common.CoreStandard.Model;
 using Common.CoreStandard.Properties;
 using Common.CoreStandard.ViewModel;
 using EUSignStandardCommon;
-using EUSignStandardCommon.Helpers.Interfaces;
 using EUSignStandardCommon.Model;
 using Plugin.Connectivity;
 using System;

@@ -14,5 +14,14 @@ namespace Common.CoreStandard.Repository
             var info = await WebServiceHelper.Execute<CertificationFileModel>("GETCASANDCERTIFICATEFILES", args);
             return info;
         }
+
+        /// <summary>
+        /// Sends the versions the client already holds, so the server can tell whether newer files
+        /// exist.
+        /// </summary>
+        public static Task<CertificationFileModel> GetKCCs(string versionCas, string versionCert)
+        {
+            return GetKCCs(new { versionCas, versionCert });
+        }
     }
 }

@@ -23,8 +23,8 @@ namespace Common.CoreStandard.View
 		public ChangePasswordPage() 
         {
             InitializeComponent();
-	        Title = Resources.ChangePassword;
-            var cancelButton = new ToolbarItem {Text = Resources.Cancel};
+	        Title = Properties.Resources.ChangePassword;
+            var cancelButton = new ToolbarItem {Text = Properties.Resources.Cancel};
 	        cancelButton.Clicked += onCancelClicked;
             ToolbarItems.Add(cancelButton);
 		}
@@ -37,7 +37,7 @@ namespace Common.CoreStandard.View
         async void onChangePasswordClicked(object sender, EventArgs e)
         {
             // On a false result nothing below runs and the page stays open.
-            if (await ViewModel.AttemptToChangePass().ExecuteWithLoading(Resources.ChangingPassword))
+            if (await ViewModel.AttemptToChangePass().ExecuteWithLoading(Properties.Resources.ChangingPassword))
             {
                 Settings.NeedChangePassword = false;
                 await Navigation.PopModalAsync();
@@ -46,7 +46,7 @@ namespace Common.CoreStandard.View
                 {
                     ApplicationBase.Current.GotoMainPage();
                 }
-                ApplicationBase.Current.ShowToast(Resources.PasswordChanged, ToastPosition.Bottom);
+                ApplicationBase.Current.ShowToast(Properties.Resources.PasswordChanged, ToastPosition.Bottom);
             }
         }
         void onCancelClicked(object sender, EventArgs e)

@@ -1,10 +1,8 @@
 using Common.CoreStandard.Interfaces;
-using Common.CoreStandard.Managers;
 using Common.CoreStandard.ViewModel;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Common.CoreStandard.Providers;
 using Common.CoreStandard.Tools;
 
 namespace Common.CoreStandard.View

@@ -1,8 +1,6 @@
-using Common.CoreStandard.Extensions;
 using Common.CoreStandard.Helpers;
 using Common.CoreStandard.Model;
 using Common.CoreStandard.Properties;
-using Common.CoreStandard.Services;
 using Common.CoreStandard.ViewModel;
 using Xamarin.Forms;
 

@@ -1,4 +1,3 @@
-using Common.CoreStandard.Extensions;
 using Common.CoreStandard.ViewModel;
 using Xamarin.Forms.Xaml;
 

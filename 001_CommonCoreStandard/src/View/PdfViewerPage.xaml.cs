@@ -1,4 +1,3 @@
-using Common.CoreStandard.Extensions;
 using Common.CoreStandard.Helpers;
 using Common.CoreStandard.Model;
 using Common.CoreStandard.ViewModel;
@@ -18,7 +17,7 @@ namespace Common.CoreStandard.View
         {
             InitializeComponent();
 
-            ToolbarItem toolbarItemDone = new ToolbarItem() { Text = Resources.Done };
+            ToolbarItem toolbarItemDone = new ToolbarItem() { Text = Properties.Resources.Done };
             // Priority is changed only on iOS, which affects where Done sits among the toolbar
             // items.
             if (Device.RuntimePlatform == Device.iOS)

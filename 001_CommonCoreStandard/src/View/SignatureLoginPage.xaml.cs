@@ -7,7 +7,7 @@ using Command = Xamarin.Forms.Command;
 using System.Threading.Tasks;
 using Common.CoreStandard.Helpers;
 using Common.CoreStandard.Properties;
-using EUSignStandardCommon; using EUSignStandardCommon.Model; using EUSignStandardCommon.ViewModel;
+using EUSignStandardCommon; using EUSignStandardCommon.Model;
 using Plugin.Connectivity;
 using Plugin.FilePicker;
 using Plugin.NetStandardStorage.Abstractions.Interfaces;

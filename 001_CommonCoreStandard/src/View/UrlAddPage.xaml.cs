@@ -9,7 +9,6 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using EUSignStandardCommon;
 using Common.CoreStandard.Tools;
-using Common.CoreStandard.Services;
 using Common.CoreStandard.Properties;
 
 namespace Common.CoreStandard.View
@@ -45,7 +44,7 @@ namespace Common.CoreStandard.View
 		{
             if (string.IsNullOrEmpty(ViewModel.WebServiceUrl))
             {
-                ApplicationBase.Current.ShowToast(Resources.SpecifyWebServiceUrl);
+                ApplicationBase.Current.ShowToast(Properties.Resources.SpecifyWebServiceUrl);
             }
 			ViewModel.Title = ViewModel.WebServiceUrl;
 
@@ -67,7 +66,7 @@ namespace Common.CoreStandard.View
 			}
 
 			Settings.Url = ViewModel.FullWebServiceUrl = fullUrl;
-                ApplicationBase.Current.ShowToast(Resources.SuccessfullyConnected);
+                ApplicationBase.Current.ShowToast(Properties.Resources.SuccessfullyConnected);
 
 			var allUrlViewModels = Settings.Urls ?? new ObservableCollectionFast<WebServiceURLViewModel>();
 

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Common.CoreStandard.Controls
+{
+	/// <summary>
+	/// A filled box with rounded corners (the background of BadgeView).
+	/// </summary>
+	public class CircleCorner : BoxView
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Common.CoreStandard.Interfaces
+{
+	public interface IDeviceOrientationProvider
+	{
+		DeviceOrientation GetOrientation();
+	}
+}

@@ -1,0 +1,13 @@
+namespace Common.CoreStandard.Model
+{
+	/// <summary>
+	/// Outcome of ConnectionHelper.Ping.
+	/// </summary>
+	public enum PingStatus
+	{
+		WrongUrl,
+		NoNetworkConnection,
+		Success,
+		Failed
+	}
+}
