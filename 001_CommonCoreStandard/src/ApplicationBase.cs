@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Common.CoreStandard.Helpers;
-using Common.CoreStandard.Properties;
+using Common.CoreStandard.Interfaces;
 using Common.CoreStandard.Tools;
 using Common.CoreStandard.View;
 using Common.CoreStandard.ViewModel;
@@ -22,6 +22,11 @@ namespace Common.CoreStandard
 	/// </summary>
 	public class ApplicationBase : Application
 	{
+		/// <summary>
+		/// A push notification that came before the sign-in.
+		/// </summary>
+		private NotificationPayload _pendingPayload;
+
 		public ApplicationBase()
 		{
 			Current = this;
@@ -255,6 +260,8 @@ namespace Common.CoreStandard
 			MessagingCenter.Subscribe<ApplicationBase, string>(this, Messages.NetworkExceptionOccurred, (sender, message) => showNetworkError());
 			MessagingCenter.Subscribe<ApplicationBase, string>(this, Messages.WebServiceExceptionOccured, (sender, message) => onSessionLost(message));
 			MessagingCenter.Subscribe<ApplicationBase, string>(this, Messages.IncomingUrl, (sender, link) => onIncomingUrl(link));
+			MessagingCenter.Subscribe<ApplicationBase, NotificationPayload>(this, Messages.IncomingPayloadReceivedInternal, (sender, payload) => onIncomingPayload(payload));
+			MessagingCenter.Subscribe<ApplicationBase>(this, Messages.AuthenticationComplete, sender => sendPendingPayload());
 
 			Device.BeginInvokeOnMainThread(start);
 		}
@@ -353,6 +360,36 @@ namespace Common.CoreStandard
 		}
 
 		/// <summary>
+		/// A push notification handed over by the platform reaches the app's pages
+		/// (Messages.IncomingPayloadReceived) at once when the user is signed in, else after the
+		/// sign-in.
+		/// </summary>
+		private void onIncomingPayload(NotificationPayload payload)
+		{
+			_pendingPayload = payload;
+			if (Settings.IsAutenticated)
+			{
+				sendPendingPayload();
+			}
+		}
+
+		/// <summary>
+		/// Sent from the main loop, so the main page shown at sign-in is in place first.
+		/// </summary>
+		private void sendPendingPayload()
+		{
+			Device.BeginInvokeOnMainThread(() =>
+			{
+				var payload = _pendingPayload;
+				_pendingPayload = null;
+				if (payload != null)
+				{
+					MessagingCenter.Send(this, Messages.IncomingPayloadReceived, payload);
+				}
+			});
+		}
+
+		/// <summary>
 		/// A link of the app's scheme handed over by the platform adds its address as a connection
 		/// and makes it current, as if typed on the add page.
 		/// </summary>
@@ -407,7 +444,7 @@ namespace Common.CoreStandard
 				MessagingCenter.Send(this, Messages.UrlAdded, viewModel);
 			}
 
-			ShowToast(Resources.SuccessfullyConnected);
+			ShowToast(Properties.Resources.SuccessfullyConnected);
 		}
 
 		private static void onUnhandledException(object sender, UnhandledExceptionEventArgs e)
