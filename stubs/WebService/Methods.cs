@@ -43,7 +43,7 @@ namespace WebService
             if (!string.IsNullOrEmpty(ticket))
                 call.State.Sessions.TryGetValue(ticket, out session);
             if (session == null && !method.Anonymous)
-                throw new ServerError(call.T("Не выполнен вход (неизвестный билет).", "Not signed in (unknown ticket)."));
+                throw new ServerError("not signed in (unknown ticket)"); // the app looks for "not signed in" (PROTOCOL.md)
             call.Session = session;
             call.User = session == null ? null : call.State.FindUserById(session.UserId);
             return method.Handler(call);

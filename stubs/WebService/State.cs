@@ -26,7 +26,8 @@ namespace WebService
     }
 
     /// <summary>
-    /// INIT rules. A null list allows every value; otherwise the sent value must be in it.
+    /// INIT rules. A null list allows every value; otherwise the sent value must be in it (an empty
+    /// object, var, is always allowed: the app runs at any).
     /// </summary>
     public class InitSettings
     {

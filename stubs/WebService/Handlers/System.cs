@@ -21,8 +21,8 @@ namespace WebService
         }
 
         /// <summary>
-        /// The start-up check, from data.json "init": the module (system) and the object (var) must be
-        /// allowed, and the app's version (osversion) is compared with the newest one for its appid and
+        /// The start-up check, from data.json "init": the module (system) and the object (var; empty:
+        /// the app runs at any) must be allowed, and the app's version (osversion) is compared with the newest one for its appid and
         /// ostype.
         /// </summary>
         private static object Init(CallContext c)
@@ -34,7 +34,7 @@ namespace WebService
                 reply["Status"] = "SystemModuleNotAllowed";
                 return reply;
             }
-            if (init.Objects != null && !init.Objects.Contains(c.Str("var"), StringComparer.OrdinalIgnoreCase))
+            if (init.Objects != null && c.Str("var").Length > 0 && !init.Objects.Contains(c.Str("var"), StringComparer.OrdinalIgnoreCase))
             {
                 reply["Status"] = "SystemObjectKeyNotAllowed";
                 return reply;
