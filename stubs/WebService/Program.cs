@@ -64,6 +64,7 @@ namespace WebService
             var app = builder.Build();
             var state = app.Services.GetRequiredService<ServerState>();
             app.Map("/{**path}", (HttpContext http) => Dispatch(http, state, app.Logger));
+            app.Lifetime.ApplicationStopped.Register(state.DeleteUploads);
             return app;
         }
 
@@ -235,16 +236,8 @@ namespace WebService
             if (_stopped)
                 return;
             _stopped = true;
-            var state = State;
             _app.StopAsync().GetAwaiter().GetResult();
             ((IAsyncDisposable)_app).DisposeAsync().AsTask().GetAwaiter().GetResult();
-            try
-            {
-                Directory.Delete(state.UploadFolder, true);
-            }
-            catch (IOException)
-            {
-            }
         }
 
         public void Dispose() => Stop();

@@ -264,6 +264,20 @@ namespace WebService
         }
 
         /// <summary>
+        /// Uploads last as long as the server: removed when it stops.
+        /// </summary>
+        public void DeleteUploads()
+        {
+            try
+            {
+                Directory.Delete(UploadFolder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        /// <summary>
         /// Keeps an uploaded file under a new unique name (its extension kept) and returns that name.
         /// </summary>
         public string StoreUpload(string originalName, Stream content)
