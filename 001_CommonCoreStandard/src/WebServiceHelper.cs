@@ -218,7 +218,15 @@ namespace Common.CoreStandard
 				return;
 			}
 
-			Device.BeginInvokeOnMainThread(() => MessagingCenter.Send(app, message, text ?? string.Empty));
+			// Told on the main loop, as the subscribers change pages; the call itself never throws.
+			try
+			{
+				Device.BeginInvokeOnMainThread(() => MessagingCenter.Send(app, message, text ?? string.Empty));
+			}
+			catch (Exception ex)
+			{
+				LogHelper.WriteToLog(message, ex.Message);
+			}
 		}
 	}
 }

@@ -106,8 +106,8 @@ namespace Common.CoreStandard.Controls
                 // event still fire.
                 try
                 {
-                    await ScaleTo(0.95, 50, Easing.CubicOut);
-                    await ScaleTo(1, 50, Easing.CubicIn);
+                    await this.ScaleTo(0.95, 50, Easing.CubicOut);
+                    await this.ScaleTo(1, 50, Easing.CubicIn);
                 }
                 catch (InvalidOperationException) { }
 

@@ -64,8 +64,8 @@ namespace Common.CoreStandard.Controls
                 if (!_isClicked)
                 {
                     _isClicked = true;
-                    await ScaleTo(0.95, 50, Easing.CubicOut);
-                    await ScaleTo(1, 50, Easing.CubicIn);
+                    await this.ScaleTo(0.95, 50, Easing.CubicOut);
+                    await this.ScaleTo(1, 50, Easing.CubicIn);
                     // Execute is called without consulting CanExecute, and before Clicked.
                     Command?.Execute(CommandParameter);
                     handler?.Invoke(this, e);
