@@ -444,7 +444,7 @@ namespace Common.CoreStandard
 				MessagingCenter.Send(this, Messages.UrlAdded, viewModel);
 			}
 
-			ShowToast(Properties.Resources.SuccessfullyConnected);
+			ShowToast(Common.CoreStandard.Properties.Resources.SuccessfullyConnected);
 		}
 
 		private static void onUnhandledException(object sender, UnhandledExceptionEventArgs e)
