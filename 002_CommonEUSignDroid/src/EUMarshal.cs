@@ -55,7 +55,7 @@ namespace Common.EUSignDroid
 					// The native buffer begins with a DWORD element count, followed by an array of
 					// pointers, one per certificate. ReadDWORD returns the pointer advanced past
 					// the count.
-					ptr = this.ReadDWORD(ptr, out index);
+					ptr = ReadDWORD(ptr, out index);
 					ex = new EU_CERT_INFO_EX[index];
 					// Reads the first element pointer before the loop; the loop rereads it each
 					// pass, so this value is never used on its own. With a count of zero this

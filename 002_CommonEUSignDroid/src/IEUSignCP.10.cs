@@ -858,7 +858,7 @@ namespace Common.EUSignDroid
             isInitializes = false;
             try
             {
-                isInitializes = (EUSessionIsInitialized(session) != IntPtr.Zero);
+                isInitializes = (EUSessionIsInitialized(session) != 0);
             }
             catch (Exception)
             {

@@ -1,7 +1,6 @@
 using System;
 using Android.Runtime;
 using Android.Views;
-using Android.Widget;
 using Android.OS;
 using Common.EUSignStandard;
 using System.Runtime.CompilerServices;

@@ -1,5 +1,4 @@
 using Java.Security;
-using Java.Security.Cert;
 using Plugin.SimpleLogger.Abstractions;
 using System;
 using System.Runtime.InteropServices;
@@ -17,8 +16,6 @@ namespace Common.EUSignDroid
         /// that same status, so zero is the only value callers should treat as success. The extern
         /// below is the one native entry point that this part calls directly.
         /// </summary>
-        [DllImport("euscp.so")]
-        static private extern IntPtr EUCtxFreeHash(IntPtr hashContext);
 
 
         /// <summary>

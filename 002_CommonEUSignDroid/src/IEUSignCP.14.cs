@@ -813,7 +813,7 @@ namespace Common.EUSignDroid
 				out dynamicKey,
 				out info,
 				ref certificate,
-				0);
+				default);
 			if (res != EU_ERROR_NONE)
 			{
 				RaiseError(res);
@@ -834,7 +834,7 @@ namespace Common.EUSignDroid
 				out dynamicKey,
 				out info,
 				ref certificate,
-				0);
+				default);
 			if (res != EU_ERROR_NONE)
 			{
 				RaiseError(res);
@@ -854,7 +854,7 @@ namespace Common.EUSignDroid
 				out dynamicKey,
 				out info,
 				ref certificate,
-				0);
+				default);
 			if (res != EU_ERROR_NONE)
 			{
 				RaiseError(res);
@@ -868,7 +868,7 @@ namespace Common.EUSignDroid
 			String envelopedData,
 			out int count)
 		{
-			int res = GetRecipientsCountInternal(envelopedData, null, out count, 0);
+			int res = GetRecipientsCountInternal(envelopedData, null, out count, default);
 			if (res != EU_ERROR_NONE)
 			{
 				RaiseError(res);
@@ -879,7 +879,7 @@ namespace Common.EUSignDroid
 			byte[] envelopedData,
 			out int count)
 		{
-			int res = GetRecipientsCountInternal(null, envelopedData, out count, 0);
+			int res = GetRecipientsCountInternal(null, envelopedData, out count, default);
 			if (res != EU_ERROR_NONE)
 			{
 				RaiseError(res);
@@ -890,7 +890,7 @@ namespace Common.EUSignDroid
 			String envelopedFileName,
 			out int count)
 		{
-			int res = GetFileRecipientsCountInternal(envelopedFileName, out count, 0);
+			int res = GetFileRecipientsCountInternal(envelopedFileName, out count, default);
 			if (res != EU_ERROR_NONE)
 			{
 				RaiseError(res);
@@ -930,7 +930,7 @@ namespace Common.EUSignDroid
 				out recipientIssuer,
 				out recipientSerial,
 				out recipientKeyID,
-				0);
+				default);
 			if (res != EU_ERROR_NONE)
 			{
 				RaiseError(res);
@@ -953,7 +953,7 @@ namespace Common.EUSignDroid
 				out recipientIssuer,
 				out recipientSerial,
 				out recipientKeyID,
-				0);
+				default);
 			if (res != EU_ERROR_NONE)
 			{
 				RaiseError(res);
@@ -974,7 +974,7 @@ namespace Common.EUSignDroid
 				out recipientInfoType,
 				out recipientIssuer,
 				out recipientSerial,
-				out recipientKeyID, 0);
+				out recipientKeyID, default);
 			if (res != EU_ERROR_NONE)
 			{
 				RaiseError(res);

@@ -1,7 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using Java.Nio.Charset;
-using Java.Lang;
 
 namespace Common.EUSignDroid
 {

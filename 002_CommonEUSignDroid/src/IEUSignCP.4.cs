@@ -122,7 +122,7 @@ namespace Common.EUSignDroid
 			}
 			finally
 			{
-				FreeCertInfoInternalEx(cert_info_marshal, 0);
+				FreeCertInfoInternalEx(cert_info_marshal, default);
 
 				if (certificate_data_marshal != null)
 				{
@@ -320,7 +320,7 @@ namespace Common.EUSignDroid
 			}
 			finally
 			{
-				FreeCertInfoInternalEx(cert_info_marshal, 0);
+				FreeCertInfoInternalEx(cert_info_marshal, default);
 
 				if (certificate_data_marshal != null)
 				{

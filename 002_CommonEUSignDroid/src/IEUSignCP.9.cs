@@ -76,7 +76,7 @@ namespace Common.EUSignDroid
 			try
 			{
 				dataM = new EUMarshal();
-				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, out recipientCertsPtr, out recipientCertsLenPtr);
+				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, ref recipientCertsPtr, ref recipientCertsLenPtr);
 				// dataString takes precedence over dataBinary; with both null, an empty marshal is
 				// passed as the data.
 				if(dataString != null)
@@ -140,7 +140,7 @@ namespace Common.EUSignDroid
 			try
 			{
 				dataM = new EUMarshal();
-				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, out recipientCertsPtr, out recipientCertsLenPtr);
+				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, ref recipientCertsPtr, ref recipientCertsLenPtr);
 				if(dataString != null)
 					dataM = new EUMarshal(dataString, false);
 				else if(dataBinary != null)
@@ -191,7 +191,7 @@ namespace Common.EUSignDroid
 			{
 				EUMarshal fileNameM = new EUMarshal(fileName, true);
 				EUMarshal envelopedFileNameM = new EUMarshal(envelopedFileName, true);
-				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, out recipientCertsPtr, out recipientCertsLenPtr);
+				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, ref recipientCertsPtr, ref recipientCertsLenPtr);
 				int res = (int)EUEnvelopFileToRecipients((IntPtr)recipientCerts.Length, recipientCertsPtr, recipientCertsLenPtr, signData ? 1 : 0, fileNameM.DataPtr, envelopedFileNameM.DataPtr);
 				if(res != EU_ERROR_NONE)
 					return res;
@@ -220,7 +220,7 @@ namespace Common.EUSignDroid
 			{
 				EUMarshal fileNameM = new EUMarshal(fileName, true);
 				EUMarshal envelopedFileNameM = new EUMarshal(envelopedFileName, true);
-				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, out recipientCertsPtr, out recipientCertsLenPtr);
+				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, ref recipientCertsPtr, ref recipientCertsLenPtr);
 				int res = (int)EUEnvelopFileToRecipientsRSA((IntPtr)(int)algo, (IntPtr)recipientCerts.Length, recipientCertsPtr, recipientCertsLenPtr, signData ? 1 : 0, 
 					fileNameM.DataPtr, envelopedFileNameM.DataPtr);
 				if(res != EU_ERROR_NONE)
@@ -332,7 +332,7 @@ namespace Common.EUSignDroid
 			try
 			{
 				dataM = new EUMarshal();
-				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, out recipientCertsPtr, out recipientCertsLenPtr);
+				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, ref recipientCertsPtr, ref recipientCertsLenPtr);
 				if(dataString != null)
 					dataM = new EUMarshal(dataString, false);
 				else if(dataBinary != null)
@@ -382,7 +382,7 @@ namespace Common.EUSignDroid
 			{
 				EUMarshal fileNameM = new EUMarshal(fileName, true);
 				EUMarshal envelopedFileNameM = new EUMarshal(envelopedFileName, true);
-				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, out recipientCertsPtr, out recipientCertsLenPtr);
+				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, ref recipientCertsPtr, ref recipientCertsLenPtr);
 				int res = (int)EUEnvelopFileToRecipientsWithDynamicKey((IntPtr)recipientCerts.Length, recipientCertsPtr, recipientCertsLenPtr, 
 					signData ? 1 : 0, appendCert ? 1 : 0, fileNameM.DataPtr, envelopedFileNameM.DataPtr);
 				if(res != EU_ERROR_NONE)
@@ -419,7 +419,7 @@ namespace Common.EUSignDroid
 			try
 			{
 				dataM = new EUMarshal();
-				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, out recipientCertsPtr, out recipientCertsLenPtr);
+				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, ref recipientCertsPtr, ref recipientCertsLenPtr);
 				if(dataString != null)
 					dataM = new EUMarshal(dataString, false);
 				else if(dataBinary != null)
@@ -471,7 +471,7 @@ namespace Common.EUSignDroid
 			{
 				EUMarshal fileNameM = new EUMarshal(fileName, true);
 				EUMarshal envelopedFileNameM = new EUMarshal(envelopedFileName, true);
-				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, out recipientCertsPtr, out recipientCertsLenPtr);
+				EUMarshal.CopyArraysOfBytesToIntPtr(recipientCerts, ref recipientCertsPtr, ref recipientCertsLenPtr);
 				int res = (int)EUEnvelopFileToRecipientsEx((IntPtr)recipientCerts.Length, recipientCertsPtr, recipientCertsLenPtr, (IntPtr)recipientAppendType, signData ? 1 : 0, 
 					fileNameM.DataPtr, envelopedFileNameM.DataPtr);
 				if(res != EU_ERROR_NONE)

@@ -7,9 +7,7 @@ using EUSignStandardCommon.Interfaces;
 using EUSignStandardCommon.Model;
 using Java.IO;
 using Java.Security;
-using Java.Security.Spec;
 using Javax.Crypto;
-using Javax.Crypto.Spec;
 using Newtonsoft.Json;
 
 
