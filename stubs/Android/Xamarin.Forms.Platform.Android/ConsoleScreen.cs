@@ -168,7 +168,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             var looper = MainLooper.Current;
             waitSettled();
-            looper.Send(_ => show(), null);
+            runOnMain(show);
             _inCommand = false;
             while (!looper.HasQuit)
             {
@@ -199,16 +199,7 @@ namespace Xamarin.Forms.Platform.Android
                 }
                 else
                 {
-                    try
-                    {
-                        looper.Send(_ => showAfter = runCommand(line.Trim()), null);
-                    }
-                    catch (Exception e) when (!(e is ThreadAbortException))
-                    {
-                        // The app's own code threw while handling the command: on Android the app crashes.
-                        Print("[crash] " + e);
-                        Environment.Exit(1);
-                    }
+                    runOnMain(() => showAfter = runCommand(line.Trim()));
                 }
                 if (looper.HasQuit)
                 {
@@ -217,7 +208,7 @@ namespace Xamarin.Forms.Platform.Android
                 waitSettled();
                 if (showAfter && firstQuestion() == null && !looper.HasQuit)
                 {
-                    looper.Send(_ => show(), null);
+                    runOnMain(show);
                 }
                 _inCommand = false;
             }
@@ -229,6 +220,32 @@ namespace Xamarin.Forms.Platform.Android
                 waitSettled();
             }
             looper.Quit();
+        }
+
+        /// <summary>
+        /// Runs the action as a work item of the main thread and waits for it. What it throws is
+        /// unhandled on the main thread and ends the program, as a crash of the app on Android.
+        /// </summary>
+        private static void runOnMain(Action action)
+        {
+            var looper = MainLooper.Current;
+            using (var done = new ManualResetEventSlim())
+            {
+                looper.Post(() =>
+                {
+                    try
+                    {
+                        action();
+                    }
+                    finally
+                    {
+                        done.Set();
+                    }
+                });
+                while (!done.Wait(100) && !looper.HasQuit)
+                {
+                }
+            }
         }
 
         private static Question firstQuestion()

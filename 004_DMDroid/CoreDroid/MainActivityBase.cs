@@ -1,0 +1,90 @@
+// Common.CoreDroid (the project's Android base library, missing from the repository): the base of the app's
+// main activity. It starts Xamarin.Forms, registers the platform's implementations of the library's
+// interfaces, loads the app and hands it the links of its auto-config scheme and incoming notifications.
+using Android.Content;
+using Android.OS;
+using Common.CoreStandard;
+using Common.CoreStandard.Helpers;
+using Common.CoreStandard.Interfaces;
+using Common.CoreStandard.Tools;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace Common.CoreDroid
+{
+    public abstract class MainActivityBase : FormsAppCompatActivity
+    {
+        public abstract ApplicationBase CreateApplication();
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+
+            Forms.Init(this, bundle);
+            registerPlatformServices();
+
+            LoadApplication(CreateApplication());
+
+            // The activity may have been started by a link of the app's scheme.
+            handleIntent(Intent);
+        }
+
+        /// <summary>
+        /// The activity is single-top: a link opened while it runs arrives here.
+        /// </summary>
+        protected override void OnNewIntent(Intent intent)
+        {
+            base.OnNewIntent(intent);
+            handleIntent(intent);
+        }
+
+        /// <summary>
+        /// Hands a notification to the app; the app passes it on to its pages once the user is signed in.
+        /// </summary>
+        public static void SendPayload(NotificationPayload payload)
+        {
+            Device.BeginInvokeOnMainThread(() =>
+                MessagingCenter.Send(ApplicationBase.Current, Messages.IncomingPayloadReceivedInternal, payload));
+        }
+
+        /// <summary>
+        /// A view intent whose scheme is the app's auto-config prefix (or the prefix with "s" for https)
+        /// goes to the app as a connection link.
+        /// </summary>
+        private void handleIntent(Intent intent)
+        {
+            if (intent == null || intent.Action != Intent.ActionView || intent.Data == null)
+            {
+                return;
+            }
+
+            var prefix = ApplicationBase.Current?.AutoConfigUrlPrefix;
+            var scheme = intent.Data.Scheme;
+            if (string.IsNullOrEmpty(prefix) || scheme == null
+                || !(scheme.Equals(prefix, System.StringComparison.OrdinalIgnoreCase) || scheme.Equals(prefix + "s", System.StringComparison.OrdinalIgnoreCase)))
+            {
+                return;
+            }
+
+            var link = intent.Data.ToString();
+            Device.BeginInvokeOnMainThread(() =>
+                MessagingCenter.Send(ApplicationBase.Current, Messages.IncomingUrl, link));
+        }
+
+        private void registerPlatformServices()
+        {
+            DependencyService.Register<IFileSystemHelper, FileSystemHelper>();
+            DependencyService.Register<IFilePathProvider, FilePathProvider>();
+            DependencyService.Register<IFileUploader, FileUploader>();
+            DependencyService.Register<IFileOpener, FileOpener>();
+            DependencyService.Register<IClientCertificateStorage, ClientCertificateStorage>();
+            DependencyService.Register<ICrashReportProvider, CrashReportProvider>();
+            DependencyService.Register<IDeviceOrientationProvider, DeviceOrientationProvider>();
+            DependencyService.Register<IHttpClientHandlerProvider, HttpClientHandlerProvider>();
+            DependencyService.Register<ILocalize, Localize>();
+            DependencyService.Register<IUpdateProvider, UpdateProvider>();
+            DependencyService.Register<IFirebaseAnalytics, FirebaseAnalytics>();
+            DependencyService.RegisterSingleton<IApplicationProvider>(new ApplicationProvider(this));
+        }
+    }
+}

@@ -1,0 +1,67 @@
+// Common.CoreDroid (the project's Android base library, missing from the repository): the base of the app's
+// Application class. It receives the push messages of the app's sender id and shows them as a notification
+// or hands them to the running app, as the app's GetNotificationParameters decides.
+using System;
+using System.Collections.Generic;
+using Android.Runtime;
+using Common.CoreStandard.Interfaces;
+using Plugin.LocalNotifications;
+
+namespace Common.CoreDroid
+{
+    public class MainApplicationBase : Android.App.Application
+    {
+        public MainApplicationBase(IntPtr handle, JniHandleOwnership transfer)
+            : base(handle, transfer)
+        {
+        }
+
+        /// <summary>
+        /// The push sender (project number) the app registers with.
+        /// </summary>
+        public string NotificationSenderId { get; set; }
+
+        /// <summary>
+        /// How a notification is shown: by default with the payload's title, visible, opening the
+        /// launcher activity.
+        /// </summary>
+        public virtual NotificationParameters GetNotificationParameters(NotificationPayload notificationPayload)
+        {
+            return new NotificationParameters
+            {
+                Title = notificationPayload.Title,
+                Visible = true
+            };
+        }
+
+        /// <summary>
+        /// A push message arrived with its data ("title", "message" or "body", and the app's keys).
+        /// A visible notification goes to the notification area; otherwise the running app gets it and
+        /// asks the user before its page opens.
+        /// </summary>
+        public virtual void OnMessageReceived(IDictionary<string, object> data)
+        {
+            var payload = new NotificationPayload
+            {
+                Title = getText(data, "title"),
+                Message = getText(data, "message") ?? getText(data, "body"),
+                Payload = new Dictionary<string, object>(data),
+                NotificationInteractionType = NotificationInteractionType.OpenPushedPage
+            };
+
+            var parameters = GetNotificationParameters(payload);
+            if (parameters.Visible)
+            {
+                CrossLocalNotifications.Current.Show(parameters.Title, payload.Message);
+                return;
+            }
+
+            MainActivityBase.SendPayload(payload);
+        }
+
+        private static string getText(IDictionary<string, object> data, string key)
+        {
+            return data.TryGetValue(key, out var value) && value != null ? Convert.ToString(value) : null;
+        }
+    }
+}
