@@ -102,7 +102,7 @@ namespace Android.Host
             Dictionary<string, object> data;
             try
             {
-                data = JObject.Parse(json).Properties().ToDictionary(p => p.Name, p => p.Value is JValue value ? value.Value : (object)p.Value.ToString(Formatting.None));
+                data = JObject.Parse(json).Properties().ToDictionary(p => p.Name, p => p.Value is Newtonsoft.Json.Linq.JValue value ? value.Value : (object)p.Value.ToString(Formatting.None));
             }
             catch (JsonException e)
             {
