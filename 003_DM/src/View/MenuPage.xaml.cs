@@ -5,7 +5,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DM.ViewModel;
-using static Common.CoreStandard.DependencyServices.MultipleTapRecognizerService;
 using Acr.UserDialogs;
 using Common.CoreStandard;
 using DM.Tools;
