@@ -14,7 +14,6 @@ using Common.CoreStandard.WebService;
 using EUSignStandardCommon;
 using EUSignStandardCommon.Helpers;
 using Newtonsoft.Json;
-using Xamarin.Auth;
 using Xamarin.Forms;
 
 namespace Common.CoreStandard.ViewModel
@@ -280,7 +279,7 @@ namespace Common.CoreStandard.ViewModel
 			}
 
 			var isGoogle = type == (int)AccountType.Google;
-			var authenticator = new OAuth2Authenticator(
+			var authenticator = new Xamarin.Auth.OAuth2Authenticator(
 				isGoogle ? GoogleClientId : FacebookClientId,
 				isGoogle ? GoogleScope : FacebookScope,
 				new Uri(isGoogle ? GoogleAuthorizeUrl : FacebookAuthorizeUrl),
