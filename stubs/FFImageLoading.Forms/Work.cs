@@ -1,0 +1,7 @@
+// Stand-in for the Xamarin.FFImageLoading package (not served here): the contract of an image transformation.
+namespace FFImageLoading.Work
+{
+    public interface ITransformation
+    {
+    }
+}
