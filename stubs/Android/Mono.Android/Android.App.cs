@@ -37,14 +37,6 @@ namespace Android.App
 
     public class Activity : Context
     {
-        public Activity()
-        {
-        }
-
-        protected Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
-        {
-        }
-
         public Intent Intent { get; set; }
 
         public Android.Views.Window Window { get; } = new Android.Views.Window();
@@ -208,20 +200,15 @@ namespace Android.OS
 
 namespace Android.Views
 {
+    // The console screen draws no status bar and no window background, so these change nothing.
     public class Window : Java.Lang.Object
     {
-        public Android.Graphics.Color StatusBarColor { get; private set; }
-
-        public int BackgroundDrawableResource { get; private set; }
-
         public void SetStatusBarColor(Android.Graphics.Color color)
         {
-            StatusBarColor = color;
         }
 
         public void SetBackgroundDrawableResource(int resId)
         {
-            BackgroundDrawableResource = resId;
         }
     }
 }
@@ -236,14 +223,6 @@ namespace Android.Graphics
         {
             _argb = argb;
         }
-
-        public byte A => (byte)(_argb >> 24);
-
-        public byte R => (byte)(_argb >> 16);
-
-        public byte G => (byte)(_argb >> 8);
-
-        public byte B => (byte)_argb;
 
         public int ToArgb()
         {

@@ -208,10 +208,6 @@ namespace Android.Content
 
         private readonly Dictionary<string, object> _extras = new Dictionary<string, object>();
 
-        public Intent()
-        {
-        }
-
         public Intent(string action)
         {
             Action = action;
@@ -257,10 +253,6 @@ namespace Android.Content
     public class IntentFilter : Java.Lang.Object
     {
         private readonly List<string> _actions = new List<string>();
-
-        public IntentFilter()
-        {
-        }
 
         public IntentFilter(string action)
         {
