@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
-using Android.Util;
 using Xamarin.Forms;
 using Android.Content;
 using Common.CoreDroid;

@@ -4,7 +4,6 @@ using Android.Content.PM;
 using Android.Net;
 using Android.OS;
 using Android.Runtime;
-using Android.Util;
 using Common.CoreDroid;
 using Common.CoreStandard.Interfaces;
 using Java.Lang;

@@ -79,6 +79,7 @@ namespace Xamarin.Forms.Platform.Android
         private static volatile bool _inCommand = true;
         private static volatile bool _inputEnded;
         private static VisualElement _focused;
+        private static string _hint;
         private static Application _application;
 
         /// <summary>
@@ -1142,6 +1143,24 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
 
         private static void walkContent(Element element, string indent, Collector collector, Writer w)
         {
+            // A text input layout names the field it holds (its hint).
+            if (element is Layout && stringProperty(element, "Hint") is string hint && !string.IsNullOrWhiteSpace(hint))
+            {
+                var outer = _hint;
+                _hint = oneLine(hint);
+                try
+                {
+                    foreach (var child in ((IElementController)element).LogicalChildren.ToList())
+                    {
+                        walk(child, indent, collector, w);
+                    }
+                }
+                finally
+                {
+                    _hint = outer;
+                }
+                return;
+            }
             switch (element)
             {
                 case Label label:
@@ -1154,20 +1173,20 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
                     w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "button", Element = imageButton }) + "] button: (" + (imageName(imageButton.Source) ?? imageButton.StyleId ?? "image") + ")" + disabled(imageButton));
                     return;
                 case SearchBar search:
-                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "search", Element = search }) + "] search: " + quote(search.Text) + placeholder(search.Placeholder, search.Text) + disabled(search));
+                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "search", Element = search }) + "] search" + named() + ": " + quote(search.Text) + placeholder(search.Placeholder, search.Text) + disabled(search));
                     return;
                 case Entry entry:
                     string value = entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text;
-                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "entry", Element = entry }) + "] entry: " + quote(value) + placeholder(entry.Placeholder, entry.Text) + (entry.IsPassword ? " (password)" : string.Empty) + (entry.IsReadOnly ? " (read-only)" : string.Empty) + disabled(entry));
+                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "entry", Element = entry }) + "] entry" + named() + ": " + quote(value) + placeholder(entry.Placeholder, entry.Text) + (entry.IsPassword ? " (password)" : string.Empty) + (entry.IsReadOnly ? " (read-only)" : string.Empty) + disabled(entry));
                     return;
                 case Editor editor:
-                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "editor", Element = editor }) + "] editor: " + quote(editor.Text) + placeholder(editor.Placeholder, editor.Text) + (editor.IsReadOnly ? " (read-only)" : string.Empty) + disabled(editor));
+                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "editor", Element = editor }) + "] editor" + named() + ": " + quote(editor.Text) + placeholder(editor.Placeholder, editor.Text) + (editor.IsReadOnly ? " (read-only)" : string.Empty) + disabled(editor));
                     return;
                 case Switch sw:
-                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "switch", Element = sw }) + "] switch: " + (sw.IsToggled ? "on" : "off") + disabled(sw));
+                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "switch", Element = sw }) + "] switch" + named() + ": " + (sw.IsToggled ? "on" : "off") + disabled(sw));
                     return;
                 case CheckBox check:
-                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "check", Element = check }) + "] check: " + (check.IsChecked ? "[x]" : "[ ]") + disabled(check));
+                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "check", Element = check }) + "] check" + named(stringProperty(check, "Text")) + ": " + (check.IsChecked ? "[x]" : "[ ]") + disabled(check));
                     return;
                 case Picker picker:
                     var options = new StringBuilder();
@@ -1176,10 +1195,10 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
                         options.Append((i == 0 ? string.Empty : "  ") + (i + 1) + ") " + oneLine(picker.Items[i]));
                     }
                     string selected = picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : null;
-                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "picker", Element = picker }) + "] picker" + (string.IsNullOrEmpty(picker.Title) ? string.Empty : " " + oneLine(picker.Title)) + ": " + quote(selected) + disabled(picker) + (options.Length > 0 ? "  { " + options + " }" : "  { no items }"));
+                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "picker", Element = picker }) + "] picker" + named(picker.Title) + ": " + quote(selected) + disabled(picker) + (options.Length > 0 ? "  { " + options + " }" : "  { no items }"));
                     return;
                 case DatePicker datePicker:
-                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "date", Element = datePicker }) + "] date: " + datePicker.Date.ToString("yyyy-MM-dd") + disabled(datePicker));
+                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "date", Element = datePicker }) + "] date" + named() + ": " + datePicker.Date.ToString("yyyy-MM-dd") + disabled(datePicker));
                     return;
                 case TimePicker timePicker:
                     text(timePicker.Time.ToString(@"hh\:mm"), indent, collector, w);
@@ -1218,7 +1237,7 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
                 var textProperty = other.GetType().GetProperty("Text", BindingFlags.Instance | BindingFlags.Public);
                 if (textProperty != null && textProperty.PropertyType == typeof(string) && textProperty.CanWrite)
                 {
-                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "input", Element = other }) + "] input: " + quote((string)textProperty.GetValue(other)) + disabled(other));
+                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "input", Element = other }) + "] input" + named() + ": " + quote((string)textProperty.GetValue(other)) + disabled(other));
                     return;
                 }
                 if (collector != null)
@@ -1380,6 +1399,21 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
             }
         }
 
+        /// <summary>
+        /// " name" for an input: its own label, else the hint of the layout holding it.
+        /// </summary>
+        private static string named(string own = null)
+        {
+            var name = (!string.IsNullOrWhiteSpace(own) ? oneLine(own) : _hint)?.TrimEnd(':');
+            return string.IsNullOrEmpty(name) ? string.Empty : " " + name;
+        }
+
+        private static string stringProperty(object target, string name)
+        {
+            var property = target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
+            return property != null && property.PropertyType == typeof(string) ? (string)property.GetValue(target) : null;
+        }
+
         private static void text(string value, string indent, Collector collector, Writer w)
         {
             if (string.IsNullOrWhiteSpace(value))
@@ -1424,15 +1458,29 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
                 case FileImageSource file:
                     return file.File;
                 case UriImageSource uri:
-                    return uri.Uri?.ToString();
+                    return shortName(uri.Uri?.ToString());
                 case FontImageSource font:
                     return font.Glyph;
                 case string name:
-                    return string.IsNullOrEmpty(name) ? null : name;
+                    return string.IsNullOrEmpty(name) ? null : shortName(name);
                 case ImageSource _:
                     return "image";
             }
             return null;
+        }
+
+        /// <summary>
+        /// An embedded resource ("resource://app.resources.name.svg?assembly=...") by its file name.
+        /// </summary>
+        private static string shortName(string name)
+        {
+            if (name == null || !name.StartsWith("resource://", StringComparison.OrdinalIgnoreCase))
+            {
+                return name;
+            }
+            var id = name.Substring("resource://".Length).Split('?')[0].TrimEnd('/');
+            var parts = id.Split('.');
+            return parts.Length >= 2 ? parts[parts.Length - 2] + "." + parts[parts.Length - 1] : id;
         }
 
         private static string stripHtml(string html)
