@@ -1,7 +1,6 @@
 // Stand-in for FormsAppCompatActivity of Xamarin.Forms.Platform.Android (not available here): the activity that
 // hosts a Xamarin.Forms application; here it hands the application to the console screen.
 using System;
-using global::Android.OS;
 
 namespace Xamarin.Forms.Platform.Android
 {
@@ -13,11 +12,6 @@ namespace Xamarin.Forms.Platform.Android
         /// The layout of the toolbar that the navigation bar is drawn with (nothing is drawn here).
         /// </summary>
         public static int ToolbarResource { get; set; }
-
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-        }
 
         /// <summary>
         /// Shows the application's pages on the screen; the application starts (OnStart) once the
