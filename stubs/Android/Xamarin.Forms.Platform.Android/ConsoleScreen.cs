@@ -158,6 +158,18 @@ namespace Xamarin.Forms.Platform.Android
         internal static void Attach(Application application)
         {
             _application = application;
+            application.PropertyChanged += (sender, args) =>
+            {
+                // Android's platform starts a new navigation model for a new main page: the modal
+                // pages of the old one are gone.
+                if (args.PropertyName == nameof(Application.MainPage) && application.MainPage != null)
+                {
+                    for (int i = application.MainPage.Navigation.ModalStack.Count; i > 0; i--)
+                    {
+                        application.MainPage.Navigation.PopModalAsync(false);
+                    }
+                }
+            };
             MessagingCenter.Subscribe<Page, AlertArguments>(_subscriber, Page.AlertSignalName, (page, args) => onAlert(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(_subscriber, Page.ActionSheetSignalName, (page, args) => onActionSheet(args));
             MessagingCenter.Subscribe<Page, PromptArguments>(_subscriber, Page.PromptSignalName, (page, args) => onPrompt(args));
@@ -966,7 +978,8 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
                 enable(page);
                 page.SendAppearing();
             }
-            if (!_inCommand && signature() != _lastSignature)
+            // A closed activity shows nothing more.
+            if (!_inCommand && !MainLooper.Current.HasQuit && signature() != _lastSignature)
             {
                 show();
             }
