@@ -28,6 +28,7 @@ namespace WebService
             AddSystem();
             AddAuth();
             AddDocuments();
+            AddTasks();
         }
 
         /// <summary>
@@ -45,7 +46,7 @@ namespace WebService
             if (session == null && !method.Anonymous)
                 throw new ServerError("not signed in (unknown ticket)"); // the app looks for "not signed in" (PROTOCOL.md)
             call.Session = session;
-            call.User = session == null ? null : call.State.FindUserById(session.UserId);
+            call.User = session == null ? null : call.State.FindUserById(session.ActAsUserId ?? session.UserId);
             return method.Handler(call);
         }
     }
@@ -66,7 +67,7 @@ namespace WebService
         public JObject Parameters { get; }
         public string Language { get; }
         public Session Session { get; set; }
-        /// <summary>The signed-in user; null in an anonymous call without a ticket.</summary>
+        /// <summary>The signed-in user, or the one whose rights the session uses; null in an anonymous call without a ticket.</summary>
         public User User { get; set; }
 
         /// <summary>The text in the caller's language: English for "en", else Russian.</summary>

@@ -17,6 +17,7 @@ namespace WebService
         public List<Folder> Folders { get; set; } = new List<Folder>();
         public List<Doc> Documents { get; set; } = new List<Doc>();
         public List<TaskItem> Tasks { get; set; } = new List<TaskItem>();
+        public List<Delegation> Delegations { get; set; } = new List<Delegation>();
     }
 
     public class PasswordRecovery
@@ -193,10 +194,23 @@ namespace WebService
         public string IsAgree { get; set; } = "";
     }
 
+    /// <summary>
+    /// FromId gave their rights to ToId for the days DateFrom to DateTo (ADDDELEGATEUSER).
+    /// </summary>
+    public class Delegation
+    {
+        public string FromId { get; set; }
+        public string ToId { get; set; }
+        public DateTime DateFrom { get; set; }
+        public DateTime DateTo { get; set; }
+    }
+
     public class Session
     {
         public string Ticket { get; set; }
         public string UserId { get; set; }
+        /// <summary>The user whose rights the session uses (DELEGATEFROMUSER); null: its own.</summary>
+        public string ActAsUserId { get; set; }
         public DateTime Started { get; set; }
     }
 
