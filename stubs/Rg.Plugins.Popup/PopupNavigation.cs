@@ -1,4 +1,9 @@
-// Stand-in for the Rg.Plugins.Popup package (not served here): popups go on the modal stack of the page's navigation.
+// Stand-in for the Rg.Plugins.Popup package (not served here): popups go on a stack of their own that covers
+// every page (as on the device they cover the whole window); a popup belongs to the application's main page and
+// navigates with its navigation, so the modal stack it sees is the application's, without the popups.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Pages;
@@ -9,6 +14,8 @@ namespace Rg.Plugins.Popup.Contracts
 {
     public interface IPopupNavigation
     {
+        IReadOnlyList<PopupPage> PopupStack { get; }
+
         Task PushAsync(PopupPage page, bool animate = true);
         Task PopAsync(bool animate = true);
     }
@@ -18,21 +25,31 @@ namespace Rg.Plugins.Popup.Services
 {
     public class PopupNavigation : IPopupNavigation
     {
-        private readonly INavigation _navigation;
+        public static IPopupNavigation Instance { get; } = new PopupNavigation();
 
-        public PopupNavigation(INavigation navigation)
-        {
-            _navigation = navigation;
-        }
+        private readonly List<PopupPage> _stack = new List<PopupPage>();
+
+        public IReadOnlyList<PopupPage> PopupStack => _stack;
 
         public Task PushAsync(PopupPage page, bool animate = true)
         {
-            return _navigation.PushModalAsync(page, animate);
+            var main = Application.Current.MainPage;
+            page.Parent = main;
+            ((Xamarin.Forms.Internals.NavigationProxy)page.Navigation).Inner = main.Navigation;
+            _stack.Add(page);
+            return Task.CompletedTask;
         }
 
         public Task PopAsync(bool animate = true)
         {
-            return _navigation.PopModalAsync(animate);
+            var page = _stack.LastOrDefault();
+            if (page == null)
+            {
+                throw new IndexOutOfRangeException("No Page in PopupStack");
+            }
+            _stack.Remove(page);
+            page.Parent = null;
+            return Task.CompletedTask;
         }
     }
 }
@@ -43,12 +60,12 @@ namespace Rg.Plugins.Popup.Extensions
     {
         public static Task PushPopupAsync(this INavigation navigation, PopupPage page, bool animate = true)
         {
-            return new PopupNavigation(navigation).PushAsync(page, animate);
+            return PopupNavigation.Instance.PushAsync(page, animate);
         }
 
         public static Task PopPopupAsync(this INavigation navigation, bool animate = true)
         {
-            return new PopupNavigation(navigation).PopAsync(animate);
+            return PopupNavigation.Instance.PopAsync(animate);
         }
     }
 }

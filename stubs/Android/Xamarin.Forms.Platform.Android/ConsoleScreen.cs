@@ -723,7 +723,7 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
 
         /// <summary>
         /// The hardware back key as the Android platform hands it to the pages: the page on top (the top
-        /// modal, else the main page) gets it; an open side menu closes first. Returns whether a page
+        /// popup, else the top modal, else the main page) gets it; an open side menu closes first. Returns whether a page
         /// handled it.
         /// </summary>
         public static bool SendBackPressed()
@@ -736,6 +736,15 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
             foreach (var flyout in chain(root, true).OfType<FlyoutPage>())
             {
                 hookFlyout(flyout);
+            }
+            if (root is Rg.Plugins.Popup.Pages.PopupPage)
+            {
+                // A popup that does not handle the key itself is closed.
+                if (!root.SendBackButtonPressed())
+                {
+                    Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
+                }
+                return true;
             }
             return root.SendBackButtonPressed();
         }
@@ -868,11 +877,11 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
             {
                 return null;
             }
-            return main.Navigation.ModalStack.LastOrDefault() ?? main;
+            return (Page)Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.LastOrDefault() ?? main.Navigation.ModalStack.LastOrDefault() ?? main;
         }
 
         /// <summary>
-        /// The roots shown now: the top modal, and under a popup the page it covers too.
+        /// The roots shown now: the top modal (else the main page) and the popups that cover it.
         /// </summary>
         private static List<Page> visibleRoots()
         {
@@ -882,16 +891,8 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
             {
                 return roots;
             }
-            var stack = new List<Page> { main };
-            stack.AddRange(main.Navigation.ModalStack);
-            for (int i = stack.Count - 1; i >= 0; i--)
-            {
-                roots.Insert(0, stack[i]);
-                if (!(stack[i] is Rg.Plugins.Popup.Pages.PopupPage))
-                {
-                    break;
-                }
-            }
+            roots.Add(main.Navigation.ModalStack.LastOrDefault() ?? main);
+            roots.AddRange(Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack);
             return roots;
         }
 
