@@ -18,7 +18,9 @@ namespace Xamarin.Forms
             }
             Device.PlatformServices = new ConsolePlatformServices(Path.Combine(activity.FilesDir.AbsolutePath, ".isolated-storage"));
             Device.Info = new ConsoleDeviceInfo();
-            Device.SetIdiom(TargetIdiom.Phone);
+            // As on Android: a screen whose smaller side has 600 dp or more is a tablet's.
+            var size = Device.Info.ScaledScreenSize;
+            Device.SetIdiom(System.Math.Min(size.Width, size.Height) >= 600 ? TargetIdiom.Tablet : TargetIdiom.Phone);
             Device.SetFlowDirection(FlowDirection.LeftToRight);
             DependencyService.Register<ISystemResourcesProvider, ConsoleSystemResourcesProvider>();
             IsInitialized = true;
