@@ -84,7 +84,12 @@ namespace WebService
         {
             var path = http.Request.Path.Value ?? "";
             var method = http.Request.Method;
-            if (HttpMethods.IsPost(method) && EndsWith(path, "/webservice.asmx/Execute"))
+            // As in ASP.NET, the first .asmx of the path is the service and all after it the web
+            // method's name: ".../webservice.asmx/ws/webservice.asmx/Execute" names none.
+            var service = path.IndexOf(".asmx/", StringComparison.OrdinalIgnoreCase);
+            if (service >= 0 && path.IndexOf('/', service + ".asmx/".Length) >= 0)
+                await Fail(http, 500, "Unknown web method name: " + path.Substring(service + ".asmx/".Length));
+            else if (HttpMethods.IsPost(method) && EndsWith(path, "/webservice.asmx/Execute"))
                 await Execute(http, state, log);
             else if (HttpMethods.IsPost(method) && EndsWith(path, "/webservice.asmx/Login"))
                 await Reply(http, Auth.Login(state, await ReadBody(http), Language(http)));
