@@ -85,6 +85,9 @@ namespace Common.CoreDroid
             DependencyService.Register<IUpdateProvider, UpdateProvider>();
             DependencyService.Register<IFirebaseAnalytics, FirebaseAnalytics>();
             DependencyService.RegisterSingleton<IApplicationProvider>(new ApplicationProvider(this));
+            DependencyService.Register<EUSignStandardCommon.ISignatureRepository, Common.EUSignDroid.SignatureRepository>();
+            DependencyService.Register<EUSignStandardCommon.ISignatureHelper, Common.EUSignDroid.SignatureHelper>();
+            DependencyService.Register<EUSignStandardCommon.Interfaces.EUStorageBase, Common.EUSignDroid.Providers.EUStorage>();
         }
     }
 }
