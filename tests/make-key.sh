@@ -7,7 +7,8 @@
 # In <folder>: ca.key, ca.crt (the CA, made once per folder; its name is the first certification centre of the
 # server stand-in's list), <login>.key (PKCS#8), <login>.crt, <login>.pfx (the key file, with the password),
 # <login>.token (a USB token holding the key file, for $DM_HOME/usb.json). With data.json (the server stand-in's
-# data), <folder>/data.json is that data with the user's certificate and Mobile ID key added, and
+# data), <folder>/data.json is that data with the CA's certificate and the user's certificate and Mobile ID key
+# added, and
 # <folder>/files links to the data's files folder: run the server with --data <folder>/data.json.
 set -euo pipefail
 folder=$1 login=$2 name=$3 password=$4 data=${5:-}
@@ -39,5 +40,7 @@ if [ -n "$data" ]; then
     data=$(cd "$OLDPWD" && realpath "$data")
     [ -f data.json ] || cp "$data" data.json
     [ -e files ] || ln -s "$(dirname "$data")/files" files
+    ca=$(openssl x509 -in ca.crt -outform DER | base64 -w0)
+    sed -i "s|\"caCertificates\": \[\]|\"caCertificates\": [ \"$ca\" ]|" data.json
     sed -i "s|\"login\": \"$login\",|\"login\": \"$login\", \"certificate\": \"$certificate\", \"mobileIdKey\": \"$key\",|" data.json
 fi

@@ -29,6 +29,7 @@ namespace WebService
             AddAuth();
             AddDocuments();
             AddTasks();
+            AddSigning();
         }
 
         /// <summary>

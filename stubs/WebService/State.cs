@@ -18,6 +18,10 @@ namespace WebService
         public List<Doc> Documents { get; set; } = new List<Doc>();
         public List<TaskItem> Tasks { get; set; } = new List<TaskItem>();
         public List<Delegation> Delegations { get; set; } = new List<Delegation>();
+        /// <summary>The CA list and CA certificates GETCASANDCERTIFICATEFILES serves (Handlers/Signing.cs).</summary>
+        public Certification Certification { get; set; } = new Certification();
+        /// <summary>The signatures of attachments (SIGNATTACHMENT).</summary>
+        public List<SignatureEntry> Signatures { get; set; } = new List<SignatureEntry>();
     }
 
     public class PasswordRecovery
@@ -62,6 +66,10 @@ namespace WebService
         public bool NeedChangePassword { get; set; }
         /// <summary>Ids of the users whose tasks this user executes as their helper (HELPEREXEC).</summary>
         public List<string> HelperOf { get; set; } = new List<string>();
+        /// <summary>The user's signing certificate (base64 DER): sign-in by a signature (LOGINALTERNATIVE type 5).</summary>
+        public string Certificate { get; set; }
+        /// <summary>The private key (base64 PKCS#8) of the user's Mobile ID, for the certificate above (MOBILEID).</summary>
+        public string MobileIdKey { get; set; }
     }
 
     /// <summary>
@@ -232,6 +240,10 @@ namespace WebService
         public string UploadFolder { get; }
         public Dictionary<string, Session> Sessions { get; } = new Dictionary<string, Session>();
         public List<CrashReportEntry> CrashReports { get; } = new List<CrashReportEntry>();
+        /// <summary>GUIDs given to sign for a sign-in (GETAUTHGUID), each usable once.</summary>
+        public HashSet<string> AuthGuids { get; } = new HashSet<string>();
+        /// <summary>Files attached to other objects than documents and tasks (ADDATTACHMENT, e.g. the app's log).</summary>
+        public List<ObjectAttachment> ObjectAttachments { get; } = new List<ObjectAttachment>();
 
         public ServerState(string dataFile)
         {

@@ -40,6 +40,9 @@ namespace Android.Host
                 return 1;
             }
 
+            // As on Android, the app's ApplicationData folder is .config in its files folder (XDG_CONFIG_HOME here).
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Application.Context.FilesDir.AbsolutePath, ".config")).FullName);
+
             ConsoleScreen.AddCommand("link", "link <url>         open a link: a view intent to the app's activity for its scheme", link);
             ConsoleScreen.AddCommand("push", "push <json>        a push message with this data arrives, e.g. push {\"message\":\"New task\",\"TASKID\":5}", push);
 
