@@ -170,6 +170,10 @@ namespace Xamarin.Forms.Platform.Android
                     }
                 }
             };
+            // As Android's platform does, the pages a modal page covers or uncovers learn it as it is pushed or
+            // popped, before the code that pushed or popped it goes on.
+            application.ModalPushed += (sender, args) => updateVisible();
+            application.ModalPopped += (sender, args) => updateVisible();
             MessagingCenter.Subscribe<Page, AlertArguments>(_subscriber, Page.AlertSignalName, (page, args) => onAlert(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(_subscriber, Page.ActionSheetSignalName, (page, args) => onActionSheet(args));
             MessagingCenter.Subscribe<Page, PromptArguments>(_subscriber, Page.PromptSignalName, (page, args) => onPrompt(args));
@@ -962,6 +966,16 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
             {
                 return;
             }
+            updateVisible();
+            // A closed activity shows nothing more.
+            if (!_inCommand && !MainLooper.Current.HasQuit && signature() != _lastSignature)
+            {
+                show();
+            }
+        }
+
+        private static void updateVisible()
+        {
             var visible = visibleRoots().SelectMany(r => chain(r, true)).Distinct().ToList();
             var gone = _visible.Where(p => !visible.Contains(p)).Reverse().ToList();
             var come = visible.Where(p => !_visible.Contains(p)).ToList();
@@ -978,11 +992,6 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
             {
                 enable(page);
                 page.SendAppearing();
-            }
-            // A closed activity shows nothing more.
-            if (!_inCommand && !MainLooper.Current.HasQuit && signature() != _lastSignature)
-            {
-                show();
             }
         }
 
