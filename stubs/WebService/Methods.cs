@@ -29,7 +29,10 @@ namespace WebService
             AddAuth();
             AddDocuments();
             AddTasks();
+            // before AddSigning, which adds LOGINALTERNATIVE type 5 over this one's types
+            AddAlternativeSignIn();
             AddSigning();
+            AddLibrary();
         }
 
         /// <summary>
@@ -46,6 +49,7 @@ namespace WebService
                 call.State.Sessions.TryGetValue(ticket, out session);
             if (session == null && !method.Anonymous)
                 throw new ServerError("not signed in (unknown ticket)"); // the app looks for "not signed in" (PROTOCOL.md)
+            call.Ticket = ticket;
             call.Session = session;
             call.User = session == null ? null : call.State.FindUserById(session.ActAsUserId ?? session.UserId);
             return method.Handler(call);
@@ -67,6 +71,10 @@ namespace WebService
         public ServerState State { get; }
         public JObject Parameters { get; }
         public string Language { get; }
+        /// <summary>The ticket the call came with (also one that names no session).</summary>
+        public string Ticket { get; set; }
+        /// <summary>The service address the call came to (…/webservice.asmx).</summary>
+        public string ServiceUrl { get; set; }
         public Session Session { get; set; }
         /// <summary>The signed-in user, or the one whose rights the session uses; null in an anonymous call without a ticket.</summary>
         public User User { get; set; }

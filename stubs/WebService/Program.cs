@@ -16,6 +16,9 @@
 //          POST .../webservice.asmx/ChangePassword  {login, oldpwd, newpwd, ticket} -> {Success, FailReason}
 //          POST .../addfile.ashx                    multipart part "uploadedfile" -> stored name (text)
 //          GET  .../getfile.ashx?file=NAME[&folder=content] -> the file
+//          POST .../gps.ashx                        {propid, o: [[lat, lon], ...]} -> true (GPS.LOGINDEVICE gives the URL)
+// A second port that wants a client certificate (see ClientCertificates.cs):
+//          --tls-url https://127.0.0.1:5096 --tls-cert server.pem --client-ca ca.pem
 using System;
 using System.IO;
 using System.Linq;
@@ -60,6 +63,8 @@ namespace WebService
             if (string.IsNullOrEmpty(dataFile))
                 dataFile = Path.Combine(AppContext.BaseDirectory, "data.json");
             builder.Services.AddSingleton(new ServerState(dataFile));
+            if (!string.IsNullOrEmpty(builder.Configuration["tls-url"]))
+                ClientCertificates.Listen(builder);
 
             var app = builder.Build();
             var state = app.Services.GetRequiredService<ServerState>();
@@ -99,6 +104,8 @@ namespace WebService
                 await AddFile(http, state);
             else if (HttpMethods.IsGet(method) && EndsWith(path, "/getfile.ashx"))
                 await GetFile(http, state);
+            else if (HttpMethods.IsPost(method) && EndsWith(path, "/gps.ashx"))
+                await Reply(http, Library.PostPositions(state, await ReadBody(http)));
             else
                 await Fail(http, 404, "Not found: " + method + " " + path);
         }
@@ -109,7 +116,10 @@ namespace WebService
             var name = (body?.Value<string>("method") ?? "").Trim().ToUpperInvariant();
             try
             {
-                var context = new CallContext(state, body?["parameters"] as JObject, Language(http));
+                var context = new CallContext(state, body?["parameters"] as JObject, Language(http))
+                {
+                    ServiceUrl = http.Request.Scheme + "://" + http.Request.Host + http.Request.PathBase + http.Request.Path.Value.Substring(0, http.Request.Path.Value.Length - "/Execute".Length),
+                };
                 object result;
                 lock (state.Lock)
                 {

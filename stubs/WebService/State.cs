@@ -64,6 +64,8 @@ namespace WebService
         public string Phone { get; set; }
         public string Photo { get; set; }
         public bool NeedChangePassword { get; set; }
+        /// <summary>"sms" or "email": a password sign-in also asks for a temporary password sent there.</summary>
+        public string TempPasswordBy { get; set; }
         /// <summary>Ids of the users whose tasks this user executes as their helper (HELPEREXEC).</summary>
         public List<string> HelperOf { get; set; } = new List<string>();
         /// <summary>The user's signing certificate (base64 DER): sign-in by a signature (LOGINALTERNATIVE type 5).</summary>
@@ -231,7 +233,7 @@ namespace WebService
     /// <summary>
     /// Everything the server knows. Calls run one at a time under Lock.
     /// </summary>
-    public class ServerState
+    public partial class ServerState
     {
         public readonly object Lock = new object();
         public string DataFile { get; }

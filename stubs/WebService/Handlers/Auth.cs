@@ -24,6 +24,8 @@ namespace WebService
                     return Failed(c.T("Пользователь \"" + c.Str("login") + "\" не найден.", "Unknown user \"" + c.Str("login") + "\"."));
                 if (c.Str("password") != user.Password)
                     return Failed(c.T("Неверный пароль.", "Wrong password."));
+                if (!string.IsNullOrEmpty(user.TempPasswordBy))
+                    return AltSignIn.RequireTempPassword(c, user);
                 var session = state.NewSession(user);
                 return new Dictionary<string, object>
                 {
