@@ -36,7 +36,7 @@ rm -f "$login.csr" "$login.ext"
 
 if [ -n "$data" ]; then
     certificate=$(openssl x509 -in "$login.crt" -outform DER | base64 -w0)
-    key=$(openssl pkey -in "$login.key" -outform DER | base64 -w0)
+    key=$(openssl pkcs8 -topk8 -nocrypt -in "$login.key" -outform DER | base64 -w0)
     data=$(cd "$OLDPWD" && realpath "$data")
     [ -f data.json ] || cp "$data" data.json
     [ -e files ] || ln -s "$(dirname "$data")/files" files

@@ -372,9 +372,10 @@ namespace Common.CoreStandard.ViewModel
 			var key = Key as PrivateKey ?? readKeyFile(KeyFile);
 			if (key != null)
 			{
-				// Stored under the user and server of the last sign-in, where the sign-in page and
-				// the settings look for keys; the password is asked and checked here.
-				if (!await SignatureManager.SavePrivateKey(key.Name, key.KeyData, null, Settings.StorageUserId, Settings.ServerId, true))
+				// Stored under the user of the last sign-in and the server reached through the tunnel,
+				// where the sign-in page and the settings look for keys; the password is asked and
+				// checked here.
+				if (!await SignatureManager.SavePrivateKey(key.Name, key.KeyData, null, Settings.StorageUserId, serverIdOf(WebServiceUrl), true))
 				{
 					return null;
 				}
@@ -391,7 +392,7 @@ namespace Common.CoreStandard.ViewModel
 				return null;
 			}
 
-			var readResult = await SignatureManager.ReadPrivateKey(keyName, Settings.StorageUserId, Settings.ServerId, null);
+			var readResult = await SignatureManager.ReadPrivateKey(keyName, Settings.StorageUserId, serverIdOf(_editedUrl.WebServiceUrl), null);
 			if (!readResult.Success)
 			{
 				UserDialogs.Instance.Alert(readResult.Error, Resources.ErrorWhileKeyOpening);
@@ -400,6 +401,16 @@ namespace Common.CoreStandard.ViewModel
 
 			EUSettings.PrivateKeyName = keyName;
 			return keyName;
+		}
+
+		/// <summary>
+		/// The server id a sign-in through the tunnel gives (LoginHelper): the address as seen through
+		/// it. Keys of a secure address are stored for it, so a later edit and the settings after that
+		/// sign-in find them.
+		/// </summary>
+		private static string serverIdOf(string webServiceUrl)
+		{
+			return webServiceUrl.Split('?')[0].Trim().TrimEnd('/').ToLowerInvariant();
 		}
 
 		/// <summary>
