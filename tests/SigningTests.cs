@@ -1,12 +1,180 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography.X509Certificates;
 using Common.EUSignDroid;
+using Newtonsoft.Json.Linq;
+using WebService;
 using Xunit;
 
 namespace DM.Tests
 {
+    /// <summary>
+    /// Test key material, made once per run by tests/make-key.sh (openssl): a test CA and Иванов's key file
+    /// (PKCS#12, password KeyPassword) and USB token. The server knows his certificate and Mobile ID key and the
+    /// CA's certificate once Trust ran.
+    /// </summary>
+    public static class TestKeys
+    {
+        public const string KeyPassword = "пароль1";
+
+        private static readonly Lazy<string> folder = new Lazy<string>(() =>
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "dm-keys-" + Guid.NewGuid().ToString("N"));
+            var start = new ProcessStartInfo("bash") { RedirectStandardError = true };
+            foreach (var arg in new[] { Path.Combine(ServerFixture.Root, "tests", "make-key.sh"), dir, "ivanov", "Иванов Иван Иванович", KeyPassword })
+                start.ArgumentList.Add(arg);
+            using (var process = Process.Start(start))
+            {
+                var error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, "make-key.sh: " + error);
+            }
+            return dir;
+        });
+
+        public static string Folder => folder.Value;
+
+        public static string KeyFile => Path.Combine(Folder, "ivanov.pfx");
+
+        public static void Trust(ServerState state)
+        {
+            var user = state.FindUserByLogin("ivanov");
+            user.Certificate = Convert.ToBase64String(X509CertificateLoader.LoadCertificateFromFile(Path.Combine(Folder, "ivanov.crt")).RawData);
+            user.MobileIdKey = string.Concat(File.ReadAllLines(Path.Combine(Folder, "ivanov.key")).Where(l => !l.StartsWith("-----")));
+            var ca = Convert.ToBase64String(X509CertificateLoader.LoadCertificateFromFile(Path.Combine(Folder, "ca.crt")).RawData);
+            if (!state.Data.Certification.CaCertificates.Contains(ca))
+                state.Data.Certification.CaCertificates.Add(ca);
+        }
+    }
+
+    /// <summary>
+    /// The signing jobs (J24 settings, J07 sign-in by a signature, J08 secure connection, J23 signing documents),
+    /// run from the app's start with the signing library's stand-in (stubs/euscp) against the server stand-in.
+    /// </summary>
+    [Collection("server")]
     public class SigningTests
     {
+        private readonly ServerFixture _fixture;
+        private readonly string _host;
+
+        public SigningTests(ServerFixture fixture)
+        {
+            _fixture = fixture;
+            _host = new Uri(fixture.Server.BaseUrl).Authority;
+            TestKeys.Trust(fixture.Server.State);
+        }
+
+        /// <summary>
+        /// Signed in, the settings open: the CA list comes from the server.
+        /// </summary>
+        private string openSettings()
+        {
+            return AppTests.SignIn(_fixture.Server, "ivanov", "1111") + "menu\ntap 1\nrow 1\n";
+        }
+
+        /// <summary>
+        /// A password sign-in that chooses the certification centre in the settings (the CA list is downloaded
+        /// then), and a logout: the sign-in page shows again.
+        /// </summary>
+        private string chooseCentreAndLogOut()
+        {
+            return openSettings() + "pick 4 1\ntoolbar 1\ntap 1\nrow 2\ny\n";
+        }
+
+        private static string newHome()
+        {
+            return Path.Combine(Path.GetTempPath(), "dm-app-" + Guid.NewGuid().ToString("N"));
+        }
+
+        private static JObject preferences(string home)
+        {
+            return JObject.Parse(File.ReadAllText(Path.Combine(home, "preferences.json")));
+        }
+
+        [Fact]
+        public void J24_settings_choose_the_centre_a_key_file_a_USB_token_offline_mode_the_language_and_keep_the_log()
+        {
+            var home = newHome();
+            Directory.CreateDirectory(home);
+            File.WriteAllText(Path.Combine(home, "usb.json"),
+                "[{\"vendorId\": 1003, \"productId\": 37633, \"descriptorsFile\": \"" + Path.Combine(TestKeys.Folder, "ivanov.token") + "\"}]");
+            var output = AppTests.RunApp(openSettings()
+                + "pick 4 1\npick 6 1\n" + TestKeys.KeyFile + "\n" + TestKeys.KeyPassword + "\n"    // centre, key file
+                + "toggle 8\ntoggle 11\ntoggle 16\n"                                                  // token, offline, log
+                + "tap 17\n1\ntap 17\n2\ntap 17\n3\npick 2 3\nquit\n", home);                          // copy, save, mail; English
+
+            var last = output.Substring(output.LastIndexOf("> pick 2 3"));
+            Assert.Contains("picker Выберите центр сертификации: \"Тестовий ЦСК DM\"", last);
+            Assert.Contains("picker Выберите ключ: \"IVANOV.PFX\"", last);
+            Assert.Contains("cell: Ключ: | USB token 03EB:9301 #1", last);
+            Assert.Contains("[alert] Файл сохранен: " + Path.Combine(home, "files", "Documents", "itlog.log"), output);
+            Assert.Contains("[e-mail] Attachment: " + Path.Combine(home, "files", "Documents", "itlog.log"), output);
+            var saved = preferences(home);
+            Assert.Contains("Тестовий ЦСК DM", (string)saved["EUSettings.CertificationCenter"]);
+            Assert.Equal("IVANOV.PFX", (string)saved["EUSettings.PrivateKeyName"]);
+            Assert.Equal("True", (string)saved["EUSettings.UseHardwareKey"]);
+            Assert.Contains("USB token 03EB:9301 #1", (string)saved["EUSettings.HardwareKey"]);
+            Assert.Equal("True", (string)saved["EUSettings.IsOfflineMode"]);
+            Assert.Equal("en", (string)saved["KEY_CULTURE"]);
+            Assert.Contains("EDS ReadPrivateKeyBinary - End", File.ReadAllText(Path.Combine(home, "files", "Documents", "itlog.log")));
+            Assert.True(File.Exists(Path.Combine(home, "files", "FenmeNix.EUKeys")));
+        }
+
+        [Fact]
+        public void A_key_file_with_a_wrong_password_is_not_kept()
+        {
+            var home = newHome();
+            var output = AppTests.RunApp(openSettings() + "pick 4 1\npick 6 1\n" + TestKeys.KeyFile + "\nwrong\nquit\n", home);
+
+            Assert.Contains("[alert] Личный ключ не загружен", output);
+            Assert.Contains("picker Выберите ключ: \"\"  { 1) Добавить новую настройку }", output.Substring(output.LastIndexOf("[alert]")));
+            Assert.False(File.Exists(Path.Combine(home, "files", "FenmeNix.EUKeys")));
+        }
+
+        [Fact]
+        public void J07_sign_in_with_a_key_file_and_by_Mobile_ID_opens_the_main_page()
+        {
+            var home = newHome();
+            var sessions = _fixture.Server.State.Sessions.Count;
+            var output = AppTests.RunApp(chooseCentreAndLogOut()
+                + "tab 1\ntap 10\ntap 4\n" + TestKeys.KeyFile + "\ntype 5 " + TestKeys.KeyPassword + "\ntap 6\n"
+                + "menu\ntap 1\nrow 2\ny\ntab 1\ntap 10\ntoggle 1\npick 2 1\ntype 3 380440000101\ntap 4\nquit\n", home);
+
+            var byKey = output.Substring(output.IndexOf("> tap 6"), output.IndexOf("> menu", output.IndexOf("> tap 6")) - output.IndexOf("> tap 6"));
+            Assert.Contains("(DocsListPage, modal", byKey);
+            Assert.Contains("(DocsListPage, modal", output.Substring(output.LastIndexOf("> tap 4")));
+            // The password sign-in, the key's and Mobile ID's: each opened a session of Иванов.
+            Assert.Equal(sessions + 3, _fixture.Server.State.Sessions.Count);
+            Assert.Equal("u1", _fixture.Server.State.Sessions[(string)preferences(home)["KEY_TICKET"]].UserId);
+        }
+
+        [Fact]
+        public void J08_a_secure_connection_with_a_key_tunnels_to_the_server_is_edited_and_disconnected()
+        {
+            var home = newHome();
+            var port = new Uri(_fixture.Server.BaseUrl).Port;
+            var output = AppTests.RunApp(chooseCentreAndLogOut()
+                + "tab 2\ntoolbar 2\ntype 1 Защищённый\ntype 2 127.0.0.1\ntype 3 " + port + "\ntype 4 http://127.0.0.1:8080/ws/webservice.asmx\n"
+                + "pick 5 1\ntap 7\n" + TestKeys.KeyFile + "\ntap 8\n" + TestKeys.KeyPassword + "\n"           // add: through the tunnel
+                + "tab 1\ntype 1 ivanov\ntype 2 1111\ntap 5\nmenu\ntap 1\nrow 2\ny\n"                        // sign in through it
+                + "tab 2\nrow 2\npick 5 2\ntap 8\n" + TestKeys.KeyPassword + "\n"                               // edit: another centre
+                + "row 1\ntap 5\nquit\n", home);                                                               // the plain address: disconnect
+
+            // The secure address added, edited, and the plain one chosen again.
+            Assert.Equal(3, output.Substring(output.IndexOf("> toolbar 2")).Split("[toast] Подключение удалось успешно.").Length - 1);
+            Assert.Contains("(DocsListPage, modal", output.Substring(output.IndexOf("> tap 5", output.IndexOf("> toolbar 2"))));
+            var saved = preferences(home);
+            var secure = JArray.Parse((string)saved["KEY_URLS"]).Single(u => (bool)u["IsSecure"]);
+            var tunnel = new Uri((string)secure["FullWebServiceUrl"]);
+            Assert.Equal((int)secure["LocalPort"], tunnel.Port);
+            Assert.NotEqual(port, tunnel.Port);
+            Assert.Equal("Другий тестовий ЦСК", (string)secure["CertificationCenter"]["issuerCNs"][0]);
+            Assert.Equal("IVANOV.PFX", ((string)secure["FileKeyName"]).ToUpperInvariant());
+            Assert.Equal(_fixture.Server.ServiceUrl, (string)saved["KEY_URL"]);
+        }
         [Fact]
         public void Strings_cross_to_the_library_in_cp1251_and_come_back()
         {
