@@ -53,6 +53,25 @@ namespace DM.Tests
         }
 
         [Fact]
+        public void J25_acting_for_a_user_who_delegated_shows_his_folders_and_my_rights_are_delegated_for_a_period()
+        {
+            using (var server = newServer())
+            {
+                var output = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111")
+                    + "menu\ntap 1\nrow 1\ntap 14\ntype 1 Пет\ntap 2\ndate 4 2030-01-10\ndate 5 2030-01-31\ntap 6\n"
+                    + "tap 12\nrow 2\ntoolbar 1\nmenu\nquit\n");
+
+                Assert.Contains("[2] row: Сидоров Пётр Олегович", output);
+                var menu = output.Substring(output.LastIndexOf("> menu"));
+                Assert.Contains("row: Мои документы | 1", menu);
+                Assert.Contains("row: На согласование\n", menu.Replace("\r", ""));
+                Assert.Contains(server.State.Sessions.Values, s => s.UserId == "u1" && s.ActAsUserId == "u3");
+                var delegation = server.State.Data.Delegations.Single(d => d.FromId == "u1");
+                Assert.Equal(("u2", new DateTime(2030, 1, 10), new DateTime(2030, 1, 31)), (delegation.ToId, delegation.DateFrom.Date, delegation.DateTo.Date));
+            }
+        }
+
+        [Fact]
         public void J26_a_push_asks_first_then_opens_the_task_or_the_document_and_a_payload_with_neither_key_opens_nothing()
         {
             using (var server = newServer())
