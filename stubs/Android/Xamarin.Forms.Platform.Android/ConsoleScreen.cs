@@ -1241,6 +1241,11 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
                     {
                         text("(web: " + url.Url + ")", indent, collector, w);
                     }
+                    else if (stringProperty(web, "Uri") is string file && file.Length > 0)
+                    {
+                        // A document viewer (a web view with the local file in Uri) shows the file.
+                        text("(file: " + System.IO.Path.GetFileName(file) + ")", indent, collector, w);
+                    }
                     return;
                 case Image image:
                     if (collector != null && imageName(image.Source) is string name)

@@ -1,6 +1,6 @@
 // Stand-in for the app's server (webservice.asmx, which can't be had), not the real one.
-// Folders and document lists: DESKTOP.GETTASKSFOLDERS, DOCMANAGER.GETTASKS; the row builders
-// (the D-fields of PROTOCOL.md §4) for later document calls.
+// Folders and document lists: DESKTOP.GETTASKSFOLDERS, DOCMANAGER.GETTASKS, DESKTOP.GETSEARCHDOCUMENTS;
+// the row builders (the D-fields of PROTOCOL.md §4) for later document calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,21 @@ namespace WebService
                 var count = c.Int("COUNT");
                 return count > 0 ? rows.Take(count).ToList() : rows;
             });
+
+            // {SEARCHTEXT} -> [row]: my rows of every folder, active or done, each once, whose
+            // caption, type, organisation, text or task name or text holds SEARCHTEXT (any case).
+            Add("DESKTOP.GETSEARCHDOCUMENTS", false, c =>
+            {
+                var text = c.Str("SEARCHTEXT").Trim();
+                var seen = new HashSet<string>();
+                return Rows.List(c, "", new[] { "", "*", "+", "-" })
+                    .Where(r => seen.Add(r["ID"] + "|" + r["ARSO"] + "|" + r["KEYVALUE"] + "|" + r["KIDCOPY"]))
+                    .Where(r => new[] { "DOC_CAPTION", "DOC_TYPE", "DOC_ORG", "DOC_TEXT", "NAME", "DESCRIPT" }
+                        .Any(k => ((string)r[k]).IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0))
+                    .ToList();
+            });
+
+            AddDocumentView();
         }
     }
 
@@ -40,9 +55,9 @@ namespace WebService
         /// The rows of a folder ("" = every folder) that pass the call's filter: STATUS (codes split at
         /// ","; ",*" = active "" and "*", "+,-" = done and rejected), INCONTROL (&gt; 0: only tasks I
         /// gave), HELPEREXEC (also the tasks of the users I am the helper of), DATEFROM and DATETO
-        /// (inclusive days, on the date the task or document was added).
+        /// (inclusive days, on the date the task or document was added). Given statuses replace STATUS.
         /// </summary>
-        public static List<Dictionary<string, object>> List(CallContext c, string folderCode)
+        public static List<Dictionary<string, object>> List(CallContext c, string folderCode, IEnumerable<string> statusCodes = null)
         {
             var me = c.User.Id;
             var performers = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { me };
@@ -52,7 +67,7 @@ namespace WebService
                 .Where(f => string.IsNullOrEmpty(folderCode) || f.Code == folderCode)
                 .Select(f => (f.Kind ?? "").ToLowerInvariant())
                 .ToList();
-            var statuses = new HashSet<string>(c.Str("STATUS", ",*").Split(',').Select(s => s.Trim()));
+            var statuses = new HashSet<string>(statusCodes ?? c.Str("STATUS", ",*").Split(',').Select(s => s.Trim()));
             var from = c.Date("DATEFROM")?.Date ?? DateTime.MinValue;
             var to = c.Date("DATETO")?.Date.AddDays(1) ?? DateTime.MaxValue;
             var inControl = c.Int("INCONTROL") > 0;
