@@ -1252,6 +1252,11 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
                     {
                         collector.Images.Add(name);
                     }
+                    else if (collector == null && image.Source is UriImageSource loaded)
+                    {
+                        // An image loaded from an address (e.g. a user's photo from the server) shows it.
+                        text("(image: " + loaded.Uri + ")", indent, null, w);
+                    }
                     return;
                 case ListView list:
                     walkList(list, indent, w);

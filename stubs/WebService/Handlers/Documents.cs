@@ -29,14 +29,15 @@ namespace WebService
                 return count > 0 ? rows.Take(count).ToList() : rows;
             });
 
-            // {SEARCHTEXT} -> [row]: my rows of every folder, active or done, each once, whose
-            // caption, type, organisation, text or task name or text holds SEARCHTEXT (any case).
+            // {SEARCHTEXT} -> [row]: my rows of every folder, active or done, one a document (the
+            // newest; an independent task is its own), whose caption, type, organisation, text or task
+            // name or text holds SEARCHTEXT (any case).
             Add("DESKTOP.GETSEARCHDOCUMENTS", false, c =>
             {
                 var text = c.Str("SEARCHTEXT").Trim();
                 var seen = new HashSet<string>();
                 return Rows.List(c, "", new[] { "", "*", "+", "-" })
-                    .Where(r => seen.Add(r["ID"] + "|" + r["ARSO"] + "|" + r["KEYVALUE"] + "|" + r["KIDCOPY"]))
+                    .Where(r => seen.Add((string)r["ARSO"] + r["KEYVALUE"] == "" ? "task " + r["ID"] : r["ARSO"] + "|" + r["KEYVALUE"] + "|" + r["KIDCOPY"]))
                     .Where(r => new[] { "DOC_CAPTION", "DOC_TYPE", "DOC_ORG", "DOC_TEXT", "NAME", "DESCRIPT" }
                         .Any(k => ((string)r[k]).IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0))
                     .ToList();
