@@ -26,17 +26,18 @@ namespace DM.Tests
             return StubServer.Start(Path.Combine(ServerFixture.Root, "stubs", "WebService", "data.json"));
         }
 
-        private static string after(string output, string command)
+        private static string after(string output, string command, bool first = false)
         {
-            return output.Substring(output.LastIndexOf("> " + command + "\n", StringComparison.Ordinal));
+            return output.Substring(first ? output.IndexOf("> " + command + "\n", StringComparison.Ordinal)
+                : output.LastIndexOf("> " + command + "\n", StringComparison.Ordinal));
         }
 
         /// <summary>
-        /// What the app printed after the command up to the next one.
+        /// What the app printed after the (last or first) command up to the next one.
         /// </summary>
-        private static string between(string output, string command)
+        private static string between(string output, string command, bool first = false)
         {
-            var text = after(output, command);
+            var text = after(output, command, first);
             var next = text.IndexOf("\n> ", 1, StringComparison.Ordinal);
             return next < 0 ? text : text.Substring(0, next);
         }
@@ -87,18 +88,21 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J17_the_filter_shows_done_documents_and_a_helper_sees_the_tasks_of_the_user_she_helps()
+        public void J17_the_filter_chooses_done_documents_a_period_and_tasks_on_control_and_a_helper_sees_the_tasks_of_the_user_she_helps()
         {
             using (var server = newServer())
             {
                 server.State.FindUserByLogin("petrova").NeedChangePassword = false;
-                var done = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111") + "tap 3\ntoggle 3\noutside\nmenu\nquit\n");
+                var done = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111") + "tap 3\ntoggle 3\noutside\nmenu\nmenu\n"
+                    + "tap 3\ntoggle 1\ntoggle 8\ndate 5 2025-05-21\noutside\nmenu\nquit\n");
                 var helper = AppTests.RunApp(AppTests.SignIn(server, "petrova", "2222") + "tap 3\ntoggle 2\noutside\nquit\n");
 
                 Assert.Contains("[2] switch: off (disabled)", after(done, "toggle 3"));
-                var doneList = after(done, "outside");
-                Assert.Contains("Приказ № 7 «Об отпусках»", doneList);
-                Assert.Contains("[6] row: Мои документы | 1", after(done, "menu"));
+                Assert.Contains("Приказ № 7 «Об отпусках»", between(done, "outside", true));
+                Assert.Contains("[6] row: Мои документы | 1", between(done, "menu", true));
+                var period = after(done, "menu");
+                Assert.Contains("[4] row: На контроле | 1\n", period);
+                Assert.Contains("[2] row: На исполнение\n", period);
                 Assert.Contains("Организовать совещание", between(helper, "tap 5"));
                 Assert.DoesNotContain("Рассмотреть письмо", between(helper, "tap 5"));
                 Assert.Contains("Рассмотреть письмо", between(helper, "outside"));

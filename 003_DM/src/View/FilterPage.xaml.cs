@@ -40,6 +40,18 @@ namespace DM.View
         /// </summary>
         bool _helperExec = false;
 
+        /// <summary>
+        /// Период (даты фильтра) и контроль (мои, на контроле, задачи подчинённых: InControl 0, 1, 2)
+        /// </summary>
+        PeriodView _periodView;
+        List<Switch> _controlSwitches;
+
+        /// <summary>
+        /// Даты, показанные при открытии: фильтр меняется, только если их изменили
+        /// </summary>
+        System.DateTime _shownDateFrom;
+        System.DateTime _shownDateTo;
+
         public FilterPage()
         {
             InitializeComponent();
@@ -60,6 +72,32 @@ namespace DM.View
             _helperExec = filter.HelperExec;
 
             initView();
+            initPeriodAndControl(filter);
+        }
+
+        /// <summary>
+        /// Период и контроль под переключателями статуса. Без верхней границы (DateTo = MinValue)
+        /// период показывается по сегодняшний день.
+        /// </summary>
+        void initPeriodAndControl(DocumentFilter filter)
+        {
+            _periodView = new PeriodView(filter.DateFrom, filter.DateTo == System.DateTime.MinValue ? System.DateTime.Today : filter.DateTo);
+            var controlView = new ControlView();
+            _controlSwitches = new List<Switch>
+            {
+                controlView.FindByName<Switch>("mySwitch"),
+                controlView.FindByName<Switch>("onControlSwitch"),
+                controlView.FindByName<Switch>("subordinateTasksSwitch")
+            };
+            _controlSwitches[filter.InControl].IsToggled = true;
+
+            filterGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            filterGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            filterGrid.Children.Add(_periodView, 0, 2, 7, 8);
+            filterGrid.Children.Add(controlView, 0, 2, 8, 9);
+
+            _shownDateFrom = _periodView.FindByName<DatePicker>("DateFrom").Date;
+            _shownDateTo = _periodView.FindByName<DatePicker>("DateTo").Date;
         }
 
         /// <summary>
@@ -156,13 +194,35 @@ namespace DM.View
 
             filter.HelperExec = _helperExec;
 
+            // Only a period or control the user changed goes to the filter.
+            bool changedPeriodOrControl = updatePeriodAndControl(filter);
+
             // The helper choice only affects the Active list, so a helper change with Processed
             // selected saves quietly without reloading the folders.
-            if (filter.Status != _statusValue || (filter.Status == DocumentFilter.StatusItem.Active && changedHelper))
+            if (filter.Status != _statusValue || (filter.Status == DocumentFilter.StatusItem.Active && changedHelper) || changedPeriodOrControl)
             {
                 filter.Status = _statusValue;
                 MessagingCenter.Send<ApplicationBase>(ApplicationBase.Current, "ReloadFoldersAction");
             }
+        }
+
+        /// <summary>
+        /// Переносит изменённые даты периода и выбор контроля в фильтр; возвращает, изменилось ли что-то
+        /// </summary>
+        bool updatePeriodAndControl(DocumentFilter filter)
+        {
+            var dateFrom = _periodView.FindByName<DatePicker>("DateFrom").Date;
+            var dateTo = _periodView.FindByName<DatePicker>("DateTo").Date;
+            var inControl = _controlSwitches.FindIndex(sw => sw.IsToggled);
+            bool changed = dateFrom != _shownDateFrom || dateTo != _shownDateTo || inControl != filter.InControl;
+
+            if (dateFrom != _shownDateFrom)
+                filter.DateFrom = dateFrom;
+            if (dateTo != _shownDateTo)
+                filter.DateTo = dateTo;
+            filter.InControl = inControl;
+
+            return changed;
         }
 
         /// <summary>
