@@ -1,4 +1,5 @@
-// Stand-in for the Xam.Plugin.Media package (not served here): no camera on this host; photos and videos are picked by a path typed on the console.
+// Stand-in for the Xam.Plugin.Media package (not served here): photos and videos are picked by a path typed on the console;
+// the camera's shot is the file whose path is typed, stored as a new file in the app's Pictures or Movies folder.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -19,9 +20,9 @@ namespace Plugin.Media
             return Task.FromResult(true);
         }
 
-        public bool IsCameraAvailable => false;
-        public bool IsTakePhotoSupported => false;
-        public bool IsTakeVideoSupported => false;
+        public bool IsCameraAvailable => true;
+        public bool IsTakePhotoSupported => true;
+        public bool IsTakeVideoSupported => true;
         public bool IsPickPhotoSupported => true;
         public bool IsPickVideoSupported => true;
 
@@ -37,12 +38,28 @@ namespace Plugin.Media
 
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
         {
-            throw new NotSupportedException("No camera on this host.");
+            return take("photo", "Pictures", "IMG_");
         }
 
         public Task<MediaFile> TakeVideoAsync(StoreVideoOptions options)
         {
-            throw new NotSupportedException("No camera on this host.");
+            return take("video", "Movies", "VID_");
+        }
+
+        /// <summary>
+        /// The camera: what it shoots is the file typed on the console; the shot is kept as a new
+        /// file (IMG_/VID_ and the time) in the app's folder. An empty answer is the user's cancel.
+        /// </summary>
+        private static async Task<MediaFile> take(string kind, string folder, string prefix)
+        {
+            var shot = await pick(kind + " the camera takes");
+            if (shot == null)
+            {
+                return null;
+            }
+            var path = Path.Combine(DmHome.Path("files", folder), prefix + DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + Path.GetExtension(shot.Path));
+            File.Copy(shot.Path, path);
+            return new MediaFile(path);
         }
 
         private static async Task<MediaFile> pick(string kind)
