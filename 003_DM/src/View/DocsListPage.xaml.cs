@@ -151,12 +151,28 @@ namespace DM.View
 			if (doAsync)
 			{
 				await ViewModel.RefreshDocuments();
+				updateActiveFolderCount();
 				return;
 			}
 
 			UserDialogs.Instance.ShowLoading(DM.Properties.Resources.DocumentsLoading);
 			await ViewModel.RefreshDocuments();
 			UserDialogs.Instance.HideLoading();
+			updateActiveFolderCount();
+		}
+
+		/// <summary>
+		/// The menu's count of the active folder follows the list when a reload finds another number.
+		/// </summary>
+		private void updateActiveFolderCount()
+		{
+			if (ViewModel.Documents.Count == _activeFolderCount)
+			{
+				return;
+			}
+
+			_activeFolderCount = ViewModel.Documents.Count;
+			MessagingCenter.Send(ApplicationBase.Current, "UpdateActiveFolderCountAction", _activeFolderCount);
 		}
 
 		private void onItemSelected(object sender, SelectedItemChangedEventArgs e)

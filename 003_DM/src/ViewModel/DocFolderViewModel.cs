@@ -17,7 +17,7 @@ namespace DM.ViewModel
 
         public string Name { get => _name; set => SetPropertyChanged(ref _name, value); }
         public string Code { get => _code; set => SetPropertyChanged(ref _code, value); }
-        public int Count { get => _count; set => SetPropertyChanged(ref _count, value); }
+        public int Count { get => _count; set { if (SetPropertyChanged(ref _count, value)) OnPropertyChanged(nameof(IsCountVisible)); } }
         public bool IsCountVisible => Count > 0;
         public Color BackgroundColor { get => _backgroundColor; set => SetPropertyChanged(ref _backgroundColor, value); }
         public Color TextColor { get => _textColor; set => SetPropertyChanged(ref _textColor, value); }
