@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using Common.EUSignDroid;
 using Newtonsoft.Json.Linq;
 using WebService;
@@ -12,9 +13,9 @@ using Xunit;
 namespace DM.Tests
 {
     /// <summary>
-    /// Test key material, made once per run by tests/make-key.sh (openssl): a test CA and Иванов's key file
-    /// (PKCS#12, password KeyPassword) and USB token. The server knows his certificate and Mobile ID key and the
-    /// CA's certificate once Trust ran.
+    /// Test key material, made once per run by tests/make-key.sh (openssl): a test CA and the key files (PKCS#12,
+    /// password KeyPassword) and USB tokens of Иванов and Ярошенко. The server knows their certificates and Mobile
+    /// ID keys and the CA's certificate once Trust ran.
     /// </summary>
     public static class TestKeys
     {
@@ -23,14 +24,17 @@ namespace DM.Tests
         private static readonly Lazy<string> folder = new Lazy<string>(() =>
         {
             var dir = Path.Combine(Path.GetTempPath(), "dm-keys-" + Guid.NewGuid().ToString("N"));
-            var start = new ProcessStartInfo("bash") { RedirectStandardError = true };
-            foreach (var arg in new[] { Path.Combine(ServerFixture.Root, "tests", "make-key.sh"), dir, "ivanov", "Иванов Иван Иванович", KeyPassword })
-                start.ArgumentList.Add(arg);
-            using (var process = Process.Start(start))
+            foreach (var user in new[] { ("ivanov", "Иванов Иван Иванович"), ("yaroshenko", "Ярошенко Ольга Петровна") })
             {
-                var error = process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.True(process.ExitCode == 0, "make-key.sh: " + error);
+                var start = new ProcessStartInfo("bash") { RedirectStandardError = true };
+                foreach (var arg in new[] { Path.Combine(ServerFixture.Root, "tests", "make-key.sh"), dir, user.Item1, user.Item2, KeyPassword })
+                    start.ArgumentList.Add(arg);
+                using (var process = Process.Start(start))
+                {
+                    var error = process.StandardError.ReadToEnd();
+                    process.WaitForExit();
+                    Assert.True(process.ExitCode == 0, "make-key.sh: " + error);
+                }
             }
             return dir;
         });
@@ -41,9 +45,11 @@ namespace DM.Tests
 
         public static void Trust(ServerState state)
         {
-            var user = state.FindUserByLogin("ivanov");
-            user.Certificate = Convert.ToBase64String(X509CertificateLoader.LoadCertificateFromFile(Path.Combine(Folder, "ivanov.crt")).RawData);
-            user.MobileIdKey = string.Concat(File.ReadAllLines(Path.Combine(Folder, "ivanov.key")).Where(l => !l.StartsWith("-----")));
+            foreach (var user in state.Data.Users.Where(u => u.Login == "ivanov" || u.Login == "yaroshenko"))
+            {
+                user.Certificate = Convert.ToBase64String(X509CertificateLoader.LoadCertificateFromFile(Path.Combine(Folder, user.Login + ".crt")).RawData);
+                user.MobileIdKey = string.Concat(File.ReadAllLines(Path.Combine(Folder, user.Login + ".key")).Where(l => !l.StartsWith("-----")));
+            }
             var ca = Convert.ToBase64String(X509CertificateLoader.LoadCertificateFromFile(Path.Combine(Folder, "ca.crt")).RawData);
             if (!state.Data.Certification.CaCertificates.Contains(ca))
                 state.Data.Certification.CaCertificates.Add(ca);
@@ -72,7 +78,34 @@ namespace DM.Tests
         /// </summary>
         private string openSettings()
         {
-            return AppTests.SignIn(_fixture.Server, "ivanov", "1111") + "menu\ntap 1\nrow 1\n";
+            return openSettings(_fixture.Server, "ivanov", "1111");
+        }
+
+        private static string openSettings(RunningServer server, string login, string password)
+        {
+            return AppTests.SignIn(server, login, password) + "menu\ntap 1\nrow 1\n";
+        }
+
+        /// <summary>
+        /// Signed in, the centre and the user's key file chosen in the settings (its password is kept for the
+        /// session), back on the documents list.
+        /// </summary>
+        private static string chooseKey(RunningServer server, string login, string password)
+        {
+            return openSettings(server, login, password) + "pick 4 1\npick 6 1\n" + Path.Combine(TestKeys.Folder, login + ".pfx") + "\n"
+                + TestKeys.KeyPassword + "\ntoolbar 1\nmenu\n";
+        }
+
+        private static RunningServer newServer()
+        {
+            var server = StubServer.Start(Path.Combine(ServerFixture.Root, "stubs", "WebService", "data.json"));
+            TestKeys.Trust(server.State);
+            return server;
+        }
+
+        private static byte[] fileOf(RunningServer server, Attachment attachment)
+        {
+            return File.ReadAllBytes(server.State.FindFile(attachment.TempName));
         }
 
         /// <summary>
@@ -175,6 +208,74 @@ namespace DM.Tests
             Assert.Equal("IVANOV.PFX", ((string)secure["FileKeyName"]).ToUpperInvariant());
             Assert.Equal(_fixture.Server.ServiceUrl, (string)saved["KEY_URL"]);
         }
+        [Fact]
+        public void J23_an_attachment_is_signed_and_its_signatures_listed_and_verified()
+        {
+            using (var server = newServer())
+            {
+                var output = AppTests.RunApp(chooseKey(server, "ivanov", "1111") + "row 5\nlong 7\nrow 2\nlong 7\nrow 3\ntap 3\nquit\n");
+
+                Assert.Contains("[toast] Подпись создана", output);
+                Assert.Contains("[2] row: Иванов Иван Иванович | ", output.Substring(output.LastIndexOf("> row 3")));
+                Assert.Contains("award_green.png", output.Substring(output.LastIndexOf("> tap 3")));
+                var note = Signing.FindAttachment(server.State, 2).Attachment;
+                var signature = server.State.Data.Signatures.Single(s => s.AttachmentId == note.Id);
+                Assert.Equal("u1", signature.UserId);
+                Assert.NotNull(Signing.Verify(signature.Sign, fileOf(server, note)));
+                Assert.Equal("Иванов Иван Иванович", (string)signature.Params["FIO"]);
+                Assert.Equal("Тестовий ЦСК DM", (string)signature.Params["KEYCENTER"]);
+                Assert.Equal("+", (string)signature.Params["VERIFICATION"]);
+                Assert.NotNull(signature.VerificationDate);
+            }
+        }
+
+        [Fact]
+        public void J23_approving_signs_the_document_and_then_the_resolution()
+        {
+            using (var server = newServer())
+            {
+                var output = AppTests.RunApp(chooseKey(server, "yaroshenko", "5555") + "row 5\ntap 16\ntap 1\nrefresh 4\nrow 5\ntap 17\nquit\n");
+
+                Assert.Contains("Нет документов", output.Substring(output.LastIndexOf("> tap 17")));
+                var doc = server.State.FindDoc("ORDER", "3002", "0");
+                Assert.Equal("+", doc.Status);
+                var order = doc.Attachments.Single(a => a.FileName == "Приказ 8.txt");
+                var resolution = doc.Attachments.Single(a => a.FileName.StartsWith("Резолюция"));
+                foreach (var attachment in new[] { order, resolution })
+                {
+                    var signature = server.State.Data.Signatures.Single(s => s.AttachmentId == attachment.Id);
+                    Assert.NotNull(Signing.Verify(signature.Sign, fileOf(server, attachment)));
+                    Assert.Equal("Ярошенко Ольга Петровна", (string)signature.Params["FIO"]);
+                }
+            }
+        }
+
+        [Fact]
+        public void A_signature_over_other_data_fails_verification()
+        {
+            using (var server = newServer())
+            {
+                var letter = Signing.FindAttachment(server.State, 1).Attachment;
+                var ivanov = server.State.FindUserByLogin("ivanov");
+                var signature = new SignatureEntry
+                {
+                    Id = 1,
+                    AttachmentId = letter.Id,
+                    Sign = Signing.SignByMobileId(ivanov, Encoding.UTF8.GetBytes("other data")),
+                    UserId = ivanov.Id,
+                    DateAdd = DateTime.Now,
+                };
+                server.State.Data.Signatures.Add(signature);
+                letter.IsSign = true;
+
+                var output = AppTests.RunApp(openSettings(server, "ivanov", "1111") + "pick 4 1\ntoolbar 1\nmenu\nrow 5\nlong 6\nrow 3\ntap 3\nquit\n");
+
+                Assert.Contains("award_red.png", output.Substring(output.LastIndexOf("> tap 3")));
+                Assert.Equal("-", (string)signature.Params["VERIFICATION"]);
+                Assert.NotNull(signature.VerificationDate);
+            }
+        }
+
         [Fact]
         public void Strings_cross_to_the_library_in_cp1251_and_come_back()
         {
