@@ -155,10 +155,16 @@ namespace DM.Tests
             var reports = _fixture.Server.State.CrashReports.Count;
 
             dropFaultedTask("J13 crash " + Guid.NewGuid().ToString("N"), out var message);
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
+            // The exception is reported when the collector finalizes the task, and the report is sent after that.
+            Func<bool> reported = () => _fixture.Server.State.CrashReports.ToArray().Skip(reports).Any(r => r.Report.Contains(message));
+            for (var i = 0; i < 100 && !reported(); i++)
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Thread.Sleep(100);
+            }
 
-            Assert.Contains(_fixture.Server.State.CrashReports.Skip(reports), r => r.Report.Contains(message));
+            Assert.True(reported());
             Assert.IsType<ExceptionPage>(await waitForModal<ExceptionPage>());
             await ServerFixture.OnMain(() => Application.Current.MainPage.Navigation.PopModalAsync());
         }
