@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using Common.CoreStandard;
 using Common.CoreStandard.Helpers;
 using Common.CoreStandard.Interfaces;
 using Common.CoreStandard.Model;
@@ -212,6 +213,20 @@ namespace DM.Tests
             var log = Plugin.SimpleLogger.CrossSimpleLogger.Current.GetAllLogContent();
             Settings.IsLoggingEnabled = false;
             Assert.Contains("Analytics: DocumentOpened - TASKID=5", log);
+        }
+
+        [Fact]
+        public async Task J24_the_event_log_is_uploaded_as_an_attachment_of_the_app()
+        {
+            await LoginHelper.Login("ivanov", "1111");
+            Settings.IsLoggingEnabled = true;
+            LogHelper.WriteToLog("J24", "a line of the event log");
+
+            var uploaded = await LogHelper.SendLastLogAsAttachment(ApplicationBase.Current.AppId);
+
+            Settings.IsLoggingEnabled = false;
+            Assert.True(uploaded);
+            Assert.Contains(_fixture.Server.State.ObjectAttachments, a => a.Table == "WEBAPPS" && a.KeyValue == ApplicationBase.Current.AppId);
         }
 
         [Fact]
