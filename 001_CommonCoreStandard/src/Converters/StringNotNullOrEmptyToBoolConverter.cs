@@ -1,22 +1,9 @@
-using System;
-using System.Globalization;
-using Xamarin.Forms;
-
 namespace Common.CoreStandard.Converters
 {
 	/// <summary>
-	/// True for a text that is neither null nor empty.
+	/// The name UrlEditPage uses for IsNotNullOrEmptyToBoolConverter.
 	/// </summary>
-	public class StringNotNullOrEmptyToBoolConverter : IValueConverter
+	public class StringNotNullOrEmptyToBoolConverter : IsNotNullOrEmptyToBoolConverter
 	{
-		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-		{
-			return !string.IsNullOrEmpty(value as string);
-		}
-
-		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
-		{
-			throw new NotSupportedException();
-		}
 	}
 }
