@@ -152,6 +152,7 @@ namespace DM.Tests
             Assert.Contains("USB token 03EB:9301 #1", (string)saved["EUSettings.HardwareKey"]);
             Assert.Equal("True", (string)saved["EUSettings.IsOfflineMode"]);
             Assert.Equal("en", (string)saved["KEY_CULTURE"]);
+            Assert.Contains("=== Sign in === (LoginPage)", AppTests.RunApp("quit\n", home));         // restarted: in English
             Assert.Contains("EDS ReadPrivateKeyBinary - End", File.ReadAllText(Path.Combine(home, "files", "Documents", "itlog.log")));
             Assert.True(File.Exists(Path.Combine(home, "files", "FenmeNix.EUKeys")));
         }

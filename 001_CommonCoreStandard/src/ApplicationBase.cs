@@ -247,6 +247,8 @@ namespace Common.CoreStandard
 		/// </summary>
 		protected virtual void Initialize()
 		{
+			// The library's texts follow the language chosen in the settings, not the device's.
+			Common.CoreStandard.Properties.Resources.Culture = new System.Globalization.CultureInfo(Settings.Culture);
 			LogHelper.Init();
 
 			// The DI base pages resolve their view models here; apps may register subclasses after
