@@ -28,11 +28,6 @@ namespace Common.CoreStandard.Tools
 			notifyReset();
 		}
 
-		public void AddRange(IEnumerable<T> range)
-		{
-			AddRangeBottom(range, true);
-		}
-
 		public void AddRangeTop(IEnumerable<T> range)
 		{
 			var index = 0;
