@@ -281,14 +281,6 @@ namespace Common.CoreStandard.Helpers
 			}
 
 			/// <summary>
-			/// Saved accounts of the server, newest first.
-			/// </summary>
-			public List<Account> FindAccountsForService(string serverId)
-			{
-				return load().Where(a => a.ServerUrl == serverId).Reverse().ToList();
-			}
-
-			/// <summary>
 			/// The saved account of the login on the server, or null. Logins compare without case.
 			/// </summary>
 			public Account Find(string login, string serverId)
