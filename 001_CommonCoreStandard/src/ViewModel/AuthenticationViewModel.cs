@@ -442,7 +442,6 @@ namespace Common.CoreStandard.ViewModel
 
 			if (Settings.RememberMe)
 			{
-				Settings.Utility.Delete(login, Settings.ServerId);
 				Settings.Utility.Save(new Account { Login = login.ToUpper(), Password = password, ServerUrl = Settings.ServerId });
 			}
 

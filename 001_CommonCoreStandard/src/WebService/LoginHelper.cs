@@ -70,9 +70,7 @@ namespace Common.CoreStandard.WebService
 
 			if (Settings.RememberMe)
 			{
-				// Delete first so the old password for this login and server is replaced rather
-				// than kept beside the new one.
-				Settings.Utility.Delete(login, Settings.ServerId);
+				// Save replaces the account kept for this login and server.
 				Settings.Utility.Save(new Account { Login = login.ToUpper(), Password = password, ServerUrl = Settings.ServerId });
 			}
 
