@@ -230,20 +230,10 @@ namespace Common.CoreStandard.ViewModel
 				result.Ticket = _ticket;
 			}
 
-			LoginHelper.OpenSession(result, getLogin(reply, result));
+			LoginHelper.OpenSession(result, LoginHelper.getLogin(reply, result));
 
 			Message = string.Empty;
 			MessagingCenter.Send(ApplicationBase.Current, Messages.AuthenticatedByTempPass);
-		}
-
-		/// <summary>
-		/// The login the server names in its reply (LOGIN); else the user's id.
-		/// </summary>
-		private static string getLogin(System.Collections.Generic.Dictionary<string, object> reply, LoginInfo result)
-		{
-			var key = reply.Keys.FirstOrDefault(k => string.Equals(k, "LOGIN", StringComparison.OrdinalIgnoreCase));
-			var login = key == null ? null : reply[key] as string;
-			return string.IsNullOrEmpty(login) ? result.Id : login;
 		}
 
 		/// <summary>

@@ -173,7 +173,10 @@ namespace Common.CoreStandard.WebService
 			return serverId.Split('?')[0].Trim().TrimEnd('/').ToLowerInvariant();
 		}
 
-		private static string getLogin(Dictionary<string, object> result, LoginInfo loginInfo)
+		/// <summary>
+		/// The login the server names in its reply (LOGIN); else the user's id.
+		/// </summary>
+		internal static string getLogin(Dictionary<string, object> result, LoginInfo loginInfo)
 		{
 			var loginKey = result.Keys.FirstOrDefault(k => string.Equals(k, "LOGIN", StringComparison.OrdinalIgnoreCase));
 			var login = loginKey != null ? result[loginKey] as string : null;
