@@ -8,6 +8,7 @@ using Acr.UserDialogs;
 using Common.CoreStandard.Helpers;
 using Common.CoreStandard.Properties;
 using Common.CoreStandard.Tools;
+using Common.CoreStandard.WebService;
 using EUSignStandardCommon;
 using EUSignStandardCommon.Model;
 using Plugin.NetStandardStorage.Abstractions.Interfaces;
@@ -372,10 +373,10 @@ namespace Common.CoreStandard.ViewModel
 			var key = Key as PrivateKey ?? readKeyFile(KeyFile);
 			if (key != null)
 			{
-				// Stored under the user of the last sign-in and the server reached through the tunnel,
-				// where the sign-in page and the settings look for keys; the password is asked and
-				// checked here.
-				if (!await SignatureManager.SavePrivateKey(key.Name, key.KeyData, null, Settings.StorageUserId, serverIdOf(WebServiceUrl), true))
+				// Stored under the user of the last sign-in and the server id a sign-in through the
+				// tunnel gives (the address as seen through it), where the sign-in page and the
+				// settings look for keys; the password is asked and checked here.
+				if (!await SignatureManager.SavePrivateKey(key.Name, key.KeyData, null, Settings.StorageUserId, LoginHelper.serverIdOf(WebServiceUrl), true))
 				{
 					return null;
 				}
@@ -392,7 +393,7 @@ namespace Common.CoreStandard.ViewModel
 				return null;
 			}
 
-			var readResult = await SignatureManager.ReadPrivateKey(keyName, Settings.StorageUserId, serverIdOf(_editedUrl.WebServiceUrl), null);
+			var readResult = await SignatureManager.ReadPrivateKey(keyName, Settings.StorageUserId, LoginHelper.serverIdOf(_editedUrl.WebServiceUrl), null);
 			if (!readResult.Success)
 			{
 				UserDialogs.Instance.Alert(readResult.Error, Resources.ErrorWhileKeyOpening);
@@ -401,16 +402,6 @@ namespace Common.CoreStandard.ViewModel
 
 			EUSettings.PrivateKeyName = keyName;
 			return keyName;
-		}
-
-		/// <summary>
-		/// The server id a sign-in through the tunnel gives (LoginHelper): the address as seen through
-		/// it. Keys of a secure address are stored for it, so a later edit and the settings after that
-		/// sign-in find them.
-		/// </summary>
-		private static string serverIdOf(string webServiceUrl)
-		{
-			return webServiceUrl.Split('?')[0].Trim().TrimEnd('/').ToLowerInvariant();
 		}
 
 		/// <summary>

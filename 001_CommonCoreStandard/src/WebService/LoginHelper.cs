@@ -169,8 +169,15 @@ namespace Common.CoreStandard.WebService
 		private static string getServerId()
 		{
 			var connection = Settings.WebServiceURL;
-			var serverId = !string.IsNullOrEmpty(connection.WebServiceUrl) ? connection.WebServiceUrl : Settings.Url;
-			return serverId.Split('?')[0].Trim().TrimEnd('/').ToLowerInvariant();
+			return serverIdOf(!string.IsNullOrEmpty(connection.WebServiceUrl) ? connection.WebServiceUrl : Settings.Url);
+		}
+
+		/// <summary>
+		/// The server id of an address: without its query and closing slash, in lower case.
+		/// </summary>
+		internal static string serverIdOf(string webServiceUrl)
+		{
+			return webServiceUrl.Split('?')[0].Trim().TrimEnd('/').ToLowerInvariant();
 		}
 
 		/// <summary>
