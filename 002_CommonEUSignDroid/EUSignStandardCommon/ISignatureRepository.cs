@@ -15,11 +15,6 @@ namespace EUSignStandardCommon
         /// </summary>
         event EventHandler<EventArgs> HardwareKeyPlugged;
 
-        /// <summary>
-        /// The library's own folder (settings file and certificate store).
-        /// </summary>
-        string GetStorageDirectory();
-
         bool IsPrivateKeyReaded();
 
         void Initialize();
@@ -41,11 +36,7 @@ namespace EUSignStandardCommon
         /// </summary>
         ConnectionResult SecureConnect(KeyBase key, string password, string gateName, string gatewayAddress, int gatewayPort);
 
-        bool IsSecureClientRunning();
-
         void SecureDisconnect(int port);
-
-        string GetKeyMedias();
 
         List<HardwareKey> GetHardwareKeys();
 
