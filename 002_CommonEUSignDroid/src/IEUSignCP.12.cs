@@ -13,8 +13,9 @@ namespace Common.EUSignDroid
         /// <summary>
         /// Every public method in this part of the class follows one pattern. It forwards to a
         /// helper that does the work, passes any nonzero status to RaiseError, and then returns
-        /// that same status, so zero is the only value callers should treat as success. The extern
-        /// below is the one native entry point that this part calls directly.
+        /// that same status, so zero is the only value callers should treat as success. The one
+        /// native entry point that this part calls directly, EUCtxFreeHash, is declared in
+        /// Common.EUSignDroid.cs.
         /// </summary>
 
 
