@@ -48,20 +48,12 @@ namespace Common.CoreDroid
         }
 
         /// <summary>
-        /// A view intent whose scheme is the app's auto-config prefix (or the prefix with "s" for https)
-        /// goes to the app as a connection link.
+        /// A view intent's link goes to the app, which takes it as a connection link when its scheme
+        /// is the app's auto-config prefix (or the prefix with "s" for https).
         /// </summary>
         private void handleIntent(Intent intent)
         {
             if (intent == null || intent.Action != Intent.ActionView || intent.Data == null)
-            {
-                return;
-            }
-
-            var prefix = ApplicationBase.Current?.AutoConfigUrlPrefix;
-            var scheme = intent.Data.Scheme;
-            if (string.IsNullOrEmpty(prefix) || scheme == null
-                || !(scheme.Equals(prefix, System.StringComparison.OrdinalIgnoreCase) || scheme.Equals(prefix + "s", System.StringComparison.OrdinalIgnoreCase)))
             {
                 return;
             }
