@@ -14,10 +14,5 @@ namespace Common.CoreStandard.Model
 		/// Address the positions are posted to.
 		/// </summary>
 		public string Url { get; set; }
-
-		/// <summary>
-		/// Seconds between two positions.
-		/// </summary>
-		public int Interval { get; set; }
 	}
 }
