@@ -25,19 +25,11 @@ namespace MR.Gestures
     {
         public ViewCell()
         {
-            Tapped += (sender, e) => RaiseTapping();
+            Tapped += (sender, e) => Tapping?.Invoke(this, new TapEventArgs());
         }
 
         public event EventHandler<TapEventArgs> Tapping;
         public event EventHandler<LongPressEventArgs> LongPressing;
-
-        /// <summary>
-        /// A tap on the cell: the console host calls this (a Forms tap on the cell does too).
-        /// </summary>
-        public void RaiseTapping()
-        {
-            Tapping?.Invoke(this, new TapEventArgs());
-        }
 
         /// <summary>
         /// A long press on the cell: the console host calls this.

@@ -42,13 +42,11 @@ namespace Xamarin.Auth
 
     public class Account
     {
-        public Account(string username, IDictionary<string, string> properties)
+        public Account(IDictionary<string, string> properties)
         {
-            Username = username;
             Properties = new Dictionary<string, string>(properties);
         }
 
-        public string Username { get; }
         public Dictionary<string, string> Properties { get; }
     }
 }

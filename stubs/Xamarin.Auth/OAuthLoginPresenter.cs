@@ -20,7 +20,7 @@ namespace Xamarin.Auth.Presenters
                 authenticator.OnCompleted(null);
                 return;
             }
-            authenticator.OnCompleted(new Account(email, new Dictionary<string, string>
+            authenticator.OnCompleted(new Account(new Dictionary<string, string>
             {
                 { "email", email },
                 { "access_token", Guid.NewGuid().ToString("N") },

@@ -170,8 +170,6 @@ namespace Android.App
         public string[] Categories { get; set; }
 
         public string DataScheme { get; set; }
-
-        public string DataHost { get; set; }
     }
 }
 
@@ -222,11 +220,6 @@ namespace Android.Graphics
         public Color(int argb)
         {
             _argb = argb;
-        }
-
-        public int ToArgb()
-        {
-            return _argb;
         }
 
         /// <summary>

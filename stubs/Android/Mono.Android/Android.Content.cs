@@ -109,8 +109,6 @@ namespace Android.Content
             }
         }
 
-        public virtual Context ApplicationContext => Android.App.Application.Context;
-
         public virtual Java.IO.File FilesDir => new Java.IO.File(MakeDir(Path.Combine(HomeDir(), "files")));
 
         public virtual Java.IO.File GetExternalFilesDir(string type)

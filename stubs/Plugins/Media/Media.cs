@@ -103,11 +103,6 @@ namespace Plugin.Media.Abstractions
         }
 
         public string Path { get; }
-
-        public Stream GetStream()
-        {
-            return File.OpenRead(Path);
-        }
     }
 
     public class PickMediaOptions

@@ -7,14 +7,6 @@ using Plugin.NetStandardStorage.Abstractions.Interfaces;
 using Plugin.NetStandardStorage.Abstractions.Types;
 using Plugin.NetStandardStorage.Implementations;
 
-namespace Plugin.NetStandardStorage
-{
-    public static class CrossStorage
-    {
-        public static IFileSystem FileSystem { get; } = new FileSystem();
-    }
-}
-
 namespace Plugin.NetStandardStorage.Abstractions.Types
 {
     public enum CreationCollisionOption

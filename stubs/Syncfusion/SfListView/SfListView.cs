@@ -84,13 +84,5 @@ namespace Syncfusion.ListView.XForms
             get => (Thickness)GetValue(PaddingProperty);
             set => SetValue(PaddingProperty, value);
         }
-
-        /// <summary>
-        /// The console host calls this when the user taps an item of the list.
-        /// </summary>
-        public void RaiseItemTapped(object itemData)
-        {
-            ItemTapped?.Invoke(this, new ItemTappedEventArgs(itemData));
-        }
     }
 }
