@@ -24,7 +24,6 @@ namespace Acr.UserDialogs
 
     public interface IProgressDialog : IDisposable
     {
-        string Title { get; set; }
         int PercentComplete { get; set; }
         void Hide();
     }

@@ -39,18 +39,11 @@ namespace Java.Security
     {
         private Dictionary<string, StoredKey> _entries;
 
-        private KeyStore(string type)
-        {
-            Type = type;
-        }
-
         public static string DefaultType => "JSON";
-
-        public string Type { get; }
 
         public static KeyStore GetInstance(string type)
         {
-            return new KeyStore(type);
+            return new KeyStore();
         }
 
         public void Load(Stream stream, char[] password)
@@ -125,12 +118,10 @@ namespace Java.Security
 
         public class PasswordProtection : Java.Lang.Object, IProtectionParameter
         {
+            // The entries are protected by the store's password (Store/Load), not by one of their own.
             public PasswordProtection(char[] password)
             {
-                Password = password;
             }
-
-            public char[] Password { get; }
         }
 
         public sealed class SecretKeyEntry : Java.Lang.Object, IEntry
