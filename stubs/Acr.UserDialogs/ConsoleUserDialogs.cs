@@ -144,7 +144,7 @@ namespace Acr.UserDialogs
         private class ProgressDialog : IProgressDialog
         {
             private readonly bool _isDeterministic;
-            private readonly string _title;
+            private string _title;
             private int _percentComplete;
             private bool _isShowing;
 
@@ -152,6 +152,19 @@ namespace Acr.UserDialogs
             {
                 _title = title;
                 _isDeterministic = isDeterministic;
+            }
+
+            public string Title
+            {
+                get => _title;
+                set
+                {
+                    _title = value;
+                    if (_isShowing)
+                    {
+                        UserDialogs.Print("[loading] " + _title);
+                    }
+                }
             }
 
             public int PercentComplete

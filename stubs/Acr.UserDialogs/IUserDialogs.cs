@@ -24,6 +24,7 @@ namespace Acr.UserDialogs
 
     public interface IProgressDialog : IDisposable
     {
+        string Title { get; set; }
         int PercentComplete { get; set; }
         void Hide();
     }
