@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -40,7 +39,7 @@ namespace DM.Tests
             var started = DateTime.Now;
             using (var app = new AppProcess())
             {
-                app.Send(link(_fixture.Server.BaseUrl) + "tab 1\ntap 6\ntype 1 +380 44 000 01 01\ntap 2\n");
+                app.Send(AppTests.Link(_fixture.Server.BaseUrl) + "tab 1\ntap 6\ntype 1 +380 44 000 01 01\ntap 2\n");
                 var sms = sentSince(state, started);
                 var password = sms.Text.Substring(sms.Text.Length - 6);
                 app.Send("type 3 " + (password == "000000" ? "111111" : "000000") + "\ntap 4\ntype 3 " + password + "\ntap 4\n");
@@ -89,7 +88,7 @@ namespace DM.Tests
             var state = _fixture.Server.State;
             var started = DateTime.Now;
 
-            var output = AppTests.RunApp(link(_fixture.Server.BaseUrl) + "tab 1\ntap 9\nnobody@example.com\ntap 8\nsidorov@example.com\nquit\n");
+            var output = AppTests.RunApp(AppTests.Link(_fixture.Server.BaseUrl) + "tab 1\ntap 9\nnobody@example.com\ntap 8\nsidorov@example.com\nquit\n");
 
             Assert.Contains("[toast] Учётная запись Facebook nobody@example.com не связана ни с одним пользователем.", output);
             Assert.Contains("[sign-in] https://accounts.google.com/o/oauth2/auth", output);
@@ -108,7 +107,7 @@ namespace DM.Tests
             makeCertificates(dir);
             var server = StubServer.Create(new[]
             {
-                "--urls", "http://127.0.0.1:0", "--data", Path.Combine(ServerFixture.Root, "stubs", "WebService", "data.json"),
+                "--urls", "http://127.0.0.1:0", "--data", ServerFixture.DataFile,
                 "--tls-url", "https://127.0.0.1:0", "--tls-cert", Path.Combine(dir, "server.pem"), "--client-ca", Path.Combine(dir, "ca.pem"),
             });
             await server.StartAsync();
@@ -122,7 +121,7 @@ namespace DM.Tests
                 string output;
                 using (var app = new AppProcess(home, new Dictionary<string, string> { { "SSL_CERT_FILE", Path.Combine(dir, "ca.pem") } }))
                 {
-                    app.Send(link(plain) + "row 1\ntype 2 " + secure + "\ntoolbar 1\ntoggle 3\ntap 4\n" + Path.Combine(dir, "ivanov.pfx")
+                    app.Send(AppTests.Link(plain) + "row 1\ntype 2 " + secure + "\ntoolbar 1\ntoggle 3\ntap 4\n" + Path.Combine(dir, "ivanov.pfx")
                         + "\nsecret\ntoolbar 1\ntab 1\ntype 1 ivanov\ntype 2 1111\ntap 5\n");
                     output = app.Quit();
                 }
@@ -143,11 +142,6 @@ namespace DM.Tests
                 await server.DisposeAsync();
                 Directory.Delete(dir, true);
             }
-        }
-
-        private static string link(string baseUrl)
-        {
-            return "link smartmanager.2018.itconfig://" + new Uri(baseUrl).Authority + "/ws/webservice.asmx\n";
         }
 
         /// <summary>
@@ -202,55 +196,6 @@ namespace DM.Tests
                         File.WriteAllBytes(Path.Combine(dir, "ivanov.pfx"), withKey.Export(X509ContentType.Pfx, "secret"));
                     }
                 }
-            }
-        }
-
-        /// <summary>
-        /// The built head as its user runs it, fed commands while it runs (AppTests.RunApp gives them all
-        /// at once), so a later command can use what the server sent in between.
-        /// </summary>
-        private sealed class AppProcess : IDisposable
-        {
-            private readonly Process _process;
-            private readonly Task<string> _output;
-
-            public AppProcess(string home = null, IDictionary<string, string> environment = null)
-            {
-                var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
-                var head = Path.Combine(ServerFixture.Root, "004_DMDroid", "bin", configuration, "net10.0", "DM.Droid.dll");
-                var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet", "\"" + head + "\"")
-                {
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                    RedirectStandardError = true,
-                    WorkingDirectory = Path.GetDirectoryName(head)
-                };
-                start.Environment["DM_HOME"] = home ?? Path.Combine(Path.GetTempPath(), "dm-app-" + Guid.NewGuid().ToString("N"));
-                foreach (var variable in environment ?? new Dictionary<string, string>())
-                    start.Environment[variable.Key] = variable.Value;
-                _process = Process.Start(start);
-                _output = _process.StandardOutput.ReadToEndAsync();
-            }
-
-            public void Send(string lines)
-            {
-                _process.StandardInput.Write(lines);
-                _process.StandardInput.Flush();
-            }
-
-            public string Quit()
-            {
-                Send("quit\n");
-                _process.StandardInput.Close();
-                Assert.True(_process.WaitForExit(120000), "the app did not end");
-                return _output.Result;
-            }
-
-            public void Dispose()
-            {
-                if (!_process.HasExited)
-                    _process.Kill();
-                _process.Dispose();
             }
         }
     }

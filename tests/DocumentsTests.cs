@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using WebService;
 using Xunit;
 
 namespace DM.Tests
@@ -19,11 +18,6 @@ namespace DM.Tests
         public DocumentsTests(ServerFixture fixture)
         {
             _fixture = fixture;
-        }
-
-        private static RunningServer newServer()
-        {
-            return StubServer.Start(Path.Combine(ServerFixture.Root, "stubs", "WebService", "data.json"));
         }
 
         private static string after(string output, string command, bool first = false)
@@ -90,7 +84,7 @@ namespace DM.Tests
         [Fact]
         public void J17_the_filter_chooses_done_documents_a_period_and_tasks_on_control_and_a_helper_sees_the_tasks_of_the_user_she_helps()
         {
-            using (var server = newServer())
+            using (var server = AppTests.NewServer())
             {
                 server.State.FindUserByLogin("petrova").NeedChangePassword = false;
                 var done = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111") + "tap 3\ntoggle 3\noutside\nmenu\nmenu\n"
@@ -112,7 +106,7 @@ namespace DM.Tests
         [Fact]
         public void J18_the_document_view_shows_details_moves_to_the_next_and_previous_and_opens_the_description_and_related_document()
         {
-            using (var server = newServer())
+            using (var server = AppTests.NewServer())
             {
                 var output = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111")
                     + "menu\nrow 4\nrow 5\ntap 3\ntap 11\nback\ntap 12\nback\ntap 2\ntap 7\nquit\n");
@@ -142,9 +136,9 @@ namespace DM.Tests
         [Fact]
         public void J19_attachments_are_previewed_saved_added_and_deleted()
         {
-            using (var server = newServer())
+            using (var server = AppTests.NewServer())
             {
-                var home = Path.Combine(Path.GetTempPath(), "dm-app-" + Guid.NewGuid().ToString("N"));
+                var home = AppTests.NewHome();
                 var folder = Directory.CreateDirectory(Path.Combine(home, "picked")).FullName;
                 File.WriteAllText(Path.Combine(folder, "Ответ.txt"), "Проект ответа\n");
                 var output = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111")
@@ -166,7 +160,7 @@ namespace DM.Tests
         [Fact]
         public void J20_a_comment_is_kept_by_the_server_and_shown_when_the_task_is_opened_again()
         {
-            using (var server = newServer())
+            using (var server = AppTests.NewServer())
             {
                 var output = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111")
                     + "menu\nrow 5\nrow 5\nrow 12\ntype 13 Буду на совещании.\ntap 14\nback\nrow 5\nquit\n");

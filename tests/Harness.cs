@@ -20,6 +20,8 @@ namespace DM.Tests
     {
         public static readonly string Root = findRoot();
 
+        public static readonly string DataFile = Path.Combine(Root, "stubs", "WebService", "data.json");
+
         public RunningServer Server { get; }
 
         public DM.App App { get; }
@@ -30,7 +32,7 @@ namespace DM.Tests
             Xamarin.Forms.Forms.Init(new HostApplication(), null);
             new Thread(MainLooper.Current.Run) { IsBackground = true }.Start();
             App = new DM.App();
-            Server = StubServer.Start(Path.Combine(Root, "stubs", "WebService", "data.json"));
+            Server = StubServer.Start(DataFile);
             Settings.Url = Server.ServiceUrl;
         }
 

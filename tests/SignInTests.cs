@@ -37,7 +37,7 @@ namespace DM.Tests
         [Fact]
         public void J02_connections_are_added_typed_scanned_or_by_link_chosen_deleted_exported_and_imported()
         {
-            var home = newHome();
+            var home = AppTests.NewHome();
             var output = AppTests.RunApp(
                 "toolbar 3\ntype 3 " + _host + "\ntap 4\n"                                       // typed bare host
                 + "tab 2\ntoolbar 3\ntap 2\nhttp://" + _host + "/scan/webservice.asmx\n"        // scanned
@@ -53,7 +53,7 @@ namespace DM.Tests
             Assert.Contains("list: 1 row", afterDelete);
             Assert.Contains("[1] row: Main | " + _host, afterDelete);
             Assert.Contains("list: 3 rows", output.Substring(output.LastIndexOf("> toolbar 1")));
-            Assert.Equal("http://" + _host + "/ws/webservice.asmx", (string)preferences(home)["KEY_URL"]);
+            Assert.Equal("http://" + _host + "/ws/webservice.asmx", (string)AppTests.Preferences(home)["KEY_URL"]);
             var exported = File.ReadAllText(Path.Combine(home, "files", "Documents", "urls.config"));
             Assert.Contains("http://" + _host + "/scan/webservice.asmx", exported);
             Assert.Contains("http://" + _host + "/link/webservice.asmx", exported);
@@ -62,13 +62,13 @@ namespace DM.Tests
         [Fact]
         public void J04_a_wrong_password_shows_the_servers_reason_forgot_password_asks_the_server_and_remember_me_is_kept()
         {
-            var home = newHome();
-            var output = AppTests.RunApp(link() + "tab 1\ntap 4\ntype 1 ivanov\ntype 2 wrong\ntap 5\ntype 2 1111\ntoggle 3\ntap 5\nquit\n", home);
+            var home = AppTests.NewHome();
+            var output = AppTests.RunApp(AppTests.Link(_fixture.Server.BaseUrl) + "tab 1\ntap 4\ntype 1 ivanov\ntype 2 wrong\ntap 5\ntype 2 1111\ntoggle 3\ntap 5\nquit\n", home);
 
             Assert.Contains("[alert] Восстановить пароль: " + _fixture.Server.State.Data.PasswordRecovery.Message, output);
             Assert.Contains("[alert] Вход: Неверный пароль.", output);
             Assert.Contains("(DocsListPage, modal", output.Substring(output.LastIndexOf("> tap 5")));
-            var saved = preferences(home);
+            var saved = AppTests.Preferences(home);
             Assert.Equal("True", (string)saved["KEY_REMEMBER_ME"]);
             Assert.True(_fixture.Server.State.Sessions.ContainsKey((string)saved["KEY_TICKET"]));
         }
@@ -76,7 +76,7 @@ namespace DM.Tests
         [Fact]
         public void J09_the_forced_change_of_password_changes_it_on_the_server()
         {
-            using (var server = StubServer.Start(Path.Combine(ServerFixture.Root, "stubs", "WebService", "data.json")))
+            using (var server = AppTests.NewServer())
             {
                 var change = AppTests.RunApp(AppTests.SignIn(server, "petrova", "2222")
                     + "type 1 2222\ntype 2 new5\ntype 3 new5\ntap 4\nquit\n");
@@ -96,14 +96,14 @@ namespace DM.Tests
         [Fact]
         public void J10_a_remembered_user_is_signed_in_again_at_the_next_start()
         {
-            var home = newHome();
-            AppTests.RunApp(link() + "tab 1\ntype 1 ivanov\ntype 2 1111\ntoggle 3\ntap 5\nquit\n", home);
-            var firstTicket = (string)preferences(home)["KEY_TICKET"];
+            var home = AppTests.NewHome();
+            AppTests.RunApp(AppTests.Link(_fixture.Server.BaseUrl) + "tab 1\ntype 1 ivanov\ntype 2 1111\ntoggle 3\ntap 5\nquit\n", home);
+            var firstTicket = (string)AppTests.Preferences(home)["KEY_TICKET"];
 
             var output = AppTests.RunApp("quit\n", home);
 
             Assert.StartsWith("=== Документы === (DocsListPage, modal", output.Substring(output.IndexOf("===")));
-            var ticket = (string)preferences(home)["KEY_TICKET"];
+            var ticket = (string)AppTests.Preferences(home)["KEY_TICKET"];
             Assert.NotEqual(firstTicket, ticket);
             Assert.Equal("u1", _fixture.Server.State.Sessions[ticket].UserId);
         }
@@ -112,14 +112,14 @@ namespace DM.Tests
         public void J11_a_module_the_server_does_not_allow_closes_the_app_at_start()
         {
             var dataFile = Path.Combine(Path.GetTempPath(), "dm-init-" + Guid.NewGuid().ToString("N") + ".json");
-            var data = JObject.Parse(File.ReadAllText(Path.Combine(ServerFixture.Root, "stubs", "WebService", "data.json")));
+            var data = JObject.Parse(File.ReadAllText(ServerFixture.DataFile));
             data["init"]["modules"] = new JArray("OTHER");
             File.WriteAllText(dataFile, data.ToString());
             try
             {
                 using (var server = StubServer.Start(dataFile))
                 {
-                    var home = newHome();
+                    var home = AppTests.NewHome();
                     AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111") + "quit\n", home);
 
                     var output = AppTests.RunApp("tab 1\nquit\n", home);
@@ -138,14 +138,14 @@ namespace DM.Tests
         [Fact]
         public void J12_exit_from_the_menu_ends_the_session_and_shows_the_sign_in_page()
         {
-            var home = newHome();
+            var home = AppTests.NewHome();
             var output = AppTests.RunApp(AppTests.SignIn(_fixture.Server, "sidorov", "3333") + "menu\ntap 1\nrow 2\ny\nquit\n", home);
 
             Assert.Contains("[confirm] Выход из приложения: Вы действительно хотите выйти?", output);
             var afterExit = output.Substring(output.LastIndexOf("> y"));
             Assert.Contains("=== Вход === (LoginPage)", afterExit);
             Assert.DoesNotContain("modal", afterExit);
-            Assert.Equal("", (string)preferences(home)["KEY_TICKET"]);
+            Assert.Equal("", (string)AppTests.Preferences(home)["KEY_TICKET"]);
         }
 
         [Fact]
@@ -184,21 +184,6 @@ namespace DM.Tests
 
             Assert.IsType<NetworkConnectionError>(await waitForModal<NetworkConnectionError>());
             await ServerFixture.OnMain(() => Application.Current.MainPage.Navigation.PopModalAsync());
-        }
-
-        private string link()
-        {
-            return "link smartmanager.2018.itconfig://" + _host + "/ws/webservice.asmx\n";
-        }
-
-        private static string newHome()
-        {
-            return Path.Combine(Path.GetTempPath(), "dm-app-" + Guid.NewGuid().ToString("N"));
-        }
-
-        private static JObject preferences(string home)
-        {
-            return JObject.Parse(File.ReadAllText(Path.Combine(home, "preferences.json")));
         }
 
         /// <summary>

@@ -64,12 +64,10 @@ namespace DM.Tests
     public class SigningTests
     {
         private readonly ServerFixture _fixture;
-        private readonly string _host;
 
         public SigningTests(ServerFixture fixture)
         {
             _fixture = fixture;
-            _host = new Uri(fixture.Server.BaseUrl).Authority;
             TestKeys.Trust(fixture.Server.State);
         }
 
@@ -98,7 +96,7 @@ namespace DM.Tests
 
         private static RunningServer newServer()
         {
-            var server = StubServer.Start(Path.Combine(ServerFixture.Root, "stubs", "WebService", "data.json"));
+            var server = AppTests.NewServer();
             TestKeys.Trust(server.State);
             return server;
         }
@@ -117,20 +115,10 @@ namespace DM.Tests
             return openSettings() + "pick 4 1\ntoolbar 1\ntap 1\nrow 2\ny\n";
         }
 
-        private static string newHome()
-        {
-            return Path.Combine(Path.GetTempPath(), "dm-app-" + Guid.NewGuid().ToString("N"));
-        }
-
-        private static JObject preferences(string home)
-        {
-            return JObject.Parse(File.ReadAllText(Path.Combine(home, "preferences.json")));
-        }
-
         [Fact]
         public void J24_settings_choose_the_centre_a_key_file_a_USB_token_offline_mode_the_language_and_keep_the_log()
         {
-            var home = newHome();
+            var home = AppTests.NewHome();
             Directory.CreateDirectory(home);
             File.WriteAllText(Path.Combine(home, "usb.json"),
                 "[{\"vendorId\": 1003, \"productId\": 37633, \"descriptorsFile\": \"" + Path.Combine(TestKeys.Folder, "ivanov.token") + "\"}]");
@@ -145,7 +133,7 @@ namespace DM.Tests
             Assert.Contains("cell: Ключ: | USB token 03EB:9301 #1", last);
             Assert.Contains("[alert] Файл сохранен: " + Path.Combine(home, "files", "Documents", "itlog.log"), output);
             Assert.Contains("[e-mail] Attachment: " + Path.Combine(home, "files", "Documents", "itlog.log"), output);
-            var saved = preferences(home);
+            var saved = AppTests.Preferences(home);
             Assert.Contains("Тестовий ЦСК DM", (string)saved["EUSettings.CertificationCenter"]);
             Assert.Equal("IVANOV.PFX", (string)saved["EUSettings.PrivateKeyName"]);
             Assert.Equal("True", (string)saved["EUSettings.UseHardwareKey"]);
@@ -160,7 +148,7 @@ namespace DM.Tests
         [Fact]
         public void A_key_file_with_a_wrong_password_is_not_kept()
         {
-            var home = newHome();
+            var home = AppTests.NewHome();
             var output = AppTests.RunApp(openSettings() + "pick 4 1\npick 6 1\n" + TestKeys.KeyFile + "\nwrong\nquit\n", home);
 
             Assert.Contains("[alert] Личный ключ не загружен", output);
@@ -171,7 +159,7 @@ namespace DM.Tests
         [Fact]
         public void J07_sign_in_with_a_key_file_and_by_Mobile_ID_opens_the_main_page()
         {
-            var home = newHome();
+            var home = AppTests.NewHome();
             var sessions = _fixture.Server.State.Sessions.Count;
             var output = AppTests.RunApp(chooseCentreAndLogOut()
                 + "tab 1\ntap 10\ntap 4\n" + TestKeys.KeyFile + "\ntype 5 " + TestKeys.KeyPassword + "\ntap 6\n"
@@ -182,13 +170,13 @@ namespace DM.Tests
             Assert.Contains("(DocsListPage, modal", output.Substring(output.LastIndexOf("> tap 4")));
             // The password sign-in, the key's and Mobile ID's: each opened a session of Иванов.
             Assert.Equal(sessions + 3, _fixture.Server.State.Sessions.Count);
-            Assert.Equal("u1", _fixture.Server.State.Sessions[(string)preferences(home)["KEY_TICKET"]].UserId);
+            Assert.Equal("u1", _fixture.Server.State.Sessions[(string)AppTests.Preferences(home)["KEY_TICKET"]].UserId);
         }
 
         [Fact]
         public void J08_a_secure_connection_with_a_key_tunnels_to_the_server_is_edited_and_disconnected()
         {
-            var home = newHome();
+            var home = AppTests.NewHome();
             var port = new Uri(_fixture.Server.BaseUrl).Port;
             var output = AppTests.RunApp(chooseCentreAndLogOut()
                 + "tab 2\ntoolbar 2\ntype 1 Защищённый\ntype 2 127.0.0.1\ntype 3 " + port + "\ntype 4 http://127.0.0.1:8080/ws/webservice.asmx\n"
@@ -200,7 +188,7 @@ namespace DM.Tests
             // The secure address added, edited, and the plain one chosen again.
             Assert.Equal(3, output.Substring(output.IndexOf("> toolbar 2")).Split("[toast] Подключение удалось успешно.").Length - 1);
             Assert.Contains("(DocsListPage, modal", output.Substring(output.IndexOf("> tap 5", output.IndexOf("> toolbar 2"))));
-            var saved = preferences(home);
+            var saved = AppTests.Preferences(home);
             var secure = JArray.Parse((string)saved["KEY_URLS"]).Single(u => (bool)u["IsSecure"]);
             var tunnel = new Uri((string)secure["FullWebServiceUrl"]);
             Assert.Equal((int)secure["LocalPort"], tunnel.Port);

@@ -15,7 +15,7 @@ namespace DM.Tests
     {
         private static RunningServer newServer(bool useTasksActions = false)
         {
-            var server = StubServer.Start(Path.Combine(ServerFixture.Root, "stubs", "WebService", "data.json"));
+            var server = AppTests.NewServer();
             server.State.Data.Properties["USETASKSACTIONS"] = useTasksActions;
             return server;
         }
