@@ -22,6 +22,12 @@ namespace DM.Tests
 
         public static readonly string DataFile = Path.Combine(Root, "stubs", "WebService", "data.json");
 
+        /// <summary>
+        /// The built head (004_DMDroid) of the configuration these tests are built in.
+        /// </summary>
+        public static readonly string Head = Path.Combine(Root, "004_DMDroid", "bin",
+            new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name, "net10.0", "DM.Droid.dll");
+
         public RunningServer Server { get; }
 
         public DM.App App { get; }

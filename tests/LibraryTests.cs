@@ -272,8 +272,7 @@ namespace DM.Tests
         {
             if (DependencyService.Get<IFileSystemHelper>() != null)
                 return;
-            var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
-            var head = Assembly.LoadFrom(Path.Combine(ServerFixture.Root, "004_DMDroid", "bin", configuration, "net10.0", "DM.Droid.dll"));
+            var head = Assembly.LoadFrom(ServerFixture.Head);
             DependencyService.RegisterSingleton((IFileUploader)Activator.CreateInstance(head.GetType("Common.CoreDroid.FileUploader")));
             DependencyService.RegisterSingleton((ILocalize)Activator.CreateInstance(head.GetType("Common.CoreDroid.Localize")));
             DependencyService.RegisterSingleton((IFirebaseAnalytics)Activator.CreateInstance(head.GetType("Common.CoreDroid.FirebaseAnalytics")));

@@ -205,8 +205,7 @@ namespace DM.Tests
         {
             if (DependencyService.Get<ICrashReportProvider>() != null)
                 return;
-            var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
-            var head = Assembly.LoadFrom(Path.Combine(ServerFixture.Root, "004_DMDroid", "bin", configuration, "net10.0", "DM.Droid.dll"));
+            var head = Assembly.LoadFrom(ServerFixture.Head);
             DependencyService.RegisterSingleton((ICrashReportProvider)Activator.CreateInstance(head.GetType("Common.CoreDroid.CrashReportProvider")));
         }
 
