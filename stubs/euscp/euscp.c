@@ -408,6 +408,22 @@ static char *base64_encode(const unsigned char *data, int length)
     return text;
 }
 
+/* Hands DER data out as the library does: as base64 text, as binary with its length, or both (each where asked). */
+static DWORD hand_out(const unsigned char *der, int length, char **text, BYTE **binary, DWORD *binaryLength)
+{
+    if (text != NULL && (*text = base64_encode(der, length)) == NULL)
+        return EU_ERROR_MEMORY_ALLOCATION;
+    if (binary != NULL)
+    {
+        if ((*binary = malloc(length)) == NULL)
+            return EU_ERROR_MEMORY_ALLOCATION;
+        memcpy(*binary, der, length);
+        if (binaryLength != NULL)
+            *binaryLength = (DWORD)length;
+    }
+    return EU_ERROR_NONE;
+}
+
 /* Decodes base64 (white space is skipped); NULL when it is not base64. */
 static unsigned char *base64_decode(const char *text, int *length)
 {
@@ -815,20 +831,7 @@ EXPORT DWORD EUGetOwnCertificate(char **certificate, BYTE **certificateBinary, D
         result = EU_ERROR_BAD_CERT;
     else
     {
-        if (certificate != NULL && (*certificate = base64_encode(der, length)) == NULL)
-            result = EU_ERROR_MEMORY_ALLOCATION;
-        if (result == EU_ERROR_NONE && certificateBinary != NULL)
-        {
-            *certificateBinary = malloc(length);
-            if (*certificateBinary == NULL)
-                result = EU_ERROR_MEMORY_ALLOCATION;
-            else
-            {
-                memcpy(*certificateBinary, der, length);
-                if (certificateBinaryLength != NULL)
-                    *certificateBinaryLength = (DWORD)length;
-            }
-        }
+        result = hand_out(der, length, certificate, certificateBinary, certificateBinaryLength);
         OPENSSL_free(der);
     }
     pthread_mutex_unlock(&g_lock);
@@ -897,20 +900,8 @@ EXPORT DWORD EUSignData(const BYTE *data, DWORD dataLength, char **signString, B
             result = EU_ERROR_PKI_FORMATS_FAILED;
         CMS_ContentInfo_free(cms);
     }
-    if (result == EU_ERROR_NONE && signString != NULL && (*signString = base64_encode(der, length)) == NULL)
-        result = EU_ERROR_MEMORY_ALLOCATION;
-    if (result == EU_ERROR_NONE && signBinary != NULL)
-    {
-        *signBinary = malloc(length);
-        if (*signBinary == NULL)
-            result = EU_ERROR_MEMORY_ALLOCATION;
-        else
-        {
-            memcpy(*signBinary, der, length);
-            if (signBinaryLength != NULL)
-                *signBinaryLength = (DWORD)length;
-        }
-    }
+    if (result == EU_ERROR_NONE)
+        result = hand_out(der, length, signString, signBinary, signBinaryLength);
     OPENSSL_free(der);
     pthread_mutex_unlock(&g_lock);
     return result;
