@@ -147,7 +147,7 @@ namespace DM.Tests
         /// <summary>
         /// The first message the server sent since then (waits for it up to a minute).
         /// </summary>
-        private static SentMessage sentSince(ServerState state, DateTime since)
+        internal static SentMessage sentSince(ServerState state, DateTime since)
         {
             for (var waited = 0; waited < 60000; waited += 100)
             {

@@ -106,6 +106,19 @@ namespace DM.Tests
             var ticket = (string)AppTests.Preferences(home)["KEY_TICKET"];
             Assert.NotEqual(firstTicket, ticket);
             Assert.Equal("u1", _fixture.Server.State.Sessions[ticket].UserId);
+
+            // A remembered user who needs a temporary password as well is sent to the sign-in page, which asks for it.
+            home = AppTests.NewHome();
+            var started = DateTime.Now;
+            using (var app = new AppProcess(home))
+            {
+                app.Send(AppTests.Link(_fixture.Server.BaseUrl) + "tab 1\ntype 1 tkachenko\ntype 2 4444\ntoggle 3\ntap 5\n");
+                var sms = AltLoginTests.sentSince(_fixture.Server.State, started);
+                app.Send(sms.Text.Substring(sms.Text.Length - 6) + "\n");
+                app.Quit();
+            }
+            output = AppTests.RunApp("quit\n", home);
+            Assert.StartsWith("=== Вход === (LoginPage)", output.Substring(output.IndexOf("===")));
         }
 
         [Fact]

@@ -178,18 +178,24 @@ namespace DM.Tests
         {
             var home = AppTests.NewHome();
             var port = new Uri(_fixture.Server.BaseUrl).Port;
-            var output = AppTests.RunApp(chooseCentreAndLogOut()
-                + "tab 2\ntoolbar 2\ntype 1 Защищённый\ntype 2 127.0.0.1\ntype 3 " + port + "\ntype 4 http://127.0.0.1:8080/ws/webservice.asmx\n"
-                + "pick 5 1\ntap 7\n" + TestKeys.KeyFile + "\ntap 8\n" + TestKeys.KeyPassword + "\n"           // add: through the tunnel
-                + "tab 1\ntype 1 ivanov\ntype 2 1111\ntap 5\nmenu\ntap 1\nrow 2\ny\n"                        // sign in through it
-                + "tab 2\nrow 2\npick 5 2\ntap 8\n" + TestKeys.KeyPassword + "\n"                               // edit: another centre
-                + "row 1\ntap 5\nquit\n", home);                                                               // the plain address: disconnect
+            Func<string, string, string, string> add = (title, address, login) => "toolbar 2\ntype 1 " + title + "\ntype 2 127.0.0.1\ntype 3 "
+                + port + "\ntype 4 " + address + "\npick 5 1\ntap 7\n" + Path.Combine(TestKeys.Folder, login + ".pfx") + "\ntap 8\n" + TestKeys.KeyPassword + "\n";
+            var output = AppTests.RunApp(chooseCentreAndLogOut() + "tab 2\n"
+                + add("Защищённый", "http://127.0.0.1:8080/ws/webservice.asmx", "ivanov")                               // add: through the tunnel
+                + add("Второй", "http://127.0.0.1:8082/ws/webservice.asmx", "yaroshenko")                               // another user's
+                + "tab 1\ntype 1 yaroshenko\ntype 2 5555\ntap 5\nmenu\ntap 1\nrow 2\ny\n"                               // sign in through it
+                + "tab 2\nrow 2\ntype 4 http://127.0.0.1:8081/ws/webservice.asmx\npick 5 2\ntap 8\n"                    // edit the first
+                + TestKeys.KeyPassword + "\nquit\n", home);
+            var restarted = AppTests.RunApp("tab 1\ntype 1 ivanov\ntype 2 1111\ntap 5\n" + TestKeys.KeyPassword         // through it after a restart
+                + "\nmenu\ntap 1\nrow 2\ny\ntab 2\nrow 1\ntap 5\nquit\n", home);                                        // the plain address: disconnect
 
-            // The secure address added, edited, and the plain one chosen again.
+            // Both secure addresses added and the first edited; the plain one chosen again.
             Assert.Equal(3, output.Substring(output.IndexOf("> toolbar 2")).Split("[toast] Подключение удалось успешно.").Length - 1);
             Assert.Contains("(DocsListPage, modal", output.Substring(output.IndexOf("> tap 5", output.IndexOf("> toolbar 2"))));
+            Assert.Contains("(DocsListPage, modal", restarted.Substring(0, restarted.IndexOf("> menu")));
+            Assert.Contains("[toast] Подключение удалось успешно.", restarted);
             var saved = AppTests.Preferences(home);
-            var secure = JArray.Parse((string)saved["KEY_URLS"]).Single(u => (bool)u["IsSecure"]);
+            var secure = JArray.Parse((string)saved["KEY_URLS"]).First(u => (bool)u["IsSecure"]);
             var tunnel = new Uri((string)secure["FullWebServiceUrl"]);
             Assert.Equal((int)secure["LocalPort"], tunnel.Port);
             Assert.NotEqual(port, tunnel.Port);

@@ -253,7 +253,8 @@ namespace Common.CoreStandard.ViewModel
 				}
 				else
 				{
-					var readResult = await SignatureManager.ReadPrivateKey(connection.FileKeyName, Settings.StorageUserId, Settings.ServerId, null);
+					// The connection's key is stored under no user and no server (SecureConnectionViewModel).
+					var readResult = await SignatureManager.ReadPrivateKey(connection.FileKeyName, string.Empty, string.Empty, null);
 					if (!readResult.Success)
 					{
 						UserDialogs.Instance.Alert(readResult.Error, Resources.ErrorWhileKeyOpening);

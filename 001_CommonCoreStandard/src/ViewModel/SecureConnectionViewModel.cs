@@ -373,10 +373,10 @@ namespace Common.CoreStandard.ViewModel
 			var key = Key as PrivateKey ?? readKeyFile(KeyFile);
 			if (key != null)
 			{
-				// Stored under the user of the last sign-in and the server id a sign-in through the
-				// tunnel gives (the address as seen through it), where the sign-in page and the
-				// settings look for keys; the password is asked and checked here.
-				if (!await SignatureManager.SavePrivateKey(key.Name, key.KeyData, null, Settings.StorageUserId, LoginHelper.serverIdOf(WebServiceUrl), true))
+				// A connection's key is the device's, stored under no user and no server, so the
+				// sign-in through the tunnel and an edit find it by its name whoever signed in last
+				// and whatever the address; the password is asked and checked here.
+				if (!await SignatureManager.SavePrivateKey(key.Name, key.KeyData, null, string.Empty, string.Empty, true))
 				{
 					return null;
 				}
@@ -393,7 +393,7 @@ namespace Common.CoreStandard.ViewModel
 				return null;
 			}
 
-			var readResult = await SignatureManager.ReadPrivateKey(keyName, Settings.StorageUserId, LoginHelper.serverIdOf(_editedUrl.WebServiceUrl), null);
+			var readResult = await SignatureManager.ReadPrivateKey(keyName, string.Empty, string.Empty, null);
 			if (!readResult.Success)
 			{
 				UserDialogs.Instance.Alert(readResult.Error, Resources.ErrorWhileKeyOpening);

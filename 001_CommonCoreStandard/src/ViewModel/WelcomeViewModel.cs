@@ -69,8 +69,8 @@ namespace Common.CoreStandard.ViewModel
 		/// gives a fresh session; without one, the session saved at the last sign-in is taken up
 		/// (should the server no longer know it, the first call fails and ApplicationBase sends
 		/// the user to sign-in). Settings.IsAutenticated tells the outcome. A secure address is
-		/// left to the sign-in page, which opens its tunnel first, and so is a sign-in that needs a
-		/// temporary password.
+		/// left to the sign-in page, which opens its tunnel first; a sign-in that needs a temporary
+		/// password goes on to the sign-in page, which asks for it.
 		/// </summary>
 		public async Task TryLoginFromCurrentSessionOrSecureStorage()
 		{
@@ -110,6 +110,12 @@ namespace Common.CoreStandard.ViewModel
 			}
 
 			AuthenticationStatus = string.Empty;
+
+			if (loginInfo.TempPasswordRequired)
+			{
+				ApplicationBase.Current.GotoAuthenticationPage();
+				return;
+			}
 
 			// A sign-in that asks for a new password is finished on the sign-in page, whose
 			// change of password goes on to the main page.
