@@ -4,7 +4,9 @@
 // OnCreate, all on the main thread of the console screen, which then runs until `quit` or the end of input.
 // Host commands: `link <url>` delivers a view intent to the activity whose intent filter has the link's
 // scheme (a single-top activity that runs gets it in OnNewIntent); `push <json>` delivers a push message's
-// data to the app's Application (Common.CoreDroid.MainApplicationBase.OnMessageReceived).
+// data to the app's Application (Common.CoreDroid.MainApplicationBase.OnMessageReceived); `home` sends the app
+// to the background and `open` brings it back; a notification the app posts is printed with its id, and
+// `notification N` taps it: its intent goes to the activity it names, as a link's does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +28,8 @@ namespace Android.Host
 
         private static Application _application;
         private static Activity _activity;
+        private static Type _resourceType;
+        private static readonly Dictionary<int, Notification> _notifications = new Dictionary<int, Notification>();
 
         public static int Main(string[] args)
         {
@@ -33,7 +37,7 @@ namespace Android.Host
             var types = assembly.GetTypes();
             var applicationType = types.FirstOrDefault(t => typeof(Application).IsAssignableFrom(t) && t.GetCustomAttribute<ApplicationAttribute>() != null);
             var activityType = types.FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-            var resourceType = types.FirstOrDefault(t => t.Name == "Resource" && t.GetNestedType("String") != null);
+            var resourceType = _resourceType = types.FirstOrDefault(t => t.Name == "Resource" && t.GetNestedType("String") != null);
             if (activityType == null)
             {
                 Console.Error.WriteLine("No activity with MainLauncher = true in " + assembly.GetName().Name);
@@ -45,6 +49,10 @@ namespace Android.Host
 
             ConsoleScreen.AddCommand("link", "link <url>         open a link: a view intent to the app's activity for its scheme", link);
             ConsoleScreen.AddCommand("push", "push <json>        a push message with this data arrives, e.g. push {\"message\":\"New task\",\"TASKID\":5}", push);
+            ConsoleScreen.AddCommand("home", "home               the Home key: the app goes to the background", arg => _activity.PerformStop());
+            ConsoleScreen.AddCommand("open", "open               the app's icon: the app comes back to the front", arg => _activity.PerformRestart());
+            ConsoleScreen.AddCommand("notification", "notification N     tap the app's notification N: its intent goes to the activity it names", notification);
+            NotificationManager.Posted = posted;
 
             ConsoleScreen.Run(() =>
             {
@@ -83,7 +91,16 @@ namespace Android.Host
                 return;
             }
 
-            var intent = new Intent(Intent.ActionView) { Data = data };
+            startActivity(target, new Intent(Intent.ActionView) { Data = data });
+        }
+
+        /// <summary>
+        /// As Android starts an activity: the app comes to the front; a single-top activity that runs gets the
+        /// intent as a new intent.
+        /// </summary>
+        private static void startActivity(Type target, Intent intent)
+        {
+            _activity?.PerformRestart();
             var mode = target.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? LaunchMode.Multiple;
             if (_activity != null && _activity.GetType() == target && !_activity.IsFinishing && mode != LaunchMode.Multiple)
             {
@@ -121,6 +138,29 @@ namespace Android.Host
             {
                 ConsoleScreen.Print("[push] the app receives no push messages");
             }
+        }
+
+        /// <summary>
+        /// The device's notification area: a notification the app posts (a new one with the same id replaces it).
+        /// </summary>
+        private static void posted(int id, Notification notification)
+        {
+            _notifications[id] = notification;
+            var icon = _resourceType?.GetNestedType("Drawable")?.GetFields().FirstOrDefault(f => Equals(f.GetValue(null), notification.Icon));
+            ConsoleScreen.Print($"[notification {id}] {notification.Title}: {notification.Text} (icon {icon?.Name ?? notification.Icon.ToString()})");
+        }
+
+        /// <summary>
+        /// The user taps notification N: its content intent starts the activity it names.
+        /// </summary>
+        private static void notification(string id)
+        {
+            if (!int.TryParse(id.Trim(), out var n) || !_notifications.TryGetValue(n, out var notification))
+            {
+                ConsoleScreen.Print("[notification] no notification " + id);
+                return;
+            }
+            startActivity(notification.ContentIntent.Intent.Component, notification.ContentIntent.Intent);
         }
     }
 }

@@ -1,7 +1,10 @@
 // Stand-in for the Android.App part of Mono.Android (Xamarin.Android, not available here): Application and
-// Activity as plain Contexts, the manifest attributes (read by the launcher), ActivityManager and PendingIntent.
+// Activity as plain Contexts, the manifest attributes (read by the launcher), ActivityManager, PendingIntent,
+// Notification and NotificationManager.
 // Host hooks (no Android counterpart; the launcher calls them, as Android's framework does):
-// Activity.PerformCreate(bundle) runs OnCreate, Activity.PerformNewIntent(intent) runs OnNewIntent.
+// Activity.PerformCreate(bundle) runs OnCreate, Activity.PerformNewIntent(intent) runs OnNewIntent,
+// Activity.PerformStop() (the Home key) runs OnPause and OnStop, Activity.PerformRestart() (back to the front)
+// runs OnResume; NotificationManager.Posted gets each notification the app posts.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -43,6 +46,11 @@ namespace Android.App
 
         public bool IsFinishing { get; private set; }
 
+        /// <summary>
+        /// Host hook: whether the app is on the screen (not sent to the background by PerformStop).
+        /// </summary>
+        public static bool InForeground { get; private set; } = true;
+
         public virtual void SetTheme(int resid)
         {
         }
@@ -68,6 +76,31 @@ namespace Android.App
             OnNewIntent(intent);
         }
 
+        /// <summary>
+        /// Host hook: the Home key: the activity is paused and stopped, the app is in the background.
+        /// </summary>
+        public void PerformStop()
+        {
+            if (InForeground)
+            {
+                OnPause();
+                OnStop();
+                InForeground = false;
+            }
+        }
+
+        /// <summary>
+        /// Host hook: the app comes back to the front: its stopped activity resumes.
+        /// </summary>
+        public void PerformRestart()
+        {
+            if (!InForeground)
+            {
+                InForeground = true;
+                OnResume();
+            }
+        }
+
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
         }
@@ -75,24 +108,37 @@ namespace Android.App
         protected virtual void OnNewIntent(Intent intent)
         {
         }
+
+        protected virtual void OnPause()
+        {
+        }
+
+        protected virtual void OnStop()
+        {
+        }
+
+        protected virtual void OnResume()
+        {
+        }
     }
 
     public enum Importance
     {
-        Foreground = 100
+        Foreground = 100,
+        Background = 400
     }
 
     public class ActivityManager : Java.Lang.Object
     {
         /// <summary>
-        /// This process, in the foreground (it is the app the user is running).
+        /// This process, in the foreground unless the app was sent to the background.
         /// </summary>
         public IList<RunningAppProcessInfo> RunningAppProcesses => new List<RunningAppProcessInfo>
         {
             new RunningAppProcessInfo
             {
                 ProcessName = Application.Context.PackageName,
-                Importance = Importance.Foreground
+                Importance = Activity.InForeground ? Importance.Foreground : Importance.Background
             }
         };
 
@@ -119,11 +165,81 @@ namespace Android.App
 
         internal Context Context { get; }
 
-        internal Intent Intent { get; }
+        /// <summary>
+        /// Host hook: the intent it sends (the launcher starts the activity it names).
+        /// </summary>
+        public Intent Intent { get; }
 
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
             return new PendingIntent(context, new Intent(intent));
+        }
+
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags)
+        {
+            return new PendingIntent(context, new Intent(intent));
+        }
+    }
+
+    public class Notification : Java.Lang.Object
+    {
+        public string Title { get; private set; }
+
+        public string Text { get; private set; }
+
+        public int Icon { get; private set; }
+
+        public PendingIntent ContentIntent { get; private set; }
+
+        public class Builder : Java.Lang.Object
+        {
+            private readonly Notification _notification = new Notification();
+
+            public Builder(Context context)
+            {
+            }
+
+            public Builder SetContentTitle(string title)
+            {
+                _notification.Title = title;
+                return this;
+            }
+
+            public Builder SetContentText(string text)
+            {
+                _notification.Text = text;
+                return this;
+            }
+
+            public Builder SetSmallIcon(int icon)
+            {
+                _notification.Icon = icon;
+                return this;
+            }
+
+            public Builder SetContentIntent(PendingIntent intent)
+            {
+                _notification.ContentIntent = intent;
+                return this;
+            }
+
+            public Notification Build()
+            {
+                return _notification;
+            }
+        }
+    }
+
+    public class NotificationManager : Java.Lang.Object
+    {
+        /// <summary>
+        /// Host hook: the device's notification area (the launcher prints each notification and taps it).
+        /// </summary>
+        public static Action<int, Notification> Posted { get; set; }
+
+        public void Notify(int id, Notification notification)
+        {
+            Posted?.Invoke(id, notification);
         }
     }
 

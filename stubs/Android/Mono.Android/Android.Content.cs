@@ -26,6 +26,7 @@ namespace Android.Content
     {
         public const string ActivityService = "activity";
         public const string UsbService = "usb";
+        public const string NotificationService = "notification";
 
         private static readonly object _lock = new object();
         private static readonly List<Tuple<BroadcastReceiver, IntentFilter, Context>> _receivers =
@@ -127,6 +128,8 @@ namespace Android.Content
                         return _usbManager ?? (_usbManager = new UsbManager(HomeDir()));
                     case ActivityService:
                         return _activityManager ?? (_activityManager = new Android.App.ActivityManager());
+                    case NotificationService:
+                        return new Android.App.NotificationManager();
                     default:
                         return null;
                 }
@@ -211,10 +214,16 @@ namespace Android.Content
             Action = action;
         }
 
+        public Intent(Context packageContext, Type type)
+        {
+            Component = type;
+        }
+
         public Intent(Intent o)
         {
             Action = o.Action;
             Data = o.Data;
+            Component = o.Component;
             foreach (var extra in o._extras)
             {
                 _extras[extra.Key] = extra.Value;
@@ -224,6 +233,11 @@ namespace Android.Content
         public string Action { get; set; }
 
         public Android.Net.Uri Data { get; set; }
+
+        /// <summary>
+        /// The activity the intent names (Android's ComponentName; its class here).
+        /// </summary>
+        public Type Component { get; }
 
         public Intent PutExtra(string name, Java.Lang.Object value)
         {
@@ -235,6 +249,17 @@ namespace Android.Content
         {
             _extras[name] = value;
             return this;
+        }
+
+        public Intent PutExtra(string name, string value)
+        {
+            _extras[name] = value;
+            return this;
+        }
+
+        public string GetStringExtra(string name)
+        {
+            return _extras.TryGetValue(name, out var value) ? value as string : null;
         }
 
         public Java.Lang.Object GetParcelableExtra(string name)

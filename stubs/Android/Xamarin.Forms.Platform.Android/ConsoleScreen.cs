@@ -1051,11 +1051,11 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
         {
             _lastSignature = signature();
             var root = topRoot();
-            if (root == null)
+            if (root == null || !global::Android.App.Activity.InForeground)
             {
                 _targets = new List<Target>();
                 _toolbar = new List<ToolbarItem>();
-                Print("=== (no page) ===");
+                Print(root == null ? "=== (no page) ===" : "=== (home screen: the app is in the background) ===");
                 return;
             }
             var pages = chain(root);
