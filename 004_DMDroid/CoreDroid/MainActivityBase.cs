@@ -1,12 +1,14 @@
 // Common.CoreDroid (the project's Android base library, missing from the repository): the base of the app's
 // main activity. It starts Xamarin.Forms, registers the platform's implementations of the library's
 // interfaces, loads the app and hands it the links of its auto-config scheme and incoming notifications.
+using System.Collections.Generic;
 using Android.Content;
 using Android.OS;
 using Common.CoreStandard;
 using Common.CoreStandard.Helpers;
 using Common.CoreStandard.Interfaces;
 using Common.CoreStandard.Tools;
+using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
@@ -14,6 +16,11 @@ namespace Common.CoreDroid
 {
     public abstract class MainActivityBase : FormsAppCompatActivity
     {
+        /// <summary>
+        /// The extra of a notification's intent that holds the push's data (JSON).
+        /// </summary>
+        internal const string PayloadExtra = "payload";
+
         public abstract ApplicationBase CreateApplication();
 
         protected override void OnCreate(Bundle bundle)
@@ -25,12 +32,12 @@ namespace Common.CoreDroid
 
             LoadApplication(CreateApplication());
 
-            // The activity may have been started by a link of the app's scheme.
+            // The activity may have been started by a link of the app's scheme or a notification.
             handleIntent(Intent);
         }
 
         /// <summary>
-        /// The activity is single-top: a link opened while it runs arrives here.
+        /// The activity is single-top: a link opened or a notification tapped while it runs arrives here.
         /// </summary>
         protected override void OnNewIntent(Intent intent)
         {
@@ -48,11 +55,23 @@ namespace Common.CoreDroid
         }
 
         /// <summary>
-        /// A view intent's link goes to the app, which takes it as a connection link when its scheme
-        /// is the app's auto-config prefix (or the prefix with "s" for https).
+        /// A tapped notification's data goes to the app, which opens its page at once. A view intent's link
+        /// goes to the app, which takes it as a connection link when its scheme is the app's auto-config
+        /// prefix (or the prefix with "s" for https).
         /// </summary>
         private void handleIntent(Intent intent)
         {
+            var data = intent?.GetStringExtra(PayloadExtra);
+            if (data != null)
+            {
+                SendPayload(new NotificationPayload
+                {
+                    Payload = JsonConvert.DeserializeObject<Dictionary<string, object>>(data),
+                    NotificationInteractionType = NotificationInteractionType.NotificationOpened
+                });
+                return;
+            }
+
             if (intent == null || intent.Action != Intent.ActionView || intent.Data == null)
             {
                 return;

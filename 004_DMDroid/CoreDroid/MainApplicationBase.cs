@@ -3,14 +3,18 @@
 // or hands them to the running app, as the app's GetNotificationParameters decides.
 using System;
 using System.Collections.Generic;
+using Android.App;
+using Android.Content;
 using Android.Runtime;
 using Common.CoreStandard.Interfaces;
-using Plugin.LocalNotifications;
+using Newtonsoft.Json;
 
 namespace Common.CoreDroid
 {
     public class MainApplicationBase : Android.App.Application
     {
+        private int _notificationId;
+
         public MainApplicationBase(IntPtr handle, JniHandleOwnership transfer)
             : base(handle, transfer)
         {
@@ -36,8 +40,9 @@ namespace Common.CoreDroid
 
         /// <summary>
         /// A push message arrived with its data ("title", "message" or "body", and the app's keys).
-        /// A visible notification goes to the notification area; otherwise the running app gets it and
-        /// asks the user before its page opens.
+        /// A visible notification goes to the notification area, with the title and icon of the parameters and
+        /// the push's data for the activity it opens; otherwise the running app gets it and asks the user
+        /// before its page opens.
         /// </summary>
         public virtual void OnMessageReceived(IDictionary<string, object> data)
         {
@@ -52,7 +57,14 @@ namespace Common.CoreDroid
             var parameters = GetNotificationParameters(payload);
             if (parameters.Visible)
             {
-                CrossLocalNotifications.Current.Show(parameters.Title, payload.Message);
+                var intent = new Intent(this, parameters.ActivityType).PutExtra(MainActivityBase.PayloadExtra, JsonConvert.SerializeObject(data));
+                var notification = new Notification.Builder(this)
+                    .SetContentTitle(parameters.Title)
+                    .SetContentText(payload.Message)
+                    .SetSmallIcon(parameters.Icon)
+                    .SetContentIntent(PendingIntent.GetActivity(this, ++_notificationId, intent, 0))
+                    .Build();
+                ((NotificationManager)GetSystemService(NotificationService)).Notify(_notificationId, notification);
                 return;
             }
 
