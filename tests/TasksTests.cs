@@ -156,7 +156,9 @@ namespace DM.Tests
                     + "push {\"message\":\"Новая задача\",\"TASKID\":101}\nn\n"
                     + "push {\"message\":\"Новая задача\",\"TASKID\":101}\ny\nback\n"
                     + "push {\"message\":\"Договор\",\"ARSO\":\"CONTRACT\",\"KEYVALUE\":\"2001\",\"KIDCOPY\":\"0\"}\ny\nback\n"
-                    + "push {\"message\":\"Без ключей\"}\ny\nquit\n");
+                    + "push {\"message\":\"Без ключей\"}\ny\n"
+                    + "home\npush {\"message\":\"Новая задача\",\"TASKID\":101}\nnotification 1\nback\n"
+                    + "home\npush {\"message\":\"Договор\",\"ARSO\":\"CONTRACT\",\"KEYVALUE\":\"2001\",\"KIDCOPY\":\"0\"}\nnotification 2\nquit\n");
 
                 var steps = output.Split("> push ").Select(step => step.Split("> back")[0]).ToArray();
                 Assert.Contains("[confirm] Новая задача (y = Показать, n = Отмена)", steps[1]);
@@ -167,6 +169,11 @@ namespace DM.Tests
                 Assert.Contains("Договор поставки № 42", steps[3]);
                 Assert.Contains("[confirm] Без ключей", steps[4]);
                 Assert.DoesNotContain("DocViewPage", steps[4]);
+                Assert.Contains("[notification 1] SmartManager: Новая задача (icon LargeIcon)", steps[5]);
+                Assert.DoesNotContain("[confirm]", steps[5]);
+                Assert.Contains("Рассмотреть письмо", steps[5].Substring(steps[5].IndexOf("(DocViewPage, modal)")));
+                Assert.Contains("[notification 2] SmartManager: Договор", steps[6]);
+                Assert.Contains("Договор поставки № 42", steps[6].Substring(steps[6].IndexOf("(DocViewPage, modal)")));
             }
         }
     }
