@@ -51,15 +51,7 @@ namespace DM.View
 				UserDialogs.Instance.Toast(Properties.Resources.NeedReloadApp);
 			};
 
-			// fillKCCs is async void and not awaited, so the picker may still be empty when the
-			// current center index is applied here.
 			fillKCCs();
-			CenterPicker.SelectedIndex = ViewModel.GetCurrentCenterIndex();
-			CenterPicker.SelectedIndexChanged += (sender, arguments) =>
-			{
-				ViewModel.CurrentCenter =
-					ViewModel.KeyCertificationCenters[CenterPicker.SelectedIndex];
-			};
 
 			fillPrivateKeys();
 			// _selectedKeyIndex mirrors the last index the view model accepted; the handler
@@ -128,6 +120,15 @@ namespace DM.View
 				// name.
 				CenterPicker.Items.Add(item.Names[0]);
 			}
+			if (ViewModel.CurrentCenter != null)
+			{
+				CenterPicker.SelectedIndex = ViewModel.GetCurrentCenterIndex();
+			}
+			CenterPicker.SelectedIndexChanged += (sender, arguments) =>
+			{
+				ViewModel.CurrentCenter =
+					ViewModel.KeyCertificationCenters[CenterPicker.SelectedIndex];
+			};
 		}
 
 		void fillPrivateKeys()
