@@ -125,9 +125,10 @@ namespace DM.Tests
             var output = AppTests.RunApp(openSettings()
                 + "pick 4 1\npick 6 1\n" + TestKeys.KeyFile + "\n" + TestKeys.KeyPassword + "\n"    // centre, key file
                 + "toggle 8\ntoggle 11\ntoggle 16\n"                                                  // token, offline, log
-                + "tap 17\n1\ntap 17\n2\ntap 17\n3\npick 2 3\nquit\n", home);                          // copy, save, mail; English
+                + "tap 17\n1\ntap 17\n2\ntap 17\n3\npick 2 3\n"                                      // copy, save, mail; English
+                + "toolbar 1\ntap 1\nrow 1\nquit\n", home);                                          // the settings open again
 
-            var last = output.Substring(output.LastIndexOf("> pick 2 3"));
+            var last = output.Substring(output.LastIndexOf("> row 1"));
             Assert.Contains("picker Выберите центр сертификации: \"Тестовий ЦСК DM\"", last);
             Assert.Contains("picker Выберите ключ: \"IVANOV.PFX\"", last);
             Assert.Contains("cell: Ключ: | USB token 03EB:9301 #1", last);
