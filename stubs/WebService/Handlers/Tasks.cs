@@ -267,6 +267,8 @@ namespace WebService
             if (route == null || doc.Status != "" || route.Step < 0 || route.Step >= route.Steps.Count)
                 return Failed(c.T("Документ не находится на маршруте согласования.", "The document is not on an approval route."));
             var step = route.Steps[route.Step];
+            if (c.State.Data.Tasks.Any(t => t.Id == c.Int("COMPTASKID") && !Active(t)))
+                return Failed(c.T("Задача уже завершена.", "The task is already closed."));
             var task = c.State.Data.Tasks.FirstOrDefault(t => t.Id == c.Int("COMPTASKID") && t.IsGenerate && Matches(t, doc) && Active(t))
                 ?? c.State.Data.Tasks.FirstOrDefault(t => t.IsGenerate && Matches(t, doc) && Active(t) && Tasks.Performs(c, t));
             if (task == null || !Tasks.Performs(c, task))
