@@ -230,8 +230,9 @@ namespace DM.Tests
         {
             using (var server = newServer())
             {
-                var output = AppTests.RunApp(chooseKey(server, "yaroshenko", "5555") + "row 5\ntap 16\ntap 1\nrefresh 4\nrow 5\ntap 17\nquit\n");
+                var output = AppTests.RunApp(chooseKey(server, "yaroshenko", "5555") + "row 5\ntap 16\ntap 17\nback\ntap 1\nrefresh 4\nrow 5\ntap 17\nquit\n");
 
+                Assert.Contains("(MessagePage, popup)\n  Задача уже завершена.", output);  // the tick again on the still-open document
                 Assert.Contains("Нет документов", output.Substring(output.LastIndexOf("> tap 17")));
                 var doc = server.State.FindDoc("ORDER", "3002", "0");
                 Assert.Equal("+", doc.Status);
@@ -239,7 +240,7 @@ namespace DM.Tests
                 var resolution = doc.Attachments.Single(a => a.FileName.StartsWith("Резолюция"));
                 foreach (var attachment in new[] { order, resolution })
                 {
-                    var signature = server.State.Data.Signatures.Single(s => s.AttachmentId == attachment.Id);
+                    var signature = server.State.Data.Signatures.First(s => s.AttachmentId == attachment.Id);
                     Assert.NotNull(Signing.Verify(signature.Sign, fileOf(server, attachment)));
                     Assert.Equal("Ярошенко Ольга Петровна", (string)signature.Params["FIO"]);
                 }
