@@ -5,10 +5,13 @@ namespace Common.CoreStandard.Controls
 {
 	/// <summary>
 	/// A date picker whose date may be unset. NullableDate binds two-way; while it is null the
-	/// picker shows its own Date but reports no date until the user picks one.
+	/// picker shows no date (a blank format) and reports none until the user picks one.
 	/// </summary>
 	public class NullableDatePicker : DatePicker
 	{
+		const string unsetFormat = "' '";
+		string _format;
+
 		public static readonly BindableProperty NullableDateProperty = BindableProperty.Create(
 			propertyName: nameof(NullableDate),
 			returnType: typeof(DateTime?),
@@ -19,6 +22,8 @@ namespace Common.CoreStandard.Controls
 
 		public NullableDatePicker()
 		{
+			_format = Format;
+			Format = unsetFormat;
 			DateSelected += (sender, e) => NullableDate = e.NewDate;
 		}
 
@@ -28,10 +33,27 @@ namespace Common.CoreStandard.Controls
 			set { SetValue(NullableDateProperty, value); }
 		}
 
+		/// <summary>
+		/// A format given while no date is set is kept for when one is.
+		/// </summary>
+		protected override void OnPropertyChanged(string propertyName = null)
+		{
+			base.OnPropertyChanged(propertyName);
+			if (propertyName == FormatProperty.PropertyName && Format != unsetFormat)
+			{
+				_format = Format;
+				if (!NullableDate.HasValue)
+				{
+					Format = unsetFormat;
+				}
+			}
+		}
+
 		private static void onNullableDateChanged(BindableObject bindable, object oldValue, object newValue)
 		{
 			var picker = (NullableDatePicker)bindable;
 			var date = (DateTime?)newValue;
+			picker.Format = date.HasValue ? picker._format : unsetFormat;
 			if (date.HasValue && picker.Date != date.Value.Date)
 			{
 				picker.Date = date.Value.Date;
