@@ -1221,7 +1221,9 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
                     w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "picker", Element = picker }) + "] picker" + named(picker.Title) + ": " + quote(selected) + disabled(picker) + (options.Length > 0 ? "  { " + options + " }" : "  { no items }"));
                     return;
                 case DatePicker datePicker:
-                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "date", Element = datePicker }) + "] date" + named() + ": " + datePicker.Date.ToString("yyyy-MM-dd") + disabled(datePicker));
+                    // A format that gives no text (a date not set yet) shows no date, as on the device.
+                    string shown = string.IsNullOrWhiteSpace(datePicker.Date.ToString(datePicker.Format)) ? quote(null) : datePicker.Date.ToString("yyyy-MM-dd");
+                    w.Lines.Add(indent + "[" + w.Add(new Target { Kind = "date", Element = datePicker }) + "] date" + named() + ": " + shown + disabled(datePicker));
                     return;
                 case TimePicker timePicker:
                     text(timePicker.Time.ToString(@"hh\:mm"), indent, collector, w);
