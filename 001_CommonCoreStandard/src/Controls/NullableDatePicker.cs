@@ -9,8 +9,8 @@ namespace Common.CoreStandard.Controls
 	/// </summary>
 	public class NullableDatePicker : DatePicker
 	{
-		const string unsetFormat = "' '";
-		string _format;
+		private const string _unsetFormat = "' '";
+		private string _format;
 
 		public static readonly BindableProperty NullableDateProperty = BindableProperty.Create(
 			propertyName: nameof(NullableDate),
@@ -23,7 +23,7 @@ namespace Common.CoreStandard.Controls
 		public NullableDatePicker()
 		{
 			_format = Format;
-			Format = unsetFormat;
+			Format = _unsetFormat;
 			DateSelected += (sender, e) => NullableDate = e.NewDate;
 		}
 
@@ -39,12 +39,12 @@ namespace Common.CoreStandard.Controls
 		protected override void OnPropertyChanged(string propertyName = null)
 		{
 			base.OnPropertyChanged(propertyName);
-			if (propertyName == FormatProperty.PropertyName && Format != unsetFormat)
+			if (propertyName == FormatProperty.PropertyName && Format != _unsetFormat)
 			{
 				_format = Format;
 				if (!NullableDate.HasValue)
 				{
-					Format = unsetFormat;
+					Format = _unsetFormat;
 				}
 			}
 		}
@@ -53,7 +53,7 @@ namespace Common.CoreStandard.Controls
 		{
 			var picker = (NullableDatePicker)bindable;
 			var date = (DateTime?)newValue;
-			picker.Format = date.HasValue ? picker._format : unsetFormat;
+			picker.Format = date.HasValue ? picker._format : _unsetFormat;
 			if (date.HasValue && picker.Date != date.Value.Date)
 			{
 				picker.Date = date.Value.Date;
