@@ -2,7 +2,9 @@
 // version the server announced: from the store, or the package downloaded from the server's address.
 using System;
 using System.IO;
+using System.Net.Http;
 using System.Threading.Tasks;
+using System.Web;
 using Acr.UserDialogs;
 using Common.CoreStandard.Helpers;
 using Common.CoreStandard.Interfaces;
@@ -44,8 +46,23 @@ namespace Common.CoreDroid
             using (UserDialogs.Instance.Loading(title))
             using (var client = HttpClientHelper.GetHttpClient(true))
             {
-                var data = await client.GetByteArrayAsync(initResult.Url);
-                var name = Path.GetFileName(new Uri(initResult.Url).AbsolutePath);
+                // As a platform download: a failure is told to the user and the app goes on; the file keeps the name
+                // the server gives it (Content-Disposition, else the file query value, else the path's last part).
+                HttpResponseMessage response;
+                byte[] data;
+                try
+                {
+                    response = (await client.GetAsync(initResult.Url)).EnsureSuccessStatusCode();
+                    data = await response.Content.ReadAsByteArrayAsync();
+                }
+                catch (HttpRequestException e)
+                {
+                    UserDialogs.Instance.Toast(e.Message);
+                    return;
+                }
+                var uri = new Uri(initResult.Url);
+                var disposition = response.Content.Headers.ContentDisposition;
+                var name = Path.GetFileName((disposition?.FileNameStar ?? disposition?.FileName)?.Trim('"') ?? HttpUtility.ParseQueryString(uri.Query)["file"] ?? uri.AbsolutePath);
                 path = Path.Combine(new FileSystemHelper().GetDocumentsFolderPath(), string.IsNullOrEmpty(name) ? "update.apk" : name);
                 File.WriteAllBytes(path, data);
             }
