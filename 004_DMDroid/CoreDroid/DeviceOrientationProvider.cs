@@ -1,6 +1,7 @@
 // Common.CoreDroid (the project's Android base library, missing from the repository): the device's
-// orientation; this host's screen is a phone in portrait.
+// orientation, from the size of its screen (DM_SCREEN on this host).
 using Common.CoreStandard.Interfaces;
+using Xamarin.Forms;
 
 namespace Common.CoreDroid
 {
@@ -8,7 +9,8 @@ namespace Common.CoreDroid
     {
         public DeviceOrientation GetOrientation()
         {
-            return DeviceOrientation.Portrait;
+            var size = Device.Info.ScaledScreenSize;
+            return size.Width > size.Height ? DeviceOrientation.Landscape : DeviceOrientation.Portrait;
         }
     }
 }
