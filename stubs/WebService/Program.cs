@@ -1,5 +1,5 @@
 // Stand-in for the app's server (webservice.asmx, which can't be had), not the real one: a small
-// ASP.NET Core server that answers the app's calls as ../../shared PROTOCOL.md decides, from data kept
+// ASP.NET Core server that answers the app's calls as README.md tells ("The server stand-in", Routes), from data kept
 // in memory and seeded from data.json.
 //
 // Start:   dotnet run --project stubs/WebService -- --urls http://127.0.0.1:5080 [--data other.json]

@@ -153,7 +153,7 @@ namespace DM.View
 
 		/// <summary>
 		/// A hidden document closes this page and refreshes the list. A failure shows its log only
-		/// when the log is not blank. A success reloads the details without a UI lock.
+		/// when the log is not blank. A success reloads the details.
 		/// </summary>
 		private async void onDocumentMoved(DocumentMoveResult moveResult)
 		{
