@@ -43,7 +43,7 @@ namespace DM.Tests
             using (var server = newServer(true))
             {
                 var output = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111")
-                    + "tap 6\ntype 1 Пет\ntap 2\ntap 4\nrow 3\ntype 8 Ив\ntap 9\ntype 12 Согласовать график\ntap 13\nquit\n");
+                    + "tap 6\ntype 1 Пет\ntap 2\ntap 4\nrow 3\ntype 8 Ив\ntap 9\ntype 12 Согласовать график\ntap 2\nquit\n");
 
                 Assert.Contains("(AddTaskPage, modal)", output);
                 var task = server.State.Data.Tasks.Single(t => t.Descript == "Согласовать график");
@@ -79,7 +79,7 @@ namespace DM.Tests
             using (var server = newServer(true))
             {
                 var output = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111")
-                    + "menu\nrow 3\nrow 5\nrow 16\ntype 1 Сид\ntap 2\ntap 4\nrow 2\ntype 10 Проверить смету\ntap 11\n"
+                    + "menu\nrow 3\nrow 5\nrow 16\ntype 1 Сид\ntap 2\ntap 4\nrow 2\ntype 10 Проверить смету\ntap 2\n"
                     + "row 16\ntap 6\ntype 6 Пет\ntap 7\ntap 11\nquit\n");
 
                 Assert.Contains("=== Редактирование задачи === (AddTaskPage, modal)", output);

@@ -2,6 +2,8 @@
 // It prints the page on top (title, toolbar, tabs, and the visual tree: labels, inputs, buttons, switches,
 // pickers, list rows, tappable views, each interactive element with a number) and runs one command a line
 // from standard input on the main thread. A line answers the pending dialog question, if one waits.
+// As a renderer does, it lays out each page that comes into view at the device's screen size
+// (Device.Info.ScaledScreenSize, from DM_SCREEN), so that the page's OnSizeAllocated runs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -992,6 +994,7 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
             {
                 enable(page);
                 page.SendAppearing();
+                page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
             }
         }
 
