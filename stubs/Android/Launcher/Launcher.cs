@@ -37,7 +37,7 @@ namespace Android.Host
             var types = assembly.GetTypes();
             var applicationType = types.FirstOrDefault(t => typeof(Application).IsAssignableFrom(t) && t.GetCustomAttribute<ApplicationAttribute>() != null);
             var activityType = types.FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-            var resourceType = _resourceType = types.FirstOrDefault(t => t.Name == "Resource" && t.GetNestedType("String") != null);
+            _resourceType = types.FirstOrDefault(t => t.Name == "Resource" && t.GetNestedType("String") != null);
             if (activityType == null)
             {
                 Console.Error.WriteLine("No activity with MainLauncher = true in " + assembly.GetName().Name);
@@ -56,9 +56,9 @@ namespace Android.Host
 
             ConsoleScreen.Run(() =>
             {
-                if (resourceType != null)
+                if (_resourceType != null)
                 {
-                    Context.RegisterResources(resourceType, Path.Combine(AppContext.BaseDirectory, "Resources"));
+                    Context.RegisterResources(_resourceType, Path.Combine(AppContext.BaseDirectory, "Resources"));
                 }
 
                 _application = applicationType != null
