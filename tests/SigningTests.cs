@@ -181,7 +181,7 @@ namespace DM.Tests
             var port = new Uri(_fixture.Server.BaseUrl).Port;
             Func<string, string, string, string> add = (title, address, login) => "toolbar 2\ntype 1 " + title + "\ntype 2 127.0.0.1\ntype 3 "
                 + port + "\ntype 4 " + address + "\npick 5 1\ntap 7\n" + Path.Combine(TestKeys.Folder, login + ".pfx") + "\ntap 8\n" + TestKeys.KeyPassword + "\n";
-            var output = AppTests.RunApp(chooseCentreAndLogOut() + "tab 2\n"
+            var output = AppTests.RunApp(openSettings() + "toolbar 1\ntap 1\nrow 2\ny\ntab 2\n" // the CA list only, no centre chosen
                 + add("Защищённый", "http://127.0.0.1:8080/ws/webservice.asmx", "ivanov")                               // add: through the tunnel
                 + add("Второй", "http://127.0.0.1:8082/ws/webservice.asmx", "yaroshenko")                               // another user's
                 + "tab 1\ntype 1 yaroshenko\ntype 2 5555\ntap 5\nmenu\ntap 1\nrow 2\ny\n"                               // sign in through it

@@ -282,6 +282,9 @@ namespace Common.CoreStandard.ViewModel
 
 			using (new Busy(this))
 			{
+				// The library reads the key with the centre of the settings, so the chosen one
+				// replaces it first.
+				EUSettings.CertificationCenter = CertificationCenter;
 				var keyName = await readKey();
 				if (keyName == null)
 				{
