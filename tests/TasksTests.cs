@@ -43,7 +43,7 @@ namespace DM.Tests
             using (var server = newServer(true))
             {
                 var output = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111")
-                    + "tap 6\ntype 1 Пет\ntap 2\ntap 4\nrow 3\ntype 8 Ив\ntap 9\ntype 12 Согласовать график\ntap 2\nquit\n");
+                    + "tap 6\ntype 8 Согласовать график\nback\ntype 1 Пет\ntap 2\ntap 4\nrow 3\ntype 8 Ив\ntap 9\ntap 13\nquit\n");
 
                 Assert.Contains("(AddTaskPage, modal)", output);
                 var task = server.State.Data.Tasks.Single(t => t.Descript == "Согласовать график");

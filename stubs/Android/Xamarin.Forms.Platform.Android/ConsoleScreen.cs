@@ -376,7 +376,12 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
                     Quit();
                     return false;
                 case "back":
-                    if (BackPressed != null)
+                    // As on a device, back first hides the keyboard, and the field loses the focus.
+                    if (_focused is InputView && isInside(_focused, topRoot()))
+                    {
+                        focus(null);
+                    }
+                    else if (BackPressed != null)
                     {
                         BackPressed();
                     }
