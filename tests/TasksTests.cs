@@ -133,8 +133,9 @@ namespace DM.Tests
         {
             using (var server = newServer())
             {
+                var today = DateTime.Today.ToString("yyyy-MM-dd");
                 var output = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111")
-                    + "menu\ntap 1\nrow 1\ntap 14\ntype 1 Пет\ntap 2\ndate 4 2030-01-10\ndate 5 2030-01-31\ntap 6\n"
+                    + "menu\ntap 1\nrow 1\ntap 14\ntype 1 Пет\ntap 2\ndate 4 " + today + "\ndate 5 " + today + "\ntap 6\n"
                     + "tap 12\nrow 2\ntoolbar 1\nmenu\nquit\n");
 
                 Assert.Contains("[2] row: Сидоров Пётр Олегович", output);
@@ -143,7 +144,7 @@ namespace DM.Tests
                 Assert.Contains("row: На согласование\n", menu.Replace("\r", ""));
                 Assert.Contains(server.State.Sessions.Values, s => s.UserId == "u1" && s.ActAsUserId == "u3");
                 var delegation = server.State.Data.Delegations.Single(d => d.FromId == "u1");
-                Assert.Equal(("u2", new DateTime(2030, 1, 10), new DateTime(2030, 1, 31)), (delegation.ToId, delegation.DateFrom.Date, delegation.DateTo.Date));
+                Assert.Equal(("u2", DateTime.Today, DateTime.Today), (delegation.ToId, delegation.DateFrom.Date, delegation.DateTo.Date));
             }
         }
 

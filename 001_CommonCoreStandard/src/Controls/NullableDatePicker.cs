@@ -25,6 +25,9 @@ namespace Common.CoreStandard.Controls
 			_format = Format;
 			Format = _unsetFormat;
 			DateSelected += (sender, e) => NullableDate = e.NewDate;
+			// The dialog's OK takes the focus away; a date equal to the picker's (today while
+			// unset) selects nothing, so it is recorded then.
+			Unfocused += (sender, e) => NullableDate = Date;
 		}
 
 		public DateTime? NullableDate

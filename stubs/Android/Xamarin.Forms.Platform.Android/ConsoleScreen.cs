@@ -612,8 +612,10 @@ A line typed while a question waits ([confirm], [prompt], [choose] ...) is its a
                 Print("the date must be between " + picker.MinimumDate.ToString("yyyy-MM-dd") + " and " + picker.MaximumDate.ToString("yyyy-MM-dd"));
                 return false;
             }
+            // As the dialog's OK: the date is set and the picker loses the focus.
             focus(picker);
             picker.Date = value;
+            focus(null);
             return true;
         }
 
