@@ -26,8 +26,8 @@ namespace Common.CoreDroid
         public string NotificationSenderId { get; set; }
 
         /// <summary>
-        /// How a notification is shown: by default with the payload's title, visible, opening the
-        /// launcher activity.
+        /// How a notification is shown: by default with the payload's title, visible; the app sets
+        /// the activity it opens (ActivityType) and its icon.
         /// </summary>
         public virtual NotificationParameters GetNotificationParameters(NotificationPayload notificationPayload)
         {

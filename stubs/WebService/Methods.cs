@@ -48,7 +48,7 @@ namespace WebService
             if (!string.IsNullOrEmpty(ticket))
                 call.State.Sessions.TryGetValue(ticket, out session);
             if (session == null && !method.Anonymous)
-                throw new ServerError("not signed in (unknown ticket)"); // the app looks for "not signed in" (README.md, "The server stand-in", Routes)
+                throw new ServerError("not signed in (unknown ticket)"); // the app looks for "not signed in" in an HTTP 500 reply (WebServiceHelper)
             call.Ticket = ticket;
             call.Session = session;
             call.User = session == null ? null : call.State.FindUserById(session.ActAsUserId ?? session.UserId);

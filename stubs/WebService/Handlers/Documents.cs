@@ -1,6 +1,6 @@
 // Stand-in for the app's server (webservice.asmx, which can't be had), not the real one.
 // Folders and document lists: DESKTOP.GETTASKSFOLDERS, DOCMANAGER.GETTASKS, DESKTOP.GETSEARCHDOCUMENTS;
-// the row builders (the document rows' fields; README.md, "The server stand-in", Routes) for later document calls.
+// the row builders (the document rows' fields) for later document calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
