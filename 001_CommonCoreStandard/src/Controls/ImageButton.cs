@@ -46,10 +46,11 @@ namespace Common.CoreStandard.Controls
                 HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, HasShadow = false, BackgroundColor = BackgroundColor,
                 Padding = 0
             };
-            // ImageAspect reaches the image only through OnPropertyChanged, once it changes.
+            // ImageAspect is applied here, then reaches the image through OnPropertyChanged when it changes.
             _image = new Image()
             {
                 Source = Image,
+                Aspect = ImageAspect,
                 VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions =  LayoutOptions.FillAndExpand
             };
             _frame.Content = _image;
