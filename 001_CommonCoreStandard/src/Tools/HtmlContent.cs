@@ -43,7 +43,7 @@ namespace Common.CoreStandard.Tools
         {
             string text = RemoveAttachments(html)
                 .Replace("\r\n", "\r").Replace("\r", "\r\n");
-            text = Regex.Replace(text, @"((</p>\w*)|(<br[^>]*>\w*))", "\r\n", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, @"((</p>)|(<br[^>]*>))", "\r\n", RegexOptions.IgnoreCase);
             text = _findTags.Replace(text, string.Empty); 
             foreach (KeyValuePair<char, string> e in _entities)
                 text = text.Replace(e.Value, e.Key.ToString());
