@@ -95,7 +95,7 @@ namespace Common.CoreStandard.Tools
                 string name;
                 if (valuePos == -1)
                 {
-                    name = null;
+                    name = string.Empty;
                     valuePos = namePos;
                 }
                 else
@@ -113,7 +113,10 @@ namespace Common.CoreStandard.Tools
                 }
                 string value = WebUtility.UrlDecode(decoded.Substring(valuePos, valueEnd - valuePos));
 
-                result.Add(name, value);
+                if (result.ContainsKey(name))
+                    result[name] = result[name] + "," + value;
+                else
+                    result.Add(name, value);
                 if (namePos == -1)
                     break;
             }
