@@ -23,10 +23,10 @@ namespace Common.CoreStandard.Tools
 		{
 			navigate(navigation, async () =>
 			{
-				await navigation.PushAsync(pageBefore, animated);
-				// pageBefore is pushed first and page is then inserted beneath it, so back
-				// navigation from pageBefore lands on page.
-				navigation.InsertPageBefore(page, pageBefore);
+				await navigation.PushAsync(page, animated);
+				// page is pushed first and pageBefore is then inserted beneath it, so back
+				// navigation from page lands on pageBefore.
+				navigation.InsertPageBefore(pageBefore, page);
 			});
 		}
 
