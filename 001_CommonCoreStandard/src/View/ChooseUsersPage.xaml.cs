@@ -193,11 +193,11 @@ namespace Common.CoreStandard.View
                     ViewModel.FilterUsers("");
 
 
-                    // An empty selection is stored as null rather than as an empty collection;
-                    // usersChoosed and onSelectionChanged both handle null.
+                    // An empty selection is stored as an empty collection so that
+                    // onSelectionChanged keeps handling later token changes.
                     if (collectionItems.Count == 0)
                     {
-                        ViewModel.SelectedObjects = null;
+                        ViewModel.SelectedObjects = new ObservableCollection<object>();
                     }
                     else
                     {
