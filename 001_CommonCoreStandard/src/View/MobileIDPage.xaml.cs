@@ -8,6 +8,7 @@ namespace Common.CoreStandard.View
     {
         public MobileIDPage()
         {
+            InitializeComponent();
         }
     }
 
