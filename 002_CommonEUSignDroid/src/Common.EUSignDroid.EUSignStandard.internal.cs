@@ -125,7 +125,10 @@ namespace Common.EUSignDroid
 				if (crInfo.DataPtr == IntPtr.Zero)
 					return 0;
 
-				EUFreeCRInfo(crInfo.GetPointerData());
+				// GetPointerData also frees the slot, so the stored pointer is read once.
+				IntPtr info = crInfo.GetPointerData();
+				if (info != IntPtr.Zero)
+					EUFreeCRInfo(info);
 			}
 			catch (Exception)
 			{
@@ -149,10 +152,10 @@ namespace Common.EUSignDroid
 				EUMarshal reqData = new EUMarshal(request);
 
 				// A one-pointer slot receives the address of the request info the native side
-				// allocates. Its first four bytes are cleared before the call, so
+				// allocates. The whole slot is cleared before the call, so
 				// FreeCRInfoInternal can tell whether anything was written.
 				crInfoData = new EUMarshal(Marshal.SizeOf(typeof(IntPtr)));
-				Marshal.WriteInt32(crInfoData.DataPtr, 0);
+				Marshal.WriteIntPtr(crInfoData.DataPtr, IntPtr.Zero);
 
 				IntPtr result = EUGetCRInfo(
 					reqData.DataPtr,
