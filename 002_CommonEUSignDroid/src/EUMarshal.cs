@@ -77,6 +77,7 @@ namespace Common.EUSignDroid
 						// FreeData runs, because FreeData zeroes the slot that holds this pointer.
 						// Without this call the native list would stay allocated.
 						EUFreeReceiversCertificates(zero);
+						Marshal.WriteIntPtr(this._intDataPtr, IntPtr.Zero);
 						this.FreeData();
 					}
 					return ex;
