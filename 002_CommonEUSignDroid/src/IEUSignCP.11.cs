@@ -597,9 +597,9 @@ namespace Common.EUSignDroid
             // code from EnumOwnCertificates, so that code is how the end of the list is detected.
             for (; ; index++)
             {
-                // This calls the public wrapper, not the internal one, so the code that ends the
-                // enumeration also goes through RaiseError.
-                res = EnumOwnCertificates(index, out certInfo);
+                // This calls the internal method, not the public wrapper, so the code that ends the
+                // enumeration is returned and does not go through RaiseError.
+                res = EnumOwnCertificatesInternal(index, out certInfo);
                 if (res != IEUSignCPAPI.EU_ERROR_NONE)
                     break;
 
