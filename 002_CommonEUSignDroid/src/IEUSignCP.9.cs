@@ -571,16 +571,18 @@ namespace Common.EUSignDroid
 				else if(previousEnvelopedBinary != null)
 					previousEnvelopedBinaryM = new EUMarshal(previousEnvelopedBinary);
 
-				// Only the writer for the requested output form is created; the other stays null
-				// and is skipped in finally.
+				// Both writers start empty; only the one for the requested output form is then
+				// allocated.
+				envelopedStringWriterM = new EUMarshal();
+				envelopedBinaryWriterM = new EUMarshal();
 				if(envelopedDataString != null)
 					envelopedStringWriterM = new EUMarshal(false);
 				else if(envelopedDataBinary != null)
 					envelopedBinaryWriterM = new EUMarshal(true);
 
 				int res = (int)EUEnvelopAppendData(dataM.DataPtr, dataM.DataLength, 
-					previousEnvelopedStringM.DataPtr, envelopedBinaryWriterM.DataPtr, envelopedBinaryWriterM.DataLength, previousEnvelopedStringM.DataPtr, 
-					previousEnvelopedBinaryM.DataPtr, previousEnvelopedBinaryM.BinaryDataLengthPtr);
+					previousEnvelopedStringM.DataPtr, previousEnvelopedBinaryM.DataPtr, previousEnvelopedBinaryM.DataLength, envelopedStringWriterM.DataPtr, 
+					envelopedBinaryWriterM.DataPtr, envelopedBinaryWriterM.BinaryDataLengthPtr);
 				if(res != EU_ERROR_NONE)
 					return res;
 
@@ -660,14 +662,16 @@ namespace Common.EUSignDroid
 				else if(previousEnvelopedBinary != null)
 					previousEnvelopedBinaryM = new EUMarshal(previousEnvelopedBinary);
 
+				envelopedStringWriterM = new EUMarshal();
+				envelopedBinaryWriterM = new EUMarshal();
 				if(envelopedDataString != null)
 					envelopedStringWriterM = new EUMarshal(false);
 				else if(envelopedDataBinary != null)
 					envelopedBinaryWriterM = new EUMarshal(true);
 
 				int res = (int)EUEnvelopAppendDataEx(dataM.DataPtr, dataM.DataLength, senderCertM.DataPtr, senderCertM.DataLength,
-					previousEnvelopedStringM.DataPtr, envelopedBinaryWriterM.DataPtr, envelopedBinaryWriterM.DataLength, previousEnvelopedStringM.DataPtr, 
-					previousEnvelopedBinaryM.DataPtr, previousEnvelopedBinaryM.BinaryDataLengthPtr);
+					previousEnvelopedStringM.DataPtr, previousEnvelopedBinaryM.DataPtr, previousEnvelopedBinaryM.DataLength, envelopedStringWriterM.DataPtr, 
+					envelopedBinaryWriterM.DataPtr, envelopedBinaryWriterM.BinaryDataLengthPtr);
 				if(res != EU_ERROR_NONE)
 					return res;
 
