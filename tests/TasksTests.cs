@@ -80,9 +80,11 @@ namespace DM.Tests
             {
                 var output = AppTests.RunApp(AppTests.SignIn(server, "ivanov", "1111")
                     + "menu\nrow 3\nrow 5\nrow 16\ntype 1 Сид\ntap 2\ntap 4\nrow 2\ntype 10 Проверить смету\ntap 2\n"
-                    + "row 16\ntap 6\ntype 6 Пет\ntap 7\ntap 11\nquit\n");
+                    + "row 16\ntap 6\ntype 6 Пет\ntap 7\ntap 11\n"
+                    + "row 16\ntype 1 Пет\ntap 11\nquit\n");                                   // the performer's name edited
 
                 Assert.Contains("=== Редактирование задачи === (AddTaskPage, modal)", output);
+                Assert.Contains("[toast] Укажите исполнителя", output.Substring(output.LastIndexOf("> tap 11")));
                 var task = server.State.Data.Tasks.Single(t => t.Descript == "Проверить смету");
                 Assert.Equal(("u3", "CONTRACT", "2001"), (task.PerformerId, task.Arso, task.KeyValue));
                 Assert.Equal(new[] { "u2:OBSERVER" }, task.Participants.Select(p => p.UserId + ":" + p.Role));

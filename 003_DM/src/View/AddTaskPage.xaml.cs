@@ -40,6 +40,7 @@ namespace DM.View
         // Set before assigning Text, because that assignment raises onPerformerTextChanged.
         _initPerformer = true;
         performerEntry.Text = ViewModel.Performer.Name;
+        _initPerformer = false;
       }
     }
 
