@@ -59,6 +59,7 @@ namespace DM.View
             {
                 _initPerformer = true;
                 performerEntry.Text = ViewModel.Performer.Name;
+                _initPerformer = false;
             }
         }
 
