@@ -138,11 +138,6 @@ namespace DM.View
 
             MessagingCenter.Unsubscribe<ApplicationBase, bool>(this, "DocumentDetailsUpdatedAction");
             MessagingCenter.Unsubscribe<ApplicationBase, int>(this, "ChangeResponsibleAction");
-
-            // These two messages are registered with the application as the subscriber, not with
-            // this page, so they are removed with the same subscriber.
-            MessagingCenter.Unsubscribe<ApplicationBase>(ApplicationBase.Current, "FocusCommentAction");
-            MessagingCenter.Unsubscribe<ApplicationBase>(ApplicationBase.Current, "UnfocusCommentAction");
         }
 
         #endregion events

@@ -18,15 +18,21 @@ namespace DM.View.Cell
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            // Subscriptions key on ApplicationBase.Current as sender, so only messages sent from
-            // that instance reach this cell; each appearance adds another subscription.
-            MessagingCenter.Subscribe<ApplicationBase>(ApplicationBase.Current, "FocusCommentAction", sender => {
+            // Subscriptions key on this cell as subscriber and are removed when the cell disappears.
+            MessagingCenter.Subscribe<ApplicationBase>(this, "FocusCommentAction", sender => {
                 this.newMessageEditor.Focus();
             });
 
-            MessagingCenter.Subscribe<ApplicationBase>(ApplicationBase.Current, "UnfocusCommentAction", sender => {
+            MessagingCenter.Subscribe<ApplicationBase>(this, "UnfocusCommentAction", sender => {
                 this.newMessageEditor.Unfocus();
             });
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessagingCenter.Unsubscribe<ApplicationBase>(this, "FocusCommentAction");
+            MessagingCenter.Unsubscribe<ApplicationBase>(this, "UnfocusCommentAction");
         }
 
         void onAddCommentTapped (object sender, EventArgs e)
