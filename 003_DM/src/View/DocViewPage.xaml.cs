@@ -664,7 +664,9 @@ namespace DM.View
 
             // Leaving full screen restores the attachments list only if it was visible before,
             // because _previewsIsVisible is not changed when the list is hidden here.
+            var previewsWereVisible = _previewsIsVisible;
             setAttachmentsVisibility(!isFullScreen && _previewsIsVisible);
+            _previewsIsVisible = previewsWereVisible;
 
             attachmentsToggleColumn.Width = new GridLength(isFullScreen ? 0 : _toggleLineLength, GridUnitType.Absolute);
             fullScreenImage.Source = isFullScreen ? "full_screen_exit.png" : "switch_to_full_screen.png";
