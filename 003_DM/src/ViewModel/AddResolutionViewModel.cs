@@ -213,8 +213,8 @@ namespace DM.ViewModel
             }
 
             // Only the last call decides the result; with no performers the result is an empty
-            // string and Convert.ToInt32 returns 0, so false.
-            return Convert.ToInt32(result)>0;
+            // string, so false.
+            return !string.IsNullOrEmpty(result) && Convert.ToInt32(result)>0;
         }
 
         public async Task<bool> AddResolutionNewScheme()
