@@ -691,7 +691,15 @@ namespace DM.ViewModel
             }
 
             UserDialogs.Instance.ShowLoading(Resources.CommentAdding);
-            var result = await addComment(comment);
+            bool result;
+            try
+            {
+                result = await addComment(comment);
+            }
+            catch (FormatException)
+            {
+                result = false;
+            }
             UserDialogs.Instance.HideLoading();
 
             if (!result)
@@ -816,6 +824,12 @@ namespace DM.ViewModel
             var docSignResult = signResult["SignDocumentTasksResult"];
             docAttachment.LocalPdfFilePath = docAttachment.LocalFilePath = await LoadAttachment(docAttachment);
             var signObj = await SignAttachment(docAttachment, loading);
+            if (!signObj.Success)
+            {
+                LogHelper.WriteToLog(@"SignDocument SignAttachment", @"FAIL");
+                await RemoveAttachment(docAttachment.Id);
+                return string.IsNullOrEmpty(signObj.Error) ? Resources.ErrorWhileSigningDocument : signObj.Error;
+            }
             var isSuccess = await SignatureRepository.AfterSignDocumentResolution(docSignResult, signObj.Signature);
             LogHelper.WriteToLog(@"SignDocument AfterSignDocumentResolution", @"Success - " + isSuccess);
             // If finalising fails, the generated document attachment is deleted so no unsigned
