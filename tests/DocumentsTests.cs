@@ -55,6 +55,7 @@ namespace DM.Tests
             var output = AppTests.RunApp(AppTests.SignIn(_fixture.Server, "ivanov", "1111")
                 + "menu\nrow 4\ntype 2 договор\nrefresh 4\nquit\n");
 
+            Assert.Contains("квартале. | 1 / 0 | от:", between(output, "tap 5"));  // one sub-task, none done
             var folder = after(output, "row 4");
             Assert.Contains("2 rows", folder);
             Assert.Contains("Договор поставки № 42 | 01.06.2025", folder);

@@ -206,7 +206,7 @@ namespace DM.ViewModel
         }
 
         /// <summary>
-        /// The description row stays visible when there are done sub-tasks, even if the short info
+        /// The description row stays visible when there are sub-tasks, even if the short info
         /// is empty.
         /// </summary>
         public GridLength DescriptionHeight
@@ -303,10 +303,10 @@ namespace DM.ViewModel
                 : new GridLength(0, GridUnitType.Absolute);
 
         /// <summary>
-        /// Only the done count is checked, so a document with sub-tasks but none done shows no
+        /// The prescribed count is checked, so a document with sub-tasks but none done still shows
         /// progress.
         /// </summary>
-        public bool HasSubTasks => DoneSubTasksCount > 0;
+        public bool HasSubTasks => PrescriptionSubTasksCount > 0;
 
         /// <summary>
         /// Shows the prescribed count first and the done count second, for example "3 / 1".
