@@ -321,9 +321,9 @@ namespace DM.ViewModel
         /// </summary>
         public async Task MakeFilteredDocuments()
         {
-            // The previous pass is cancelled after 200 ms rather than immediately, so it may still
-            // finish first. Its continuation then sees the cancelled token and is skipped.
-            _lastCancelSource?.CancelAfter(200);
+            // The previous pass is cancelled immediately, so its continuation sees the cancelled
+            // token and is skipped.
+            _lastCancelSource?.Cancel();
 
             _lastCancelSource = new CancellationTokenSource();
             CancellationToken token = _lastCancelSource.Token;
