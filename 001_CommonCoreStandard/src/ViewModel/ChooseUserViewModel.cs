@@ -40,13 +40,12 @@ namespace Common.CoreStandard.ViewModel
 		#region Implementation
 
 		/// <summary>
-		/// Same scheme as ChooseUsersViewModel.FilterUsers: the previous run is cancelled 200 ms
-		/// later, filtering runs on the thread pool and the reset comes back to the caller's (UI)
-		/// context.
+		/// Same scheme as ChooseUsersViewModel.FilterUsers: the previous run is cancelled at once,
+		/// filtering runs on the thread pool and the reset comes back to the caller's (UI) context.
 		/// </summary>
 		public async void FilterUsers(string text = "")
 		{
-			_lastCancelSource?.CancelAfter(200);
+			_lastCancelSource?.Cancel();
 
 			_lastCancelSource = new CancellationTokenSource();
 			var cancelToken = _lastCancelSource.Token;

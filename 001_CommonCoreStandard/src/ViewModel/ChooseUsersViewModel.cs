@@ -49,9 +49,8 @@ namespace Common.CoreStandard.ViewModel
 
 		public async void FilterUsers(string text = "")
 		{
-			// The previous run is cancelled 200 ms from now rather than at once. If it has not
-			// finished by then, its result is discarded.
-			_lastCancelSource?.CancelAfter(200);
+			// The previous run is cancelled at once, so its result is discarded.
+			_lastCancelSource?.Cancel();
 
 			_lastCancelSource = new CancellationTokenSource();
 			var cancelToken = _lastCancelSource.Token;
