@@ -18,7 +18,7 @@ using Xunit;
 namespace DM.Tests
 {
     /// <summary>
-    /// The client certificate of a connection and the sign-ins other than by password (J03, J05, J06),
+    /// The client certificate of a connection and the sign-ins other than by password,
     /// run from the app's start against the server stand-in.
     /// </summary>
     [Collection("server")]
@@ -33,7 +33,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J05_sign_in_by_a_temporary_password_sent_by_sms()
+        public void sign_in_by_a_temporary_password_sent_by_sms()
         {
             var state = _fixture.Server.State;
             var started = DateTime.Now;
@@ -83,7 +83,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J06_sign_in_with_a_google_or_facebook_account_of_a_user()
+        public void sign_in_with_a_google_or_facebook_account_of_a_user()
         {
             var state = _fixture.Server.State;
             var started = DateTime.Now;
@@ -100,7 +100,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public async Task J03_a_connection_with_a_client_certificate_reaches_the_port_that_wants_one()
+        public async Task a_connection_with_a_client_certificate_reaches_the_port_that_wants_one()
         {
             var dir = Path.Combine(Path.GetTempPath(), "dm-certs-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);

@@ -6,8 +6,8 @@ using Xunit;
 namespace DM.Tests
 {
     /// <summary>
-    /// The main page, document lists, search, the filter, the document view, attachments and comments
-    /// (J14 to J20), run from the app's start as ivanov. Jobs that change the server's data run against a
+    /// The main page, document lists, search, the filter, the document view, attachments and comments,
+    /// run from the app's start as ivanov. Jobs that change the server's data run against a
     /// server stand-in of their own.
     /// </summary>
     [Collection("server")]
@@ -37,7 +37,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J14_the_menu_shows_the_users_photo_and_name_and_the_folders_with_their_counts()
+        public void the_menu_shows_the_users_photo_and_name_and_the_folders_with_their_counts()
         {
             var output = AppTests.RunApp(AppTests.SignIn(_fixture.Server, "ivanov", "1111") + "menu\nquit\n");
 
@@ -50,7 +50,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J15_a_folders_documents_are_listed_filtered_by_text_and_refreshed()
+        public void a_folders_documents_are_listed_filtered_by_text_and_refreshed()
         {
             var output = AppTests.RunApp(AppTests.SignIn(_fixture.Server, "ivanov", "1111")
                 + "menu\nrow 4\ntype 2 договор\nrefresh 4\nquit\n");
@@ -67,7 +67,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J16_the_search_on_all_documents_finds_them_on_the_server_and_closes_with_the_back_arrow()
+        public void the_search_on_all_documents_finds_them_on_the_server_and_closes_with_the_back_arrow()
         {
             var output = AppTests.RunApp(AppTests.SignIn(_fixture.Server, "ivanov", "1111")
                 + "type 2 приказ\ntap 5\ntap 1\nquit\n");
@@ -83,7 +83,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J17_the_filter_chooses_done_documents_a_period_and_tasks_on_control_and_a_helper_sees_the_tasks_of_the_user_she_helps()
+        public void the_filter_chooses_done_documents_a_period_and_tasks_on_control_and_a_helper_sees_the_tasks_of_the_user_she_helps()
         {
             using (var server = AppTests.NewServer())
             {
@@ -105,7 +105,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J18_the_document_view_shows_details_moves_to_the_next_and_previous_and_opens_the_description_and_related_document()
+        public void the_document_view_shows_details_moves_to_the_next_and_previous_and_opens_the_description_and_related_document()
         {
             using (var server = AppTests.NewServer())
             {
@@ -135,7 +135,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J19_attachments_are_previewed_saved_added_and_deleted()
+        public void attachments_are_previewed_saved_added_and_deleted()
         {
             using (var server = AppTests.NewServer())
             {
@@ -159,7 +159,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J20_a_comment_is_kept_by_the_server_and_shown_when_the_task_is_opened_again()
+        public void a_comment_is_kept_by_the_server_and_shown_when_the_task_is_opened_again()
         {
             using (var server = AppTests.NewServer())
             {

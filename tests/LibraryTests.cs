@@ -22,7 +22,7 @@ using Xunit;
 namespace DM.Tests
 {
     /// <summary>
-    /// The public calls of the 001 library that DM does not make (J27, J28, J29): each test is a short
+    /// The public calls of the 001 library that DM does not make: each test is a short
     /// example of the library's use, as an app built on it makes the call, against the server stand-in.
     /// </summary>
     [Collection("server")]
@@ -38,7 +38,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public async Task J27_choose_one_user_and_several_users()
+        public async Task choose_one_user_and_several_users()
         {
             await LoginHelper.Login("ivanov", "1111");
             var contacts = await ContactsRepository.UpdateContacts(new List<string> { "u1", "u2", "u3" }, false, false);
@@ -82,7 +82,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public async Task J28_the_pdf_viewer_and_the_image_viewer_save_a_copy()
+        public async Task the_pdf_viewer_and_the_image_viewer_save_a_copy()
         {
             var pdf = Path.Combine(ServerFixture.Root, "stubs", "WebService", "files", "letter.pdf");
             var image = Path.Combine(ServerFixture.Root, "004_DMDroid", "Resources", "drawable", "LargeIcon.png");
@@ -116,7 +116,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public async Task J29_contacts_and_user_parameters()
+        public async Task contacts_and_user_parameters()
         {
             await LoginHelper.Login("ivanov", "1111");
 
@@ -129,7 +129,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public async Task J29_gps_device_login_and_position_post()
+        public async Task gps_device_login_and_position_post()
         {
             await LoginHelper.Login("ivanov", "1111");
 
@@ -147,7 +147,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public async Task J29_camera_and_gallery_capture_and_ocr_upload()
+        public async Task camera_and_gallery_capture_and_ocr_upload()
         {
             await LoginHelper.Login("ivanov", "1111");
             var picture = Path.Combine(ServerFixture.Root, "004_DMDroid", "Resources", "drawable", "LargeIcon.png");
@@ -177,7 +177,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J29_crypt_encrypts_and_decrypts_a_string_with_a_password()
+        public void crypt_encrypts_and_decrypts_a_string_with_a_password()
         {
             var encrypted = Crypt.Encrypt("Пароль к ключу: 1234", "секрет");
 
@@ -187,7 +187,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J29_the_realm_repository_writes_finds_retrieves_and_deletes()
+        public void the_realm_repository_writes_finds_retrieves_and_deletes()
         {
             var repository = new NoteRepository();
 
@@ -204,7 +204,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J29_the_analytics_tracker_records_events()
+        public void the_analytics_tracker_records_events()
         {
             Settings.IsLoggingEnabled = true;
 
@@ -216,11 +216,11 @@ namespace DM.Tests
         }
 
         [Fact]
-        public async Task J24_the_event_log_is_uploaded_as_an_attachment_of_the_app()
+        public async Task the_event_log_is_uploaded_as_an_attachment_of_the_app()
         {
             await LoginHelper.Login("ivanov", "1111");
             Settings.IsLoggingEnabled = true;
-            LogHelper.WriteToLog("J24", "a line of the event log");
+            LogHelper.WriteToLog("LibraryTests", "a line of the event log");
 
             var uploaded = await LogHelper.SendLastLogAsAttachment(ApplicationBase.Current.AppId);
 
@@ -230,7 +230,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public async Task J29_an_attachment_opens_by_table_and_key()
+        public async Task an_attachment_opens_by_table_and_key()
         {
             await LoginHelper.Login("ivanov", "1111");
 

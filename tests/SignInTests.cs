@@ -18,8 +18,8 @@ using Xunit;
 namespace DM.Tests
 {
     /// <summary>
-    /// Connections, sign-in, password change, auto-login, the start-up check, logout and crash reports
-    /// (J02, J04, J09, J10, J11, J12, J13), run from the app's start against the server stand-in.
+    /// Connections, sign-in, password change, auto-login, the start-up check, logout and crash reports,
+    /// run from the app's start against the server stand-in.
     /// </summary>
     [Collection("server")]
     public class SignInTests
@@ -35,7 +35,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J02_connections_are_added_typed_scanned_or_by_link_chosen_deleted_exported_and_imported()
+        public void connections_are_added_typed_scanned_or_by_link_chosen_deleted_exported_and_imported()
         {
             var home = AppTests.NewHome();
             var output = AppTests.RunApp(
@@ -60,7 +60,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J04_a_wrong_password_shows_the_servers_reason_forgot_password_asks_the_server_and_remember_me_is_kept()
+        public void a_wrong_password_shows_the_servers_reason_forgot_password_asks_the_server_and_remember_me_is_kept()
         {
             var home = AppTests.NewHome();
             var output = AppTests.RunApp(AppTests.Link(_fixture.Server.BaseUrl) + "tab 1\ntap 4\ntype 1 ivanov\ntype 2 wrong\ntap 5\ntype 2 1111\ntoggle 3\ntap 5\nquit\n", home);
@@ -74,7 +74,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J09_the_forced_change_of_password_changes_it_on_the_server()
+        public void the_forced_change_of_password_changes_it_on_the_server()
         {
             using (var server = AppTests.NewServer())
             {
@@ -94,7 +94,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J10_a_remembered_user_is_signed_in_again_at_the_next_start()
+        public void a_remembered_user_is_signed_in_again_at_the_next_start()
         {
             var home = AppTests.NewHome();
             AppTests.RunApp(AppTests.Link(_fixture.Server.BaseUrl) + "tab 1\ntype 1 ivanov\ntype 2 1111\ntoggle 3\ntap 5\nquit\n", home);
@@ -122,7 +122,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J11_a_module_the_server_does_not_allow_closes_the_app_at_start()
+        public void a_module_the_server_does_not_allow_closes_the_app_at_start()
         {
             var dataFile = Path.Combine(Path.GetTempPath(), "dm-init-" + Guid.NewGuid().ToString("N") + ".json");
             var data = JObject.Parse(File.ReadAllText(ServerFixture.DataFile));
@@ -149,7 +149,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J12_exit_from_the_menu_ends_the_session_and_shows_the_sign_in_page()
+        public void exit_from_the_menu_ends_the_session_and_shows_the_sign_in_page()
         {
             var home = AppTests.NewHome();
             var output = AppTests.RunApp(AppTests.SignIn(_fixture.Server, "sidorov", "3333") + "menu\ntap 1\nrow 2\ny\nquit\n", home);
@@ -162,12 +162,12 @@ namespace DM.Tests
         }
 
         [Fact]
-        public async Task J13_a_crash_is_reported_to_the_server_and_the_exception_page_opens()
+        public async Task a_crash_is_reported_to_the_server_and_the_exception_page_opens()
         {
             registerCrashReportProvider();
             var reports = _fixture.Server.State.CrashReports.Count;
 
-            dropFaultedTask("J13 crash " + Guid.NewGuid().ToString("N"), out var message);
+            dropFaultedTask("crash " + Guid.NewGuid().ToString("N"), out var message);
             // The exception is reported when the collector finalizes the task, and the report is sent after that.
             Func<bool> reported = () => _fixture.Server.State.CrashReports.ToArray().Skip(reports).Any(r => r.Report.Contains(message));
             for (var i = 0; i < 100 && !reported(); i++)
@@ -183,7 +183,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public async Task J13_a_call_that_cannot_reach_the_server_opens_the_no_network_page()
+        public async Task a_call_that_cannot_reach_the_server_opens_the_no_network_page()
         {
             Settings.Url = "http://127.0.0.1:9/ws/webservice.asmx";
             try

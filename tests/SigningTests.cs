@@ -57,7 +57,7 @@ namespace DM.Tests
     }
 
     /// <summary>
-    /// The signing jobs (J24 settings, J07 sign-in by a signature, J08 secure connection, J23 signing documents),
+    /// The signing jobs (settings, sign-in by a signature, secure connection, signing documents),
     /// run from the app's start with the signing library's stand-in (stubs/euscp) against the server stand-in.
     /// </summary>
     [Collection("server")]
@@ -116,7 +116,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J24_settings_choose_the_centre_a_key_file_a_USB_token_offline_mode_the_language_and_keep_the_log()
+        public void settings_choose_the_centre_a_key_file_a_USB_token_offline_mode_the_language_and_keep_the_log()
         {
             var home = AppTests.NewHome();
             Directory.CreateDirectory(home);
@@ -158,7 +158,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J07_sign_in_with_a_key_file_and_by_Mobile_ID_opens_the_main_page()
+        public void sign_in_with_a_key_file_and_by_Mobile_ID_opens_the_main_page()
         {
             var home = AppTests.NewHome();
             var sessions = _fixture.Server.State.Sessions.Count;
@@ -175,7 +175,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J08_a_secure_connection_with_a_key_tunnels_to_the_server_is_edited_and_disconnected()
+        public void a_secure_connection_with_a_key_tunnels_to_the_server_is_edited_and_disconnected()
         {
             var home = AppTests.NewHome();
             var port = new Uri(_fixture.Server.BaseUrl).Port;
@@ -205,7 +205,7 @@ namespace DM.Tests
             Assert.Equal(_fixture.Server.ServiceUrl, (string)saved["KEY_URL"]);
         }
         [Fact]
-        public void J23_an_attachment_is_signed_and_its_signatures_listed_and_verified()
+        public void an_attachment_is_signed_and_its_signatures_listed_and_verified()
         {
             using (var server = newServer())
             {
@@ -226,7 +226,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J23_approving_signs_the_document_and_then_the_resolution()
+        public void approving_signs_the_document_and_then_the_resolution()
         {
             using (var server = newServer())
             {

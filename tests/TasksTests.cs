@@ -7,7 +7,7 @@ using Xunit;
 namespace DM.Tests
 {
     /// <summary>
-    /// Tasks, workflow, delegation and push (J21, J22, J25, J26), run from the app's start against a server
+    /// Tasks, workflow, delegation and push, run from the app's start against a server
     /// stand-in of their own.
     /// </summary>
     [Collection("server")]
@@ -21,7 +21,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J21_an_independent_task_from_the_list_goes_to_each_performer_in_the_old_scheme()
+        public void an_independent_task_from_the_list_goes_to_each_performer_in_the_old_scheme()
         {
             using (var server = newServer())
             {
@@ -38,7 +38,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J21_a_new_scheme_task_has_one_performer_with_co_performers_and_observers_as_participants()
+        public void a_new_scheme_task_has_one_performer_with_co_performers_and_observers_as_participants()
         {
             using (var server = newServer(true))
             {
@@ -53,7 +53,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J21_resolutions_on_a_document_are_added_edited_deleted_and_the_responsible_one_set()
+        public void resolutions_on_a_document_are_added_edited_deleted_and_the_responsible_one_set()
         {
             using (var server = newServer())
             {
@@ -74,7 +74,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J21_a_new_scheme_task_on_a_workflow_document_is_added_and_its_participants_changed()
+        public void a_new_scheme_task_on_a_workflow_document_is_added_and_its_participants_changed()
         {
             using (var server = newServer(true))
             {
@@ -92,7 +92,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J22_approving_asks_the_servers_question_until_answered_yes_then_the_document_moves_on_and_leaves_the_list()
+        public void approving_asks_the_servers_question_until_answered_yes_then_the_document_moves_on_and_leaves_the_list()
         {
             using (var server = newServer())
             {
@@ -112,7 +112,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J22_rejecting_with_a_reason_ends_the_route_and_completing_a_task_closes_it()
+        public void rejecting_with_a_reason_ends_the_route_and_completing_a_task_closes_it()
         {
             using (var server = newServer())
             {
@@ -131,7 +131,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J25_acting_for_a_user_who_delegated_shows_his_folders_and_my_rights_are_delegated_for_a_period()
+        public void acting_for_a_user_who_delegated_shows_his_folders_and_my_rights_are_delegated_for_a_period()
         {
             using (var server = newServer())
             {
@@ -151,7 +151,7 @@ namespace DM.Tests
         }
 
         [Fact]
-        public void J26_a_push_asks_first_then_opens_the_task_or_the_document_and_a_payload_with_neither_key_opens_nothing()
+        public void a_push_asks_first_then_opens_the_task_or_the_document_and_a_payload_with_neither_key_opens_nothing()
         {
             using (var server = newServer())
             {
