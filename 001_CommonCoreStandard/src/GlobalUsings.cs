@@ -1,4 +1,4 @@
-// Names the 001 files use without importing them (see the inventory, A-core 3b): the nested
+// Names the 001 files use without importing them: the nested
 // connection view model, the autocomplete's selection event, and the signing settings.
 global using static Common.CoreStandard.ViewModel.UrlSettingsViewModel;
 global using SelectionChangedEventArgs = Syncfusion.SfAutoComplete.XForms.SelectionChangedEventArgs;
