@@ -42,7 +42,7 @@ namespace Common.EUSignDroid
 				// Code 2 is thrown when no output slot was prepared for the native call.
 				if (_intDataPtr == IntPtr.Zero)
 				{
-					throw new EUSignCPException(2);
+					throw new EUSignCPException(EU_ERROR_BAD_PARAMETER);
 				}
 				EU_CERT_INFO_EX[] ex;
 				IntPtr zero = IntPtr.Zero;
@@ -97,7 +97,7 @@ namespace Common.EUSignDroid
 					catch (Exception)
 					{
 					}
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 			}
 			/// <summary>

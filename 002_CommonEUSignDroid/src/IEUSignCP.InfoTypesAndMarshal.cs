@@ -450,7 +450,7 @@ namespace Common.EUSignDroid
 				// fit, and a longer string throws error code 2.
 				if (maxLength != -1 && dataLength > maxLength)
 				{
-					throw new EUSignCPException(2);
+					throw new EUSignCPException(EU_ERROR_BAD_PARAMETER);
 				}
 
 				IntPtr newIntPtr = IEUSignCP.StringToHGlobalAnsi(data);
@@ -495,7 +495,7 @@ namespace Common.EUSignDroid
 
 					if (intArrayPointer == IntPtr.Zero || intLengthPointer == IntPtr.Zero)
 					{
-						throw new EUSignCPException(6);
+						throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 					}
 
 					// All slots are nulled first, so the cleanup in the catch block can free
@@ -515,7 +515,7 @@ namespace Common.EUSignDroid
 
 						if (newIntArrayPointer == IntPtr.Zero)
 						{
-							throw new EUSignCPException(6);
+							throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 						}
 
 						Marshal.Copy(array[i], 0, newIntArrayPointer, arrayLength);
@@ -532,7 +532,7 @@ namespace Common.EUSignDroid
 					// On any failure, everything allocated so far is released and the error is
 					// reported as code 6. The ref outputs are left unchanged.
 					EUMarshal.FreeArraysOfBytesInIntPtr(nCount, intArrayPointer, intLengthPointer);
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 			}
 
@@ -634,7 +634,7 @@ namespace Common.EUSignDroid
 
 				if (_intDataPtr == IntPtr.Zero)
 				{
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 			}
 
@@ -653,7 +653,7 @@ namespace Common.EUSignDroid
 
 				if (_intDataPtr == IntPtr.Zero)
 				{
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 
 				Marshal.WriteIntPtr(_intDataPtr, IntPtr.Zero);
@@ -666,7 +666,7 @@ namespace Common.EUSignDroid
 
 					if (_intBinaryDataLengthPtr == IntPtr.Zero)
 					{
-						throw new EUSignCPException(6);
+						throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 					}
 				}
 			}
@@ -683,7 +683,7 @@ namespace Common.EUSignDroid
 
 				if (_intDataPtr == IntPtr.Zero)
 				{
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 
 				Marshal.Copy(array, 0, _intDataPtr, _dataLength);
@@ -711,7 +711,7 @@ namespace Common.EUSignDroid
 
 				if (_intDataPtr == IntPtr.Zero)
 				{
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 			}
 
@@ -738,7 +738,7 @@ namespace Common.EUSignDroid
 
 				if (_intDataPtr == IntPtr.Zero)
 				{
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 
 				foreach (var aString in aStrings)
@@ -765,7 +765,7 @@ namespace Common.EUSignDroid
 
 				if (_intDataPtr == IntPtr.Zero)
 				{
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 
 				IntPtr a = _intDataPtr;
@@ -800,7 +800,7 @@ namespace Common.EUSignDroid
 				}
 				catch (Exception)
 				{
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 			}
 
@@ -821,7 +821,7 @@ namespace Common.EUSignDroid
 				}
 				catch (Exception)
 				{
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 			}
 
@@ -872,7 +872,7 @@ namespace Common.EUSignDroid
 				}
 				catch (Exception)
 				{
-					throw new EUSignCPException(6);
+					throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 				}
 			}
 
@@ -919,7 +919,7 @@ namespace Common.EUSignDroid
 		{
 			if (_intDataPtr == IntPtr.Zero || _intBinaryDataLengthPtr == IntPtr.Zero)
 			{
-				throw new EUSignCPException(2);
+				throw new EUSignCPException(EU_ERROR_BAD_PARAMETER);
 			}
 
 			try
@@ -945,7 +945,7 @@ namespace Common.EUSignDroid
 			}
 			catch (Exception)
 			{
-				throw new EUSignCPException(6);
+				throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 			}
 		}
 
@@ -953,7 +953,7 @@ namespace Common.EUSignDroid
 		{
 			if (_intDataPtr == IntPtr.Zero || (!isANSI && _intBinaryDataLengthPtr == IntPtr.Zero))
 			{
-				throw new EUSignCPException(2);
+				throw new EUSignCPException(EU_ERROR_BAD_PARAMETER);
 			}
 
 			try
@@ -984,7 +984,7 @@ namespace Common.EUSignDroid
 					// it is converted to a character count.
 					if (dataLength % 2 != 0)
 					{
-						throw new EUSignCPException(2);
+						throw new EUSignCPException(EU_ERROR_BAD_PARAMETER);
 					}
 
 					dataLength /= 2;
@@ -1001,7 +1001,7 @@ namespace Common.EUSignDroid
 			}
 			catch (Exception)
 			{
-				throw new EUSignCPException(6);
+				throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 			}
 		}
 
@@ -1009,7 +1009,7 @@ namespace Common.EUSignDroid
 		{
 			if (_intDataPtr == IntPtr.Zero)
 			{
-				throw new EUSignCPException(2);
+				throw new EUSignCPException(EU_ERROR_BAD_PARAMETER);
 			}
 
 			try
@@ -1056,7 +1056,7 @@ namespace Common.EUSignDroid
 			}
 			catch (Exception)
 			{
-				throw new EUSignCPException(6);
+				throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 			}
 		}
 
@@ -1064,7 +1064,7 @@ namespace Common.EUSignDroid
 		{
 			if (_intDataPtr == IntPtr.Zero)
 			{
-				throw new EUSignCPException(2);
+				throw new EUSignCPException(EU_ERROR_BAD_PARAMETER);
 			}
 
 			try
@@ -1081,7 +1081,7 @@ namespace Common.EUSignDroid
 			}
 			catch (Exception)
 			{
-				throw new EUSignCPException(6);
+				throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 			}
 		}
 
@@ -1089,7 +1089,7 @@ namespace Common.EUSignDroid
 		{
 			if (_intDataPtr == IntPtr.Zero)
 			{
-				throw new EUSignCPException(2);
+				throw new EUSignCPException(EU_ERROR_BAD_PARAMETER);
 			}
 
 			try
@@ -1107,7 +1107,7 @@ namespace Common.EUSignDroid
 			}
 			catch (Exception)
 			{
-				throw new EUSignCPException(6);
+				throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 			}
 
 		}
@@ -1122,7 +1122,7 @@ namespace Common.EUSignDroid
 		{
 			if (_intDataPtr == IntPtr.Zero)
 			{
-				throw new EUSignCPException(2);
+				throw new EUSignCPException(EU_ERROR_BAD_PARAMETER);
 			}
 
 			try
@@ -1138,7 +1138,7 @@ namespace Common.EUSignDroid
 			}
 			catch (Exception)
 			{
-				throw new EUSignCPException(6);
+				throw new EUSignCPException(EU_ERROR_MEMORY_ALLOCATION);
 			}
 		}
 		}

@@ -607,7 +607,7 @@ namespace Common.EUSignDroid
                     continue;
                 // Bit 16 of keyUsageType must be set. For example, 0x10 and 0x30 pass, while 0x20
                 // is skipped.
-                if ((certInfo.keyUsageType & 16) != 16)
+                if ((certInfo.keyUsageType & EU_KEY_USAGE_KEY_AGREEMENT) != EU_KEY_USAGE_KEY_AGREEMENT)
                     continue;
 
                 issuer = certInfo.issuer;
