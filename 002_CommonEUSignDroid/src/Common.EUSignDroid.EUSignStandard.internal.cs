@@ -367,7 +367,7 @@ namespace Common.EUSignDroid
 				// The owner info goes into a fixed 140-byte buffer. Its first int is cleared so
 				// the free routine in the finally block sees an empty record if the native call
 				// writes nothing.
-				certOwnerInfoData = new EUMarshal(140);
+				certOwnerInfoData = new EUMarshal(EUMarshal.EU_CERT_OWNER_INFO_SIZE);
 				Marshal.WriteInt32(certOwnerInfoData.DataPtr, 0);
 
 				IntPtr result = EUReadPrivateKey(
@@ -409,7 +409,7 @@ namespace Common.EUSignDroid
 				EUMarshal privateKeyData = new EUMarshal(privateKey);
 				EUMarshal passwordData = new EUMarshal(password);
 
-				certOwnerInfoData = new EUMarshal(140);
+				certOwnerInfoData = new EUMarshal(EUMarshal.EU_CERT_OWNER_INFO_SIZE);
 				Marshal.WriteInt32(certOwnerInfoData.DataPtr, 0);
 
 				IntPtr result = EUReadPrivateKeyBinary(
@@ -450,7 +450,7 @@ namespace Common.EUSignDroid
 				EUMarshal privateKeyFileNameData = new EUMarshal(privateKeyFileName);
 				EUMarshal passwordData = new EUMarshal(password);
 
-				certOwnerInfoData = new EUMarshal(140);
+				certOwnerInfoData = new EUMarshal(EUMarshal.EU_CERT_OWNER_INFO_SIZE);
 				Marshal.WriteInt32(certOwnerInfoData.DataPtr, 0);
 
 				IntPtr result = EUReadPrivateKeyFile(
@@ -487,7 +487,7 @@ namespace Common.EUSignDroid
 
 			try
 			{
-				certOwnerInfoData = new EUMarshal(140);
+				certOwnerInfoData = new EUMarshal(EUMarshal.EU_CERT_OWNER_INFO_SIZE);
 				Marshal.WriteInt32(certOwnerInfoData.DataPtr, 0);
 
 				// A zero media pointer is what separates this from ReadPrivateKeyInternal, which
@@ -547,7 +547,7 @@ namespace Common.EUSignDroid
 			{
 				EUMarshal keyMediaData = new EUMarshal(keyMedia);
 				EUMarshal privateKeyContextData = new EUMarshal(Marshal.SizeOf(typeof(IntPtr)));
-				certOwnerInfoData = new EUMarshal(140);
+				certOwnerInfoData = new EUMarshal(EUMarshal.EU_CERT_OWNER_INFO_SIZE);
 				Marshal.WriteInt32(certOwnerInfoData.DataPtr, 0);
 
 				IntPtr result = EUCtxReadPrivateKey(
@@ -595,7 +595,7 @@ namespace Common.EUSignDroid
 				EUMarshal privateKeyData = new EUMarshal(privateKey);
 				EUMarshal passwordData = new EUMarshal(password);
 				EUMarshal privateKeyContextData = new EUMarshal(Marshal.SizeOf(typeof(IntPtr)));
-				certOwnerInfoData = new EUMarshal(140);
+				certOwnerInfoData = new EUMarshal(EUMarshal.EU_CERT_OWNER_INFO_SIZE);
 				Marshal.WriteInt32(certOwnerInfoData.DataPtr, 0);
 
 				IntPtr result = EUCtxReadPrivateKeyBinary(
@@ -641,7 +641,7 @@ namespace Common.EUSignDroid
 				EUMarshal privateKeyFileNameData = new EUMarshal(privateKeyFileName);
 				EUMarshal passwordData = new EUMarshal(password);
 				EUMarshal privateKeyContextData = new EUMarshal(Marshal.SizeOf(typeof(IntPtr)));
-				certOwnerInfoData = new EUMarshal(140);
+				certOwnerInfoData = new EUMarshal(EUMarshal.EU_CERT_OWNER_INFO_SIZE);
 				Marshal.WriteInt32(certOwnerInfoData.DataPtr, 0);
 
 				IntPtr result = EUCtxReadPrivateKeyFile(

@@ -380,7 +380,7 @@ namespace Common.EUSignDroid
             {
                 // The buffer is 140 bytes for the engine's owner-info struct. The first int is
                 // zeroed before the call so the struct does not start with leftover memory.
-                uCertOwnerInfoExCount = new EUMarshal(140);
+                uCertOwnerInfoExCount = new EUMarshal(EUMarshal.EU_CERT_OWNER_INFO_SIZE);
                 Marshal.WriteInt32(uCertOwnerInfoExCount.DataPtr, 0);
                 var errCode = (int)EUSelectCertificateInfo(uCertOwnerInfoExCount.DataPtr);
                 if (errCode != 0)
@@ -456,7 +456,7 @@ namespace Common.EUSignDroid
 
             try
             {
-                uCertOwnerInfo = new EUMarshal(140);
+                uCertOwnerInfo = new EUMarshal(EUMarshal.EU_CERT_OWNER_INFO_SIZE);
                 // The leading int is zeroed so the engine receives an initialized struct, the same
                 // as in SelectCertInfoInternal.
                 Marshal.WriteInt32(uCertOwnerInfo.DataPtr, 0);
@@ -522,7 +522,7 @@ namespace Common.EUSignDroid
                 EUMarshal uSerial = new EUMarshal(serial, true);
                 // The buffer is 368 bytes for the engine's cert-info struct, and its first int is
                 // zeroed before the call.
-                uCertInfo = new EUMarshal(368);
+                uCertInfo = new EUMarshal(EUMarshal.EU_CERT_INFO_SIZE);
                 Marshal.WriteInt32(uCertInfo.DataPtr, 0);
                 var errCode = (int)EUGetCertificateInfo(uIssuer.DataPtr,
                     uSerial.DataPtr, uCertInfo.DataPtr);
@@ -806,7 +806,7 @@ namespace Common.EUSignDroid
             try
             {
                 EUMarshal uCertificate = new EUMarshal(certificate);
-                uCertInfo = new EUMarshal(368);
+                uCertInfo = new EUMarshal(EUMarshal.EU_CERT_INFO_SIZE);
                 Marshal.WriteInt32(uCertInfo.DataPtr, 0);
                 var errCode = (int)EUParseCertificate(uCertificate.DataPtr,
                     uCertificate.DataLength, uCertInfo.DataPtr);
@@ -1147,7 +1147,7 @@ namespace Common.EUSignDroid
             {
                 // The buffer is 60 bytes for the CRL info struct, with its first int zeroed before
                 // enumeration.
-                uCRLInfo = new EUMarshal(60);
+                uCRLInfo = new EUMarshal(EUMarshal.EU_CRL_INFO_SIZE);
                 Marshal.WriteInt32(uCRLInfo.DataPtr, 0);
                 var errCode = (int)EUEnumCRLs((IntPtr)index, uCRLInfo.DataPtr);
                 if (errCode != 0)

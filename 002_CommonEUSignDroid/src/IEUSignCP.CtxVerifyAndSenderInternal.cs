@@ -870,7 +870,7 @@ namespace Common.EUSignDroid
 
 				EUMarshal signPointer = new EUMarshal(signBinary);
 
-				intInfoPointer = new EUMarshal(164);
+				intInfoPointer = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 				// The first four bytes are zeroed before the call so the structure starts out
 				// empty if the library fails early.
 				Marshal.WriteInt32(intInfoPointer.DataPtr, 0);
@@ -952,7 +952,7 @@ namespace Common.EUSignDroid
 				EUMarshal hashPointer = new EUMarshal(hashBinary);
 				EUMarshal signPointer = new EUMarshal(signBinary);
 
-				intInfoPointer = new EUMarshal(164);
+				intInfoPointer = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 				Marshal.WriteInt32(intInfoPointer.DataPtr, 0);
 
 				error = (int)EUCtxVerifyHashValue(context, 
@@ -1018,7 +1018,7 @@ namespace Common.EUSignDroid
 				EUMarshal dataPointer = new EUMarshal();
 				EUMarshal signPointer = new EUMarshal(signBinary);
 
-				intInfoPointer = new EUMarshal(164);
+				intInfoPointer = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 				Marshal.WriteInt32(intInfoPointer.DataPtr, 0);
 
 				if (dataString != null)
@@ -1095,7 +1095,7 @@ namespace Common.EUSignDroid
 				EUMarshal signPointer = new EUMarshal(signBinary);
 
 				dataPointer = new EUMarshal(true, context);
-				intInfoPointer = new EUMarshal(164);
+				intInfoPointer = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 				Marshal.WriteInt32(intInfoPointer.DataPtr, 0);
 
 				error = (int)EUCtxVerifyDataInternal(context, (IntPtr)signIndex, 
@@ -1163,7 +1163,7 @@ namespace Common.EUSignDroid
 				EUMarshal fileNameWithSignPointer = new EUMarshal(fileNameWithSign, true);
 				EUMarshal fileNamePointer = new EUMarshal(fileName, true);
 
-				intInfoPointer = new EUMarshal(164);
+				intInfoPointer = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 				Marshal.WriteInt32(intInfoPointer.DataPtr, 0);
 
 				error = (int)EUCtxVerifyFile(context, (IntPtr)signIndex, 

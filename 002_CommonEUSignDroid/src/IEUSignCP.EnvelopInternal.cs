@@ -579,7 +579,7 @@ namespace Common.EUSignDroid
                 // The binary output buffer is released in finally whether or not decryption
                 // succeeded.
                 dataBin = new EUMarshal(true, (IntPtr)0);
-                senderInfoM = new EUMarshal(164);
+                senderInfoM = new EUMarshal(EUMarshal.EU_SENDER_INFO_SIZE);
                 // The first 4 bytes of the 164-byte block are cleared before the native call. The
                 // block then has a defined start even when the call fails and finally passes it to
                 // FreeSenderInfoInternal.
@@ -732,7 +732,7 @@ namespace Common.EUSignDroid
                 EUMarshal rawFileName = new EUMarshal(fileName, true);
                 EUMarshal envFileName = new EUMarshal(
                     envelopedFileName, true);
-                senderInfoM = new EUMarshal(164);
+                senderInfoM = new EUMarshal(EUMarshal.EU_SENDER_INFO_SIZE);
                 Marshal.WriteInt32(senderInfoM.DataPtr, 0);
                 RetVal = (int)EUDevelopFile(
                     envFileName.DataPtr,
@@ -843,7 +843,7 @@ namespace Common.EUSignDroid
                 EUMarshal envDataStr = new EUMarshal();
                 EUMarshal envDataBin = new EUMarshal();
                 dataBin = new EUMarshal(true, (IntPtr)0);
-                senderInfoM = new EUMarshal(164);
+                senderInfoM = new EUMarshal(EUMarshal.EU_SENDER_INFO_SIZE);
                 Marshal.WriteInt32(senderInfoM.DataPtr, 0);
                 if (null != envelopedDataString)
                     envDataStr = new EUMarshal(envelopedDataString, true);

@@ -148,7 +148,7 @@ namespace Common.EUSignDroid
                 // which hands this buffer to FreeSignInfoInternal. That includes a non-zero
                 // library code. So the buffer must already exist and start from the zeroed field,
                 // whether or not the library wrote into it.
-                sign = new IEUSignCP.EUMarshal(164);
+                sign = new IEUSignCP.EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
                 /* !!! It is important !!! */
                 Marshal.WriteInt32(sign.DataPtr, 0);
@@ -263,7 +263,7 @@ namespace Common.EUSignDroid
                                     inBinarySign = new IEUSignCP.EUMarshal(),
                                     inOnTime = new IEUSignCP.EUMarshal();
 
-                sign = new IEUSignCP.EUMarshal(164);
+                sign = new IEUSignCP.EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
                 /* !!! It is important !!! */
                 Marshal.WriteInt32(sign.DataPtr, 0);
@@ -474,7 +474,7 @@ namespace Common.EUSignDroid
                 IEUSignCP.EUMarshal inSign = new IEUSignCP.EUMarshal(),
                                     inBinarySign = new IEUSignCP.EUMarshal();
 
-                sign = new IEUSignCP.EUMarshal(164);
+                sign = new IEUSignCP.EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
                 /* !!! It is important !!! */
                 Marshal.WriteInt32(sign.DataPtr, 0);
@@ -580,7 +580,7 @@ namespace Common.EUSignDroid
 
                 // Same zeroed sign-info buffer as the other verify methods. It is released by
                 // FreeSignInfoInternal unless signInfo takes it.
-                sign = new IEUSignCP.EUMarshal(164);
+                sign = new IEUSignCP.EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
                 /* !!! It is important !!! */
                 Marshal.WriteInt32(sign.DataPtr, 0);
@@ -781,7 +781,7 @@ namespace Common.EUSignDroid
                                     inSign = new IEUSignCP.EUMarshal(),
                                     inBinarySign = new IEUSignCP.EUMarshal();
 
-                sign = new IEUSignCP.EUMarshal(164);
+                sign = new IEUSignCP.EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
                 /* !!! It is important !!! */
                 Marshal.WriteInt32(sign.DataPtr, 0);
@@ -908,7 +908,7 @@ namespace Common.EUSignDroid
                 IEUSignCP.EUMarshal inFileName = new IEUSignCP.EUMarshal(fileNameWithSign, true),
                                     inFileNameWithSign = new IEUSignCP.EUMarshal(fileName, true);
 
-                sign = new IEUSignCP.EUMarshal(164);
+                sign = new IEUSignCP.EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
                 /* !!! It is important !!! */
                 Marshal.WriteInt32(sign.DataPtr, 0);
@@ -1432,7 +1432,7 @@ namespace Common.EUSignDroid
                                     inSign = new IEUSignCP.EUMarshal(),
                                     inBinarySign = new IEUSignCP.EUMarshal();
 
-                sign = new IEUSignCP.EUMarshal(164);
+                sign = new IEUSignCP.EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
                 /* !!! It is important !!! */
                 Marshal.WriteInt32(sign.DataPtr, 0);
@@ -1536,7 +1536,7 @@ namespace Common.EUSignDroid
                 // extracted content comes back only as bytes. It is freed in finally in every
                 // case.
                 dataM = new IEUSignCP.EUMarshal(true, IntPtr.Zero);
-                sign = new IEUSignCP.EUMarshal(164);
+                sign = new IEUSignCP.EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
                 /* !!! It is important !!! */
                 Marshal.WriteInt32(sign.DataPtr, 0);

@@ -318,7 +318,7 @@ namespace Common.EUSignDroid
                 marshalData = new EUMarshal(true, privateKeyContext);
                 // The buffer holds 164 bytes for the native sender-info structure. This size must
                 // match the layout EU_SENDER_INFO reads.
-                marshalSenderInfo = new EUMarshal(164);
+                marshalSenderInfo = new EUMarshal(EUMarshal.EU_SENDER_INFO_SIZE);
                 // The first int of the structure is cleared before the call, as the structure's
                 // usage flags, so the native side does not read garbage there.
                 Marshal.WriteInt32(marshalSenderInfo.DataPtr, (int)0); // Zero usage flags
@@ -400,7 +400,7 @@ namespace Common.EUSignDroid
                 EUMarshal marshalFileName = new EUMarshal(fileName, true);
                 EUMarshal marshalSenderCert = new EUMarshal();
                 EUMarshal marshalEnvelopedFileName = new EUMarshal(envelopedFileName, true);
-                marshalSenderInfo = new EUMarshal(164);
+                marshalSenderInfo = new EUMarshal(EUMarshal.EU_SENDER_INFO_SIZE);
                 Marshal.WriteInt32(marshalSenderInfo.DataPtr, (int)0); // Zero usage flags
 
                 if (senderCert != null)
@@ -1060,7 +1060,7 @@ namespace Common.EUSignDroid
                 IntPtr err;
                 // The buffer holds 368 bytes for the native certificate-info structure. This size
                 // must match EU_CERT_INFO's layout, and the first int holds the usage flags.
-                marshalData = new EUMarshal(368);
+                marshalData = new EUMarshal(EUMarshal.EU_CERT_INFO_SIZE);
                 Marshal.WriteInt32(marshalData.DataPtr, (int)0); // Zero usage flags
                 err = EUSessionGetPeerCertificateInfo(session, marshalData.DataPtr);
                 if (err != IntPtr.Zero)

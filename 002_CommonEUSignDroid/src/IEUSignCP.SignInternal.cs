@@ -481,7 +481,7 @@ namespace Common.EUSignDroid
 
 				EUMarshal sign_string_marshal = new EUMarshal();
 				EUMarshal sign_binary_marshal = new EUMarshal();
-				sign_info_ptr_marshal = new EUMarshal(164);
+				sign_info_ptr_marshal = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
 				Marshal.WriteInt32(sign_info_ptr_marshal.DataPtr, 0);
 
@@ -574,7 +574,7 @@ namespace Common.EUSignDroid
 				EUMarshal sign_string_marshal = new EUMarshal();
 				EUMarshal sign_binary_marshal = new EUMarshal();
 				EUMarshal sistem_time_marshal = new EUMarshal();
-				sign_info_ptr_marshal = new EUMarshal(164);
+				sign_info_ptr_marshal = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
 				Marshal.WriteInt32(sign_info_ptr_marshal.DataPtr, 0);
 
@@ -880,7 +880,7 @@ namespace Common.EUSignDroid
 			try
 			{
 
-				sign_info_ptr_marshal = new EUMarshal(164);
+				sign_info_ptr_marshal = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
 				Marshal.WriteInt32(sign_info_ptr_marshal.DataPtr, 0);
 	
@@ -977,7 +977,7 @@ namespace Common.EUSignDroid
 				EUMarshal file_name_with_sign_marshal = new EUMarshal(fileNameWithSign, true);
 				EUMarshal file_name_marshal = new EUMarshal(fileName, true);
 
-				sign_info_ptr_marshal = new EUMarshal(164);
+				sign_info_ptr_marshal = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
 				Marshal.WriteInt32(sign_info_ptr_marshal.DataPtr, 0);
 	
@@ -1053,7 +1053,7 @@ namespace Common.EUSignDroid
 				EUMarshal file_name_marshal = new EUMarshal(fileName, true);
 				EUMarshal system_time_marshal = new EUMarshal();
 
-				sign_info_ptr_marshal = new EUMarshal(164);
+				sign_info_ptr_marshal = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
 				Marshal.WriteInt32(sign_info_ptr_marshal.DataPtr, 0);
 
@@ -1199,7 +1199,7 @@ namespace Common.EUSignDroid
 				// Receives the data carried inside the signed data. On any failure data stays
 				// null.
 				data_marshal = new EUMarshal(true, IntPtr.Zero);
-				sign_info_ptr_marshal = new EUMarshal(164);
+				sign_info_ptr_marshal = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
 				Marshal.WriteInt32(sign_info_ptr_marshal.DataPtr, 0);
 
@@ -1299,7 +1299,7 @@ namespace Common.EUSignDroid
 				EUMarshal signed_data_binary_marshal = new EUMarshal();
 				EUMarshal system_time_marshal = new EUMarshal();
 				data_marshal = new EUMarshal(true, IntPtr.Zero);
-				sign_info_ptr_marshal = new EUMarshal(164);
+				sign_info_ptr_marshal = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
 
 				Marshal.WriteInt32(sign_info_ptr_marshal.DataPtr, 0);
 

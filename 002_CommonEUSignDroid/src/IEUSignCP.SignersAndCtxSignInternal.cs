@@ -58,7 +58,7 @@ namespace Common.EUSignDroid
                 var strSignFilePath = new EUMarshal(fileNameWithSign, true);
                 var strFile = new EUMarshal(fileName, true);
 
-                euSignInfo = new EUMarshal(164);
+                euSignInfo = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
                 // The first 32-bit word of the block is set to zero before the native call, so the
                 // block starts in a known state when the library fills it.
                 System.Runtime.InteropServices.Marshal.WriteInt32(euSignInfo.DataPtr, 0);
@@ -185,7 +185,7 @@ namespace Common.EUSignDroid
                 var strSign = new EUMarshal();
                 var binSign = new EUMarshal();
 
-                euSignInfo = new EUMarshal(164);
+                euSignInfo = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
                 System.Runtime.InteropServices.Marshal.WriteInt32(euSignInfo.DataPtr, 0);
                 if (hashString != null)
                     strHash = new EUMarshal(hashString, true);
@@ -595,7 +595,7 @@ namespace Common.EUSignDroid
             signInfo = new EU_SIGN_INFO { filled = false, intSignInfo = IntPtr.Zero };
             try
             {
-                euSignInfo = new EUMarshal(164);
+                euSignInfo = new EUMarshal(EUMarshal.EU_SIGN_INFO_SIZE);
                 System.Runtime.InteropServices.Marshal.WriteInt32(euSignInfo.DataPtr, 0);
 
                 int res = (int)(IntPtr)EUVerifyDataEndCtx(context, euSignInfo.DataPtr);
