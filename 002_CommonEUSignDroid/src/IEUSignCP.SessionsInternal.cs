@@ -321,7 +321,7 @@ namespace Common.EUSignDroid
                 marshalSenderInfo = new EUMarshal(EUMarshal.EU_SENDER_INFO_SIZE);
                 // The first int of the structure is cleared before the call, as the structure's
                 // usage flags, so the native side does not read garbage there.
-                Marshal.WriteInt32(marshalSenderInfo.DataPtr, (int)0); // Zero usage flags
+                Marshal.WriteInt32(marshalSenderInfo.DataPtr, 0); // Zero usage flags
 
                 if (senderCert != null)
                 {
@@ -401,7 +401,7 @@ namespace Common.EUSignDroid
                 EUMarshal marshalSenderCert = new EUMarshal();
                 EUMarshal marshalEnvelopedFileName = new EUMarshal(envelopedFileName, true);
                 marshalSenderInfo = new EUMarshal(EUMarshal.EU_SENDER_INFO_SIZE);
-                Marshal.WriteInt32(marshalSenderInfo.DataPtr, (int)0); // Zero usage flags
+                Marshal.WriteInt32(marshalSenderInfo.DataPtr, 0); // Zero usage flags
 
                 if (senderCert != null)
                 {
@@ -1061,7 +1061,7 @@ namespace Common.EUSignDroid
                 // The buffer holds 368 bytes for the native certificate-info structure. This size
                 // must match EU_CERT_INFO's layout, and the first int holds the usage flags.
                 marshalData = new EUMarshal(EUMarshal.EU_CERT_INFO_SIZE);
-                Marshal.WriteInt32(marshalData.DataPtr, (int)0); // Zero usage flags
+                Marshal.WriteInt32(marshalData.DataPtr, 0); // Zero usage flags
                 err = EUSessionGetPeerCertificateInfo(session, marshalData.DataPtr);
                 if (err != IntPtr.Zero)
                 {
