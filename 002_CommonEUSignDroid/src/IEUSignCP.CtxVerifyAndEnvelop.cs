@@ -599,8 +599,7 @@ namespace Common.EUSignDroid
 			// Unlike the data-verification overloads, the hash-verification wrappers never call
 			// RaiseError, so a failed or invalid signature is visible only through the returned
 			// code and the caller must check it before trusting info.
-			int res = CtxVerifyHashInternal(hashContext, signIndex, sign, null, out info);
-			return res;
+			return CtxVerifyHashInternal(hashContext, signIndex, sign, null, out info);
 		}
 		public static int CtxVerifyHash(
 			IntPtr hashContext,
@@ -610,8 +609,7 @@ namespace Common.EUSignDroid
 		{
 			// No RaiseError here either; the returned code is the only failure signal, matching
 			// the String overload above.
-			int res = CtxVerifyHashInternal(hashContext, signIndex, null, sign, out info);
-			return res;
+			return CtxVerifyHashInternal(hashContext, signIndex, null, sign, out info);
 		}
 		public static int CtxVerifyHashValue(
 			IntPtr context,
@@ -622,8 +620,7 @@ namespace Common.EUSignDroid
 		{
 			// Hash-value verification reports nothing through RaiseError; the caller must check
 			// the returned code.
-			int res = CtxVerifyHashValueInternal(context, hash, null, signIndex, sign, null, out info);
-			return res;
+			return CtxVerifyHashValueInternal(context, hash, null, signIndex, sign, null, out info);
 		}
 		public static int CtxVerifyHashValue(
 			IntPtr context,
@@ -632,8 +629,7 @@ namespace Common.EUSignDroid
 			byte[] sign,
 			out EU_SIGN_INFO info)
 		{
-			int res = CtxVerifyHashValueInternal(context, hash, null, signIndex, null, sign, out info);
-			return res;
+			return CtxVerifyHashValueInternal(context, hash, null, signIndex, null, sign, out info);
 		}
 		public static int CtxVerifyHashValue(
 			IntPtr context,
@@ -642,8 +638,7 @@ namespace Common.EUSignDroid
 			String sign,
 			out EU_SIGN_INFO info)
 		{
-			int res = CtxVerifyHashValueInternal(context, null, hash, signIndex, sign, null, out info);
-			return res;
+			return CtxVerifyHashValueInternal(context, null, hash, signIndex, sign, null, out info);
 		}
 		public static int CtxVerifyHashValue(
 			IntPtr context,
@@ -652,8 +647,7 @@ namespace Common.EUSignDroid
 			byte[] sign,
 			out EU_SIGN_INFO info)
 		{
-			int res = CtxVerifyHashValueInternal(context, null, hash, signIndex, null, sign, out info);
-			return res;
+			return CtxVerifyHashValueInternal(context, null, hash, signIndex, null, sign, out info);
 		}
 		/// <summary>
 		/// Verifies the signature at signIndex against the data supplied separately.

@@ -128,9 +128,7 @@ namespace Common.CoreStandard.Helpers
 
 			// The original file name is sent next to the server's name so that the display name is
 			// kept.
-			bool success = await WebServiceHelper.ExecuteBool("ADDATTACHMENT", new { table, keyValue, fileName, attachmentFileName, type });
-
-			return success;
+			return await WebServiceHelper.ExecuteBool("ADDATTACHMENT", new { table, keyValue, fileName, attachmentFileName, type });
 		}
 
 		/// <summary>

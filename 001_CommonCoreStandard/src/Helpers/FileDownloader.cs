@@ -100,8 +100,7 @@ namespace Common.CoreStandard.Helpers
         {
             IFileSystem fileSystem = new FileSystem();
             var folder = fileSystem.GetFolderFromPath(folderPath);
-            string path = await DownloadFile(folder, name, url, showProgress, cancelable, onCancel);
-            return path;
+            return await DownloadFile(folder, name, url, showProgress, cancelable, onCancel);
         }
 
         private static async Task downloadFileAsync(string url, Stream fileHandler, IProgress<double> progress, CancellationToken token)

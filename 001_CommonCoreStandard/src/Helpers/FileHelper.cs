@@ -55,8 +55,7 @@ namespace Common.CoreStandard.Helpers
             var name = file.Name;
 
             var bytes = await GetFileData(filePath);
-            var path = await Create(name, bytes, destinationFolder);
-            return path;
+            return await Create(name, bytes, destinationFolder);
         }
 
         /// <summary>
@@ -92,8 +91,7 @@ namespace Common.CoreStandard.Helpers
                     data = tms.ToArray();
                 }
             }
-            var path = await Create(name, data, destinationFolder);
-            return path;
+            return await Create(name, data, destinationFolder);
         }
 
         public static async Task<string> CreateTextFile(string name, string content, string destinationFolder)

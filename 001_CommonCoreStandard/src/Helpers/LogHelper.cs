@@ -115,8 +115,7 @@ namespace Common.CoreStandard.Helpers
             var fileName = CrossSimpleLogger.Current.GetLogFiles()[0];
             var logContent = CrossSimpleLogger.Current.GetAllLogContent();
             var destinationFolder = DependencyService.Get<IFileSystemHelper>().GetDocumentsFolderPath();
-            var filePath = await FileHelper.CreateTextFile(fileName, logContent, destinationFolder);
-            return filePath;
+            return await FileHelper.CreateTextFile(fileName, logContent, destinationFolder);
         }
 
         private static async Task<bool> sendByEmail()
@@ -135,8 +134,7 @@ namespace Common.CoreStandard.Helpers
             var logContent = CrossSimpleLogger.Current.GetAllLogContent();
             var destinationFolder = DependencyService.Get<IFileSystemHelper>().GetDocumentsFolderPath();
             var filePath = await FileHelper.GetFilePath(fileName, logContent, destinationFolder);
-            var result = await AttachmentHelper.Upload("WEBAPPS", appId, filePath, "");
-            return result;
+            return await AttachmentHelper.Upload("WEBAPPS", appId, filePath, "");
         }
 
         /// <summary>

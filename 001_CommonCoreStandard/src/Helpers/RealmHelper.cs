@@ -15,13 +15,12 @@ namespace Common.CoreStandard.Helpers
 
         private static RealmConfiguration getConfiguration()
         {
-            var config = new RealmConfiguration()
+            return new RealmConfiguration()
             {
                 SchemaVersion = 1,
                 // Placeholder: supply the application's 64-byte encryption key.
                 EncryptionKey = new byte[64]
             };
-            return config;
         }
     }
 }

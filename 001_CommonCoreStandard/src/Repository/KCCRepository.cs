@@ -11,8 +11,7 @@ namespace Common.CoreStandard.Repository
         /// </summary>
         public static async Task<CertificationFileModel> GetKCCs(object args = null)
         {
-            var info = await WebServiceHelper.Execute<CertificationFileModel>("GETCASANDCERTIFICATEFILES", args);
-            return info;
+            return await WebServiceHelper.Execute<CertificationFileModel>("GETCASANDCERTIFICATEFILES", args);
         }
 
         /// <summary>

@@ -67,8 +67,7 @@ namespace Common.CoreStandard.Tools
                 return null;
             }
             
-            var photo = await CrossMedia.Current.TakePhotoAsync(options);
-            return photo;
+            return await CrossMedia.Current.TakePhotoAsync(options);
         }
 
         public static async Task<MediaFile> PickVideoAsync()
@@ -121,8 +120,7 @@ namespace Common.CoreStandard.Tools
                 return null;
             }
 
-            var video = await CrossMedia.Current.TakeVideoAsync(options);
-            return video;
+            return await CrossMedia.Current.TakeVideoAsync(options);
         }
 
         private static async Task<bool> checkStoragePermission()

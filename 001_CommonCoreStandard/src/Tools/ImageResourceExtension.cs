@@ -15,9 +15,7 @@ namespace Common.CoreStandard.Tools
             if (Source == null)
                 return null;
 
-            var imageSource = ImageSource.FromResource(Source, default(Assembly));
-
-            return imageSource;
+            return ImageSource.FromResource(Source, default(Assembly));
         }
     }
 }

@@ -106,9 +106,7 @@ namespace Common.CoreStandard.ViewModel
 				filtered.AddRangeTop(allUsers);
 			}
 
-			var result = new ObservableCollectionFast<UserSelectableViewModel>(filtered);
-
-			return result;
+			return new ObservableCollectionFast<UserSelectableViewModel>(filtered);
 		}
 
 		#endregion

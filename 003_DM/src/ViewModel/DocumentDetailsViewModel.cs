@@ -318,9 +318,8 @@ namespace DM.ViewModel
             // can read them back.
             var json = JsonConvert.SerializeObject(documentDetails,
                 new JsonSerializerSettings() { DateFormatHandling = DateFormatHandling.MicrosoftDateFormat });
-            var docDetails = JsonConvert.DeserializeObject<DocumentDetails>(json,
+            return JsonConvert.DeserializeObject<DocumentDetails>(json,
                 new Common.CoreStandard.Converters.JsonDateTimeConverter());
-            return docDetails;
         }
 
         /// <summary>
