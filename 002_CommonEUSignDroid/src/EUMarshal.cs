@@ -44,27 +44,27 @@ namespace Common.EUSignDroid
 				{
 					throw new EUSignCPException(EU_ERROR_BAD_PARAMETER);
 				}
-				EU_CERT_INFO_EX[] ex;
-				IntPtr zero = IntPtr.Zero;
+				EU_CERT_INFO_EX[] certificates;
+				IntPtr list = IntPtr.Zero;
 				try
 				{
 					IntPtr ptr;
-					int index = 0;
-					zero = Marshal.ReadIntPtr(this._intDataPtr);
-					ptr = zero;
+					int count = 0;
+					list = Marshal.ReadIntPtr(this._intDataPtr);
+					ptr = list;
 					// The native buffer begins with a DWORD element count, followed by an array of
 					// pointers, one per certificate. ReadDWORD returns the pointer advanced past
 					// the count.
-					ptr = ReadDWORD(ptr, out index);
-					ex = new EU_CERT_INFO_EX[index];
+					ptr = ReadDWORD(ptr, out count);
+					certificates = new EU_CERT_INFO_EX[count];
 					// Reads the first element pointer before the loop; the loop rereads it each
 					// pass, so this value is never used on its own. With a count of zero this
 					// still dereferences the list start.
-					IntPtr ptr2 = Marshal.ReadIntPtr(ptr);
-					for (int i = 0; i < index; i++)
+					IntPtr certificate = Marshal.ReadIntPtr(ptr);
+					for (int i = 0; i < count; i++)
 					{
-						ptr2 = Marshal.ReadIntPtr(ptr);
-						ex[i] = new EU_CERT_INFO_EX(ptr2);
+						certificate = Marshal.ReadIntPtr(ptr);
+						certificates[i] = new EU_CERT_INFO_EX(certificate);
 						// Steps to the next pointer slot. On a 64-bit process PTR_SIZE is 8, so
 						// element 3 sits at 3 * 8 = 24 bytes past the count.
 						ptr = new IntPtr(ptr.ToInt64() + (long)PTR_SIZE);
@@ -76,11 +76,11 @@ namespace Common.EUSignDroid
 						// The receivers list must be released through its own library call before
 						// FreeData runs, because FreeData zeroes the slot that holds this pointer.
 						// Without this call the native list would stay allocated.
-						EUFreeReceiversCertificates(zero);
+						EUFreeReceiversCertificates(list);
 						Marshal.WriteIntPtr(this._intDataPtr, IntPtr.Zero);
 						this.FreeData();
 					}
-					return ex;
+					return certificates;
 				}
 				catch (Exception)
 				{
@@ -89,9 +89,9 @@ namespace Common.EUSignDroid
 						// Releases the native list on any failure, once it has been read, so a bad
 						// element does not leave it allocated. Errors from the release are
 						// swallowed so that the caller always gets code 6.
-						if (zero != IntPtr.Zero)
+						if (list != IntPtr.Zero)
 						{
-							EUFreeReceiversCertificates(zero);
+							EUFreeReceiversCertificates(list);
 						}
 					}
 					catch (Exception)
