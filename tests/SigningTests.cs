@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Text.RegularExpressions;
 using Common.EUSignDroid;
 using Newtonsoft.Json.Linq;
 using WebService;
@@ -124,10 +125,13 @@ namespace DM.Tests
                 "[{\"vendorId\": 1003, \"productId\": 37633, \"descriptorsFile\": \"" + Path.Combine(TestKeys.Folder, "ivanov.token") + "\"}]");
             var output = AppTests.RunApp(openSettings()
                 + "pick 4 1\npick 6 1\n" + TestKeys.KeyFile + "\n" + TestKeys.KeyPassword + "\n"    // centre, key file
+                + "toolbar 1\ntap 1\nrow 1\n"                                                        // closed and opened again
                 + "toggle 8\ntoggle 11\ntoggle 16\n"                                                  // token, offline, log
                 + "tap 17\n1\ntap 17\n2\ntap 17\n3\npick 2 3\n"                                      // copy, save, mail; English
                 + "toolbar 1\ntap 1\nrow 1\nquit\n", home);                                          // the settings open again
 
+            var token = output.Substring(output.IndexOf("> toggle 8"));
+            Assert.Single(Regex.Matches(token.Remove(token.IndexOf("> toggle 11")), "Reading hardware keys")); // not by the closed page
             var last = output.Substring(output.LastIndexOf("> row 1"));
             Assert.Contains("picker Выберите центр сертификации: \"Тестовий ЦСК DM\"", last);
             Assert.Contains("picker Выберите ключ: \"IVANOV.PFX\"", last);

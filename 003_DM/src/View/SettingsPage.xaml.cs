@@ -28,18 +28,12 @@ namespace DM.View
 			InitializeComponent();
 
 			// Hardware key rows exist only on Android; elsewhere they are removed and no change
-			// notifications are subscribed.
+			// notifications are subscribed (OnAppearing).
 			if (Device.RuntimePlatform != Device.Android) 
 			{
 				EdsTableSection.Remove(UseHardwareKeyViewCell);
 				EdsTableSection.Remove(ChooseHardwareKeyViewCell);
 			} 
-			else 
-			{
-				// This handler is never detached here, so the page stays referenced by
-				// SignatureManager after it closes.
-				EUSignStandardCommon.SignatureManager.HardwareKeysChanged += onHardwareKeysChanged;
-			}
 
 			loadLanguageOptions();
 			// Throws if Settings.Culture has no entry in LanguageDictionary.
@@ -100,6 +94,25 @@ namespace DM.View
 			{
 				fillHardwareKey();
 			}
+		}
+
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+
+			// Subscribed while the page is shown and detached in OnDisappearing, so a closed page
+			// is not kept by SignatureManager and no longer reacts to hardware key changes.
+			if (Device.RuntimePlatform == Device.Android)
+			{
+				EUSignStandardCommon.SignatureManager.HardwareKeysChanged += onHardwareKeysChanged;
+			}
+		}
+
+		protected override void OnDisappearing()
+		{
+			base.OnDisappearing();
+
+			EUSignStandardCommon.SignatureManager.HardwareKeysChanged -= onHardwareKeysChanged;
 		}
 
 		void loadLanguageOptions()
