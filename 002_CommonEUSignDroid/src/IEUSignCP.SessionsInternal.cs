@@ -1305,16 +1305,18 @@ namespace Common.EUSignDroid
             {
                 IntPtr err;
                 // The native side returns a pointer to a statistic structure that it allocated.
-                // This slot receives that pointer, and the structure is parsed into
-                // EU_SCC_STATISTIC before finally releases it.
+                // This slot, cleared first so that a failed call leaves nothing to release,
+                // receives that pointer, and the structure is parsed into EU_SCC_STATISTIC before
+                // finally releases it.
                 marshalStatistic = new EUMarshal(Marshal.SizeOf(typeof(IntPtr)));
+                Marshal.WriteIntPtr(marshalStatistic.DataPtr, IntPtr.Zero);
                 err = EUSCClientGetStatistic(marshalStatistic.DataPtr);
                 if (err != IntPtr.Zero)
                 {
                     return err.ToInt32();
                 }
 
-                statistic = new EU_SCC_STATISTIC(marshalStatistic.GetPointerData(true));
+                statistic = new EU_SCC_STATISTIC(marshalStatistic.GetPointerData(false));
             }
             catch (EUSignCPException ex)
             {
@@ -1348,9 +1350,9 @@ namespace Common.EUSignDroid
                     return EU_ERROR_NONE;
                 }
 
-                // Releases the native statistic structure through the certificate-info free
-                // routine, passing the pointer stored in the slot.
-                EUFreeCertificateInfoEx(statistic.GetPointerData(true));
+                // Releases the native statistic structure through its own free routine, passing
+                // the pointer stored in the slot.
+                EUSCClientFreeStatistic(statistic.GetPointerData(true));
             }
             catch (Exception)
             {
