@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using System.Text.RegularExpressions;
 using Common.EUSignDroid;
 using Newtonsoft.Json.Linq;
 using WebService;
@@ -131,7 +130,7 @@ namespace DM.Tests
                 + "toolbar 1\ntap 1\nrow 1\nquit\n", home);                                          // the settings open again
 
             var token = output.Substring(output.IndexOf("> toggle 8"));
-            Assert.Single(Regex.Matches(token.Remove(token.IndexOf("> toggle 11")), "Reading hardware keys")); // not by the closed page
+            Assert.Equal(1, token.Remove(token.IndexOf("> toggle 11")).Split("Reading hardware keys").Length - 1); // not by the closed page
             var last = output.Substring(output.LastIndexOf("> row 1"));
             Assert.Contains("picker Выберите центр сертификации: \"Тестовий ЦСК DM\"", last);
             Assert.Contains("picker Выберите ключ: \"IVANOV.PFX\"", last);
